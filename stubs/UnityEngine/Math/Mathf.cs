@@ -1,0 +1,344 @@
+// Stand-in for UnityEngine.Mathf (Unity engine, not available here): Unity's conventions, computed for real.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>Float maths as Unity offers it: degrees and radians constants, clamped lerps, angle helpers,
+	/// damping, and 2D Perlin noise.</summary>
+	public struct Mathf
+	{
+		public const float PI = 3.14159274f;
+		public const float Infinity = float.PositiveInfinity;
+		public const float Deg2Rad = PI * 2f / 360f;
+		public const float Rad2Deg = 1f / Deg2Rad;
+
+		/// <summary>The smallest positive float, as on desktop Unity.</summary>
+		public static readonly float Epsilon = float.Epsilon;
+
+		public static float Sin(float f)
+		{
+			return (float)Math.Sin(f);
+		}
+
+		public static float Cos(float f)
+		{
+			return (float)Math.Cos(f);
+		}
+
+		public static float Tan(float f)
+		{
+			return (float)Math.Tan(f);
+		}
+
+		public static float Acos(float f)
+		{
+			return (float)Math.Acos(f);
+		}
+
+		public static float Atan2(float y, float x)
+		{
+			return (float)Math.Atan2(y, x);
+		}
+
+		public static float Sqrt(float f)
+		{
+			return (float)Math.Sqrt(f);
+		}
+
+		public static float Abs(float f)
+		{
+			return Math.Abs(f);
+		}
+
+		public static float Min(float a, float b)
+		{
+			return a < b ? a : b;
+		}
+
+		public static float Max(float a, float b)
+		{
+			return a > b ? a : b;
+		}
+
+		public static float Pow(float f, float p)
+		{
+			return (float)Math.Pow(f, p);
+		}
+
+		public static float Exp(float power)
+		{
+			return (float)Math.Exp(power);
+		}
+
+		/// <summary>Natural logarithm: 0 gives negative infinity, a negative value NaN.</summary>
+		public static float Log(float f)
+		{
+			return (float)Math.Log(f);
+		}
+
+		public static float Floor(float f)
+		{
+			return (float)Math.Floor(f);
+		}
+
+		/// <summary>Rounds half to even, as Unity does (2.5 gives 2, 3.5 gives 4).</summary>
+		public static float Round(float f)
+		{
+			return (float)Math.Round(f);
+		}
+
+		public static int RoundToInt(float f)
+		{
+			return (int)Math.Round(f);
+		}
+
+		public static int FloorToInt(float f)
+		{
+			return (int)Math.Floor(f);
+		}
+
+		public static int CeilToInt(float f)
+		{
+			return (int)Math.Ceiling(f);
+		}
+
+		/// <summary>1 for zero and positive values, -1 for negative ones.</summary>
+		public static float Sign(float f)
+		{
+			return f >= 0f ? 1f : -1f;
+		}
+
+		public static float Clamp(float value, float min, float max)
+		{
+			if (value < min)
+			{
+				return min;
+			}
+			if (value > max)
+			{
+				return max;
+			}
+			return value;
+		}
+
+		public static float Clamp01(float value)
+		{
+			return Clamp(value, 0f, 1f);
+		}
+
+		/// <summary>Linear interpolation with t clamped to [0, 1].</summary>
+		public static float Lerp(float a, float b, float t)
+		{
+			return a + (b - a) * Clamp01(t);
+		}
+
+		public static float LerpUnclamped(float a, float b, float t)
+		{
+			return a + (b - a) * t;
+		}
+
+		/// <summary>Lerp between two angles in degrees, going the short way round (wraps at 360).</summary>
+		public static float LerpAngle(float a, float b, float t)
+		{
+			float delta = Repeat(b - a, 360f);
+			if (delta > 180f)
+			{
+				delta -= 360f;
+			}
+			return a + delta * Clamp01(t);
+		}
+
+		/// <summary>Where value lies between a and b, clamped to [0, 1]; 0 when a equals b.</summary>
+		public static float InverseLerp(float a, float b, float value)
+		{
+			if (a == b)
+			{
+				return 0f;
+			}
+			return Clamp01((value - a) / (b - a));
+		}
+
+		public static float MoveTowards(float current, float target, float maxDelta)
+		{
+			if (Math.Abs(target - current) <= maxDelta)
+			{
+				return target;
+			}
+			return current + Sign(target - current) * maxDelta;
+		}
+
+		/// <summary>Hermite ease between from and to, t clamped to [0, 1].</summary>
+		public static float SmoothStep(float from, float to, float t)
+		{
+			t = Clamp01(t);
+			t = t * t * (3f - 2f * t);
+			return from + (to - from) * t;
+		}
+
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
+		{
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
+		}
+
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
+		{
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+		}
+
+		/// <summary>Critically damped spring towards target, reaching it in about smoothTime seconds, its speed
+		/// capped at maxSpeed; never overshoots.</summary>
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
+			smoothTime = Max(0.0001f, smoothTime);
+			// The spring's stiffness, and the exponential decay e^(-omega*dt) by its cubic approximation.
+			float omega = 2f / smoothTime;
+			float od = omega * deltaTime;
+			float decay = 1f / (1f + od + 0.48f * od * od + 0.235f * od * od * od);
+
+			float goal = target;
+			float maxOffset = maxSpeed * smoothTime;
+			float offset = Clamp(current - target, -maxOffset, maxOffset);
+			float cappedTarget = current - offset;
+
+			float push = (currentVelocity + omega * offset) * deltaTime;
+			currentVelocity = (currentVelocity - omega * push) * decay;
+			float result = cappedTarget + (offset + push) * decay;
+
+			// Arriving past the goal means stopping on it.
+			bool movingUp = goal - current > 0f;
+			if (movingUp == (result > goal))
+			{
+				result = goal;
+				currentVelocity = 0f;
+			}
+			return result;
+		}
+
+		/// <summary>t wrapped into [0, length].</summary>
+		public static float Repeat(float t, float length)
+		{
+			return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
+		}
+
+		/// <summary>t bounced back and forth between 0 and length.</summary>
+		public static float PingPong(float t, float length)
+		{
+			t = Repeat(t, length * 2f);
+			return length - Math.Abs(t - length);
+		}
+
+		/// <summary>Shortest signed difference from current to target, in degrees within (-180, 180].</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360f);
+			if (delta > 180f)
+			{
+				delta -= 360f;
+			}
+			return delta;
+		}
+
+		/// <summary>Equal within a relative tolerance of one millionth (or eight Epsilons near zero).</summary>
+		public static bool Approximately(float a, float b)
+		{
+			return Math.Abs(b - a) < Max(0.000001f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+		}
+
+		/// <summary>The sRGB transfer curve, from linear to gamma (display) space.</summary>
+		public static float LinearToGammaSpace(float value)
+		{
+			if (value <= 0f)
+			{
+				return 0f;
+			}
+			if (value <= 0.0031308f)
+			{
+				return value * 12.92f;
+			}
+			if (value < 1f)
+			{
+				return 1.055f * (float)Math.Pow(value, 1.0 / 2.4) - 0.055f;
+			}
+			return (float)Math.Pow(value, 1.0 / 2.2);
+		}
+
+		/// <summary>2D gradient (Perlin) noise in [0, 1]: smooth, repeats every 256 units, 0.5 at whole
+		/// coordinates, the same field on every run.</summary>
+		public static float PerlinNoise(float x, float y)
+		{
+			double floorX = Math.Floor(x);
+			double floorY = Math.Floor(y);
+			int cellX = (int)((long)floorX & 255);
+			int cellY = (int)((long)floorY & 255);
+			double fx = x - floorX;
+			double fy = y - floorY;
+
+			int[] perm = NoisePermutation;
+			int left = perm[cellX];
+			int right = perm[cellX + 1];
+			double n00 = NoiseGradient(perm[left + cellY], fx, fy);
+			double n10 = NoiseGradient(perm[right + cellY], fx - 1.0, fy);
+			double n01 = NoiseGradient(perm[left + cellY + 1], fx, fy - 1.0);
+			double n11 = NoiseGradient(perm[right + cellY + 1], fx - 1.0, fy - 1.0);
+
+			double u = NoiseFade(fx);
+			double v = NoiseFade(fy);
+			double bottom = n00 + (n10 - n00) * u;
+			double top = n01 + (n11 - n01) * u;
+			double n = bottom + (top - bottom) * v;
+
+			// With unit gradients, 2D gradient noise stays within +-sqrt(1/2).
+			double scaled = 0.5 + n * Math.Sqrt(0.5);
+			return (float)Math.Clamp(scaled, 0.0, 1.0);
+		}
+
+		private static readonly int[] NoisePermutation = BuildNoisePermutation();
+
+		// A shuffle of 0..255 by a fixed linear congruential sequence, stored twice so lookups need no wrap.
+		private static int[] BuildNoisePermutation()
+		{
+			int[] order = new int[256];
+			for (int i = 0; i < 256; i++)
+			{
+				order[i] = i;
+			}
+			uint state = 2463534242u;
+			for (int i = 255; i > 0; i--)
+			{
+				state = state * 1664525u + 1013904223u;
+				int j = (int)((state >> 8) % (uint)(i + 1));
+				int swap = order[i];
+				order[i] = order[j];
+				order[j] = swap;
+			}
+			int[] doubled = new int[512];
+			for (int i = 0; i < 512; i++)
+			{
+				doubled[i] = order[i & 255];
+			}
+			return doubled;
+		}
+
+		private static double NoiseFade(double t)
+		{
+			return t * t * t * (t * (t * 6.0 - 15.0) + 10.0);
+		}
+
+		// Dot of one of eight unit directions (axes and diagonals) with the offset from the cell corner.
+		private static double NoiseGradient(int hash, double dx, double dy)
+		{
+			const double diagonal = 0.70710678118654752;
+			switch (hash & 7)
+			{
+				case 0: return dx;
+				case 1: return -dx;
+				case 2: return dy;
+				case 3: return -dy;
+				case 4: return (dx + dy) * diagonal;
+				case 5: return (dx - dy) * diagonal;
+				case 6: return (-dx + dy) * diagonal;
+				default: return (-dx - dy) * diagonal;
+			}
+		}
+	}
+}
