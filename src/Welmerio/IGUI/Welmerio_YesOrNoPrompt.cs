@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Welmerio;
-using Welmerio.Enumerators;
 using Welmerio.System;
 using Welmerio.Player;
 using Rewired;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using Welmerio.Enumerators;
 using Welmerio.IGUI;
 using Welmerio.Player;
 using Welmerio.System;

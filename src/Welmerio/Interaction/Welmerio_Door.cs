@@ -2,7 +2,6 @@ using UnityEngine;
 using Welmerio.IGUI;
 using Welmerio.Player;
 using Welmerio.System;
-using Welmerio.Managers;
 namespace Welmerio.Interaction
 {
 	/// <summary>

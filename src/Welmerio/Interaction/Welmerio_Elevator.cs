@@ -5,8 +5,6 @@ using Welmerio.Puzzles;
 using Welmerio.System;
 using Rewired;
 using Welmerio.Player;
-using Welmerio.System.Debugger;
-using Welmerio.Managers;
 
 namespace Welmerio.Interaction
 {

@@ -4,8 +4,6 @@ using Welmerio.IGUI;
 using Welmerio.System;
 using Welmerio.Player;
 using Rewired;
-using Welmerio.Managers;
-using Welmerio.System.Debugger;
 
 namespace Welmerio.Interaction
 {

@@ -62,7 +62,9 @@ namespace Welmerio.Interaction
             TeddyHead = 39,
             TeddyBody = 40,
             TeddyLegs = 41,
-            SwanHeart = 42
+            SwanHeart = 42,
+            // Not an item: it lies below every id, so a pickable set to it is never looked up.
+            None = -1
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Welmerio.Interaction
 	/// itself with the player's actions; ShowInformation then shows its localized text as a
 	/// subtitle or through a close-up camera, with optional one-time voice line and scare event.
 	/// </summary>
-	public class Colina_ObjectInformation : MonoBehaviour 
+	public class Welmerio_ObjectInformation : MonoBehaviour 
 	{
 		#region Enums
 		/// <summary>
@@ -223,7 +223,7 @@ namespace Welmerio.Interaction
 
 			// Once the gate is open, this object says nothing at all: no text, no camera and no
 			// scare event.
-			if(this.Information == InformationType.ForestBackTempleEntrance && System.Colina_ProfileManager.Instance.CurrentProfile.SubterrainForestGateIsOpen)
+			if(this.Information == InformationType.ForestBackTempleEntrance && System.Welmerio_ProfileManager.Instance.CurrentProfile.SubterrainForestGateIsOpen)
 				return;
 
 			// Every case reads the text for the current language from Game_Interactions. A member
@@ -232,482 +232,482 @@ namespace Welmerio.Interaction
 			switch (this.Information)
 			{
 				case InformationType.LockedDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LockedDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LockedDoor;
 					break;
 				case InformationType.LockedDoorBySymbol:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LockedDoorBySymbol;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LockedDoorBySymbol;
 					break;
 				case InformationType.NeedKeyToOpen:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NeedKeyToOpen;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NeedKeyToOpen;
 					break;
 				case InformationType.PillsMessage:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.PillsMessage;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.PillsMessage;
 					break;
 				case InformationType.InputJack:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.InputJack;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.InputJack;
 					break;
 				case InformationType.NothingUseful:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NothingUseful;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NothingUseful;
 					break;
 				case InformationType.NothingUsefulDeux:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NothingUsefulDeux;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NothingUsefulDeux;
 					break;
 				case InformationType.TheLifePuppet:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TheLifePuppet;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TheLifePuppet;
 					break;
 				case InformationType.OldPics:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldPics;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldPics;
 					break;
 				case InformationType.JustAChair:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.JustAChair;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.JustAChair;
 					break;
 				case InformationType.OldBooks:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldBooks;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldBooks;
 					break;
 				case InformationType.DressingTable:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.DressingTable;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.DressingTable;
 					break;
 				case InformationType.CannotPickYet:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.CannotPickYet;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.CannotPickYet;
 					break;
 				case InformationType.StillCharging:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.StillCharging;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.StillCharging;
 					break;
 				case InformationType.NeedBattery:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NeedBattery;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NeedBattery;
 					break;
 				case InformationType.NoBatteries:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NoBatteries;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NoBatteries;
 					break;
 				case InformationType.NoPagesInFile:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NoPagesInFile;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NoPagesInFile;
 					break;
 				case InformationType.HouseToBackyardQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.HouseToBackyardQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.HouseToBackyardQuestion;
 					break;
 				case InformationType.HouseToSubterrainQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.HouseToSubterrainQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.HouseToSubterrainQuestion;
 					break;
 				case InformationType.BackyardToHouseQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackyardToHouseQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackyardToHouseQuestion;
 					break;
 				case InformationType.BackyardToForestQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackyardToForestQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackyardToForestQuestion;
 					break;
 				case InformationType.BackyardToSubterrainQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackyardToSubterrainQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackyardToSubterrainQuestion;
 					break;
 				case InformationType.ForestToBackyardQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestToBackyardQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestToBackyardQuestion;
 					break;
 				case InformationType.ForestToSubterrainQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestToSubterrainQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestToSubterrainQuestion;
 					break;
 				case InformationType.SubterrainToForestQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.SubterrainToForestQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.SubterrainToForestQuestion;
 					break;
 				case InformationType.SubterrainToHouseQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.SubterrainToHouseQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.SubterrainToHouseQuestion;
 					break;
 				case InformationType.NoHealthStrings:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.NoHealthStrings;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.NoHealthStrings;
 					break;
 				case InformationType.Generators:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.Generators;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.Generators;
 					break;
 				case InformationType.OutsideWindows:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OutsideWindows;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OutsideWindows;
 					break;
 				case InformationType.Plants:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.Plants;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.Plants;
 					break;
 				case InformationType.MoonchildStatues:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatues;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatues;
 					break;
 				case InformationType.MoonchildStatuesDefeat:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatuesDefeat;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatuesDefeat;
 					break;
 				case InformationType.MoonchildStatuesRubble:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatuesRubble;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatuesRubble;
 					break;
 				case InformationType.MoonchildChains:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildChains;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildChains;
 					break;
 				case InformationType.GrandmaMirror:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaMirror;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaMirror;
 					break;
 				case InformationType.GrandmaGuyPainting:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaGuyPainting;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaGuyPainting;
 					break;
 				case InformationType.GrandmaChair:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaChair;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaChair;
 					break;
 				case InformationType.GrandmaBed:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaBed;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaBed;
 					break;
 				case InformationType.PuzzleJewelbox:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.PuzzleJewelbox;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.PuzzleJewelbox;
 					break;
 				case InformationType.GuestSwanLamp:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GuestSwanLamp;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GuestSwanLamp;
 					break;
 				case InformationType.FlowerPaintings:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.FlowerPaintings;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.FlowerPaintings;
 					break;
 				case InformationType.MissingPaintingFrame:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MissingPaintingFrame;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MissingPaintingFrame;
 					break;
 				case InformationType.TakePaintingFrameQuestion:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TakePaintingFrameQuestion;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TakePaintingFrameQuestion;
 					break;
 				case InformationType.GuestBed:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GuestBed;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GuestBed;
 					break;
 				case InformationType.TheChains:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TheChains;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TheChains;
 					break;
 				case InformationType.TchaikovskyPaintingFrame:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TchaikovskyPaintingFrame;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TchaikovskyPaintingFrame;
 					break;
 				case InformationType.TheCricketPainting:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TheCricketPainting;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TheCricketPainting;
 					break;
 				case InformationType.BathTheMirror:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BathTheMirror;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BathTheMirror;
 					break;
 				case InformationType.BathTheToilette:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BathTheToilette;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BathTheToilette;
 					// Voice line posted on the player object, at most once per component because
 					// playedSFX stays true.
 					if(!this.playedSFX)
 					{
 						this.playedSFX = true;
-						AkSoundEngine.PostEvent("play_vx_alex_wild_blood", Player.Colina_PlayerControl.Instance.gameObject);	
+						AkSoundEngine.PostEvent("play_vx_alex_wild_blood", Player.Welmerio_PlayerControl.Instance.gameObject);	
 					}
 					break;
 				case InformationType.BathTheShower:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BathTheShower;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BathTheShower;
 					break;
 				case InformationType.GrandmaPaintingFrame:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaPaintingFrame;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrandmaPaintingFrame;
 					break;
 				case InformationType.OldPaintingFrames:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldPaintingFrames;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldPaintingFrames;
 					break;
 				case InformationType.LowCorCoats:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LowCorCoats;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LowCorCoats;
 					break;
 				case InformationType.LockedAndWillNeverOpen:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LockedAndWillNeverOpen;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LockedAndWillNeverOpen;
 					break;
 				case InformationType.LowCorPaintingSea:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LowCorPaintingSea;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LowCorPaintingSea;
 					break;
 				case InformationType.OldTelephone:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldTelephone;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldTelephone;
 					break;
 				case InformationType.ArtRoomCentre:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ArtRoomCentre;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ArtRoomCentre;
 					break;
 				case InformationType.ArtRoomBoxes:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ArtRoomBoxes;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ArtRoomBoxes;
 					break;
 				case InformationType.DiningCabinet:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.DiningCabinet;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.DiningCabinet;
 					break;
 				case InformationType.DiningProj:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.DiningProj;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.DiningProj;
 					break;
 				case InformationType.DiningSwordPlace:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.DiningSwordPlace;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.DiningSwordPlace;
 					break;
 				case InformationType.LivingBookshelfLeftDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfLeftDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfLeftDoor;
 					break;
 				case InformationType.LivingBookshelfFrontDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfFrontDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfFrontDoor;
 					break;
 				case InformationType.LivingBookshelfLeftPuzzle:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfLeftPuzzle;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfLeftPuzzle;
 					break;
 				case InformationType.LivingBookshelfEnd:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfEnd;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingBookshelfEnd;
 					break;
 				case InformationType.LivingJournalDesk:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingJournalDesk;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingJournalDesk;
 					break;
 				case InformationType.LivingSofas:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingSofas;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.LivingSofas;
 					break;
 				case InformationType.OldTv:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldTv;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldTv;
 					break;
 				case InformationType.OldOven:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldOven;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.OldOven;
 					break;
 				case InformationType.KitchenSink:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenSink;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenSink;
 					break;
 				case InformationType.KitchenTable:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenTable;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenTable;
 					break;
 				case InformationType.KitchenBin:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenBin;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenBin;
 					break;
 				case InformationType.KitchenBlight:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenBlight;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.KitchenBlight;
 					break;
 				case InformationType.BasementBathtub:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BasementBathtub;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BasementBathtub;
 					break;
 				case InformationType.BasementSwanbox:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BasementSwanbox;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BasementSwanbox;
 					break;
 				case InformationType.BasementWashingMachine:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BasementWashingMachine;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BasementWashingMachine;
 					break;
 				case InformationType.BackShackDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackShackDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackShackDoor;
 					break;
 				case InformationType.BackPlantsandTreeLeft:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackPlantsandTreeLeft;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackPlantsandTreeLeft;
 					break;
 				case InformationType.BackTableandChairs:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackTableandChairs;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackTableandChairs;
 					break;
 				case InformationType.BackPlantsBlocking:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackPlantsBlocking;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackPlantsBlocking;
 					break;
 				case InformationType.BackGreenhouseEntrance:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackGreenhouseEntrance;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackGreenhouseEntrance;
 					break;
 				case InformationType.BackGreenhouseChainsFailure:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackGreenhouseChainsFailure;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackGreenhouseChainsFailure;
 					break;
 				case InformationType.BackCinderblocks:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackCinderblocks;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackCinderblocks;
 					break;
 				case InformationType.BackTheWell:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackTheWell;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BackTheWell;
 					break;
 				case InformationType.FrontDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.FrontDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.FrontDoor;
 					break;
 				case InformationType.FrontTheCar:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.FrontTheCar;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.FrontTheCar;
 					// Same one-shot rule as the other voice lines: set playedSFX first, then post,
 					// so later inspections stay silent.
 					if(!this.playedSFX)
 					{
 						this.playedSFX = true;
-						AkSoundEngine.PostEvent("play_vx_0000043008", Player.Colina_PlayerControl.Instance.gameObject);	
+						AkSoundEngine.PostEvent("play_vx_0000043008", Player.Welmerio_PlayerControl.Instance.gameObject);	
 					}
 					break;
 				case InformationType.FrontRubbletotheLeft:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.FrontRubbletotheLeft;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.FrontRubbletotheLeft;
 					break;
 				case InformationType.PuzzlePlant:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.PuzzlePlant;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.PuzzlePlant;
 					break;
 				case InformationType.GeneratorComputer:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GeneratorComputer;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GeneratorComputer;
 					break;
 				case InformationType.PileofBoxesbyComputer:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.PileofBoxesbyComputer;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.PileofBoxesbyComputer;
 					break;
 				case InformationType.ForestBCStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestBCStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestBCStatue;
 					break;
 				case InformationType.ForestLadyStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestLadyStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestLadyStatue;
 					break;
 				case InformationType.ForestRaiderStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestRaiderStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestRaiderStatue;
 					break;
 				case InformationType.ForestMoonchildStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestMoonchildStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestMoonchildStatue;
 					break;
 				case InformationType.ForestTellurianStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestTellurianStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestTellurianStatue;
 					break;
 				case InformationType.ForestBackTempleEntrance:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestBackTempleEntrance;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.ForestBackTempleEntrance;
 					break;
 				case InformationType.TempleMainDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleMainDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleMainDoor;
 					break;
 				case InformationType.TempleBothContraptionShortcutDoors:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBothContraptionShortcutDoors;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBothContraptionShortcutDoors;
 					break;
 				case InformationType.TempleSacrificialPit:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSacrificialPit;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSacrificialPit;
 					break;
 				case InformationType.TempleSwordAltar:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSwordAltar;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSwordAltar;
 					break;
 				case InformationType.TempleDoorMainHallRight:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleDoorMainHallRight;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleDoorMainHallRight;
 					break;
 				case InformationType.TempleDoorMainHallLeft:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleDoorMainHallLeft;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleDoorMainHallLeft;
 					break;
 				case InformationType.TempleTellurianPillarBefore:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarBefore;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarBefore;
 					break;
 				case InformationType.TempleTellurianPillarAfter:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarAfter;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarAfter;
 					break;
 				case InformationType.TempleLadyPillarAfter:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleLadyPillarAfter;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleLadyPillarAfter;
 					break;
 				case InformationType.TempleElevator:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleElevator;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleElevator;
 					break;
 				case InformationType.TempleLadyStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleLadyStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleLadyStatue;
 					break;
 				case InformationType.TempleBeds:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBeds;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBeds;
 					break;
 				case InformationType.TempleVines:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleVines;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleVines;
 					break;
 				case InformationType.TempleTools:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTools;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTools;
 					break;
 				case InformationType.TempleRandomStuffintheFirstRoom:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleRandomStuffintheFirstRoom;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleRandomStuffintheFirstRoom;
 					break;
 				case InformationType.TempleBurningCrimsonDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBurningCrimsonDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBurningCrimsonDoor;
 					break;
 				case InformationType.TempleBurningCrimsonPillar:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBurningCrimsonPillar;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBurningCrimsonPillar;
 					break;
 				case InformationType.TempleBlockingChains:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBlockingChains;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBlockingChains;
 					break;
 				case InformationType.TempleSarcophagus:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSarcophagus;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSarcophagus;
 					break;
 				case InformationType.TemplePitandInscriptions:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TemplePitandInscriptions;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TemplePitandInscriptions;
 					break;
 				case InformationType.TempleMoonchildPillar:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleMoonchildPillar;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleMoonchildPillar;
 					break;
 				case InformationType.TapestryLady:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryLady;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryLady;
 					break;
 				case InformationType.TapestryRaider:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryRaider;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryRaider;
 					break;
 				case InformationType.TapestryUniverse:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryUniverse;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryUniverse;
 					break;
 				case InformationType.TapestryCrimson:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryCrimson;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryCrimson;
 					break;
 				case InformationType.TapestryCult:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryCult;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryCult;
 					break;
 				case InformationType.TapestryRitual:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryRitual;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryRitual;
 					break;
 				case InformationType.TapestryMoonchild:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryMoonchild;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryMoonchild;
 					break;
 				case InformationType.TapestrySilent:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestrySilent;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestrySilent;
 					break;
 				case InformationType.TapestrySleepingGod:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestrySleepingGod;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestrySleepingGod;
 					break;
 				case InformationType.TapestryBattle:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryBattle;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestryBattle;
 					break;
 				case InformationType.TapestrySphinx:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestrySphinx;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TapestrySphinx;
 					break;
 				case InformationType.TempleChurchAltar:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleChurchAltar;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleChurchAltar;
 					break;
 				case InformationType.GrannyDeath:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrannyDeath;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GrannyDeath;
 					// One-shot voice line, posted on the player game object.
 					if(!this.playedSFX)
 					{
 						this.playedSFX = true;
-						AkSoundEngine.PostEvent("play_vx_0000042240", Player.Colina_PlayerControl.Instance.gameObject);	
+						AkSoundEngine.PostEvent("play_vx_0000042240", Player.Welmerio_PlayerControl.Instance.gameObject);	
 					}
 					break;
 				case InformationType.TempleSwordDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSwordDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleSwordDoor;
 					break;
 				case InformationType.TempleBenches:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBenches;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleBenches;
 					break;
 				case InformationType.TemplePuzzleDoorsInside:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TemplePuzzleDoorsInside;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TemplePuzzleDoorsInside;
 					break;
 				case InformationType.XmasBlackboard:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasBlackboard;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasBlackboard;
 					// This voice line is posted before the puzzle check below, so it can fire on
 					// the first inspection even when that check then returns without text.
 					if(!this.playedSFX)
 					{
 						this.playedSFX = true;
-						AkSoundEngine.PostEvent("play_vx_alex_wild_ponder", Player.Colina_PlayerControl.Instance.gameObject);	
+						AkSoundEngine.PostEvent("play_vx_alex_wild_ponder", Player.Welmerio_PlayerControl.Instance.gameObject);	
 					}
 					break;
 				case InformationType.DissolvedTeddyXmasCard:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.DissolvedTeddyXmasCard;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.DissolvedTeddyXmasCard;
 					break;
 				case InformationType.XmasTreeCorridor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasTreeCorridor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasTreeCorridor;
 					break;
 				case InformationType.XmasKitchenGifts:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasKitchenGifts;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasKitchenGifts;
 					break;
 				case InformationType.XmasTreeDining:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasTreeDining;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasTreeDining;
 					break;
 				case InformationType.XmasTreeLiving:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasTreeLiving;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasTreeLiving;
 					break;
 				case InformationType.XmasGiftsLiving:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasGiftsLiving;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasGiftsLiving;
 					break;
 				case InformationType.XmasChest:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasChest;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasChest;
 					break;
 				case InformationType.XmasHangedBlueFairy:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasHangedBlueFairy;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasHangedBlueFairy;
 					break;
 				case InformationType.XmasWholeTeddy:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasWholeTeddy;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.XmasWholeTeddy;
 					break;
 				case InformationType.MomAndDad:
 					// The language field is spelled MomandDad, unlike the enum member MomAndDad.
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MomandDad;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MomandDad;
 					break;
 				case InformationType.TellurianStatue:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TellurianStatue;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TellurianStatue;
 					break;
 				case InformationType.MoonchildStatuesMainDoor:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatuesMainDoor;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.MoonchildStatuesMainDoor;
 					break;
 				case InformationType.GoldenPots:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.GoldenPots;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.GoldenPots;
 					break;
 				case InformationType.BookShelvesTemple:
-					currentMessage = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.BookShelvesTemple;
+					currentMessage = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.BookShelvesTemple;
 					break;
 			}
 
 			// The blackboard text is suppressed once the dissolve-teddy puzzle is solved. The
 			// check runs after the switch, so the lookup and any voice line happen first.
-			if (this.Information == InformationType.XmasBlackboard && System.Colina_ProfileManager.Instance.IsPuzzleSolved(Puzzles.Colina_Puzzle.PuzzleId.XmasDissolveTeddyBear))
+			if (this.Information == InformationType.XmasBlackboard && System.Welmerio_ProfileManager.Instance.IsPuzzleSolved(Puzzles.Welmerio_Puzzle.PuzzleId.XmasDissolveTeddyBear))
 				return;
 				
 			// A null or empty localized string aborts before any camera, UI or scare-event work.
@@ -735,18 +735,18 @@ namespace Welmerio.Interaction
 			// one it is shown at once.
 			if(this.CameraPosition != null)
 			{
-				if(Player.Colina_PlayerCamera.Instance != null)
+				if(Player.Welmerio_PlayerCamera.Instance != null)
 				{
 					// Setting the Question state makes interact() stop registering objects until
 					// ExitInfoCamera restores Playing.
-					System.Colina_SystemStates.Instance.SetState(System.Colina_SystemStates.GameState.Question);
+					System.Welmerio_SystemStates.Instance.SetState(System.Welmerio_SystemStates.GameState.Question);
 
 					// A duration of 0 is passed; DOF is applied right after the camera is placed.
-					Player.Colina_PlayerCamera.Instance.GoToPosition(this.CameraPosition, 0f);
-					Player.Colina_PlayerCamera.Instance.SetDOFSettings(this.DOF_Distance, this.DOF_Aperture);
+					Player.Welmerio_PlayerCamera.Instance.GoToPosition(this.CameraPosition, 0f);
+					Player.Welmerio_PlayerCamera.Instance.SetDOFSettings(this.DOF_Distance, this.DOF_Aperture);
 					// The player model is hidden while in close-up and shown again in
 					// ExitInfoCamera.
-					Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(false);
+					Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(false);
 					// The back prompt appears 1 s later and calls ExitInfoCamera on this object.
 					StartCoroutine(this.showBackButton());
 				}
@@ -758,18 +758,18 @@ namespace Welmerio.Interaction
 			}
 			else
 			{
-				IGUI.Colina_HelperMessage.Instance.ShowSubtitle(currentMessage, showTime);
+				IGUI.Welmerio_HelperMessage.Instance.ShowSubtitle(currentMessage, showTime);
 			}
 
 
 				
 			// Activate a scare event?
-			if(this.ActivateScareEvent && System.Colina_ProfileManager.Instance != null && System.Colina_ProfileManager.Instance.CurrentProfile != null)
+			if(this.ActivateScareEvent && System.Welmerio_ProfileManager.Instance != null && System.Welmerio_ProfileManager.Instance.CurrentProfile != null)
 			{
 				// Scare events fire once per profile. An id already in SceneEvents is skipped, so
 				// inspecting again does not retrigger it.
-				if(!System.Colina_ProfileManager.Instance.CurrentProfile.SceneEvents.Contains(this.ScareEventId))
-					System.Colina_ProfileManager.Instance.ActivateEvent(this.ScareEventId);	
+				if(!System.Welmerio_ProfileManager.Instance.CurrentProfile.SceneEvents.Contains(this.ScareEventId))
+					System.Welmerio_ProfileManager.Instance.ActivateEvent(this.ScareEventId);	
 			}
 			
 		}
@@ -780,10 +780,10 @@ namespace Welmerio.Interaction
 		public void ExitInfoCamera ()
 		{
 			// Puts the game back into the playing state, so interact() can register objects again.
-			System.Colina_SystemStates.Instance.SetPlayingState();
-			Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(true);
+			System.Welmerio_SystemStates.Instance.SetPlayingState();
+			Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(true);
 			// Clears any subtitle still counting down from showMessageDelay.
-			IGUI.Colina_HelperMessage.Instance.KillAllMessages();
+			IGUI.Welmerio_HelperMessage.Instance.KillAllMessages();
 		}
 
 
@@ -795,7 +795,7 @@ namespace Welmerio.Interaction
 			// The 0.5 s wait lets the camera move settle before the text appears.
 			yield return new WaitForSeconds(0.5f);
 			
-			IGUI.Colina_HelperMessage.Instance.ShowSubtitle(text, time);
+			IGUI.Welmerio_HelperMessage.Instance.ShowSubtitle(text, time);
 			
 			// after 1 second you can interact again
 			yield return new WaitForSeconds(1f);
@@ -814,7 +814,7 @@ namespace Welmerio.Interaction
 		IEnumerator showBackButton()
 		{
 			yield return new WaitForSeconds(1f);
-			IGUI.Colina_YesOrNoPrompt.Instance.ShowBackOnly(this.gameObject,"ExitInfoCamera");
+			IGUI.Welmerio_YesOrNoPrompt.Instance.ShowBackOnly(this.gameObject,"ExitInfoCamera");
 		}
 		
 		// --------------------------------
@@ -824,15 +824,15 @@ namespace Welmerio.Interaction
 		{
 			// Any missing player piece, or Start not having run yet, counts as not facing, so no
 			// info is offered.
-			if(Player.Colina_PlayerControl.Instance == null) return false;
-			if(Player.Colina_PlayerControl.Instance.PComponents == null) return false;
-			if(Player.Colina_PlayerControl.Instance.PComponents.PTransform == null) return false;
+			if(Player.Welmerio_PlayerControl.Instance == null) return false;
+			if(Player.Welmerio_PlayerControl.Instance.PComponents == null) return false;
+			if(Player.Welmerio_PlayerControl.Instance.PComponents.PTransform == null) return false;
 			if(this.infoTransform == null) return false;
 			
 			// get the direction from the player to this object
-			Vector3 dir = this.infoTransform.position - Player.Colina_PlayerControl.Instance.PComponents.PTransform.position;
+			Vector3 dir = this.infoTransform.position - Player.Welmerio_PlayerControl.Instance.PComponents.PTransform.position;
 			// calculate the angle between the player and the object
-			float angle = Vector3.Angle(dir, Player.Colina_PlayerControl.Instance.PComponents.PTransform.forward);
+			float angle = Vector3.Angle(dir, Player.Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
 			
 			// Vector3.Angle returns 0 to 180 degrees. Only objects less than 85 degrees from the
 			// player's forward pass. An object straight to the side is at 90 degrees and fails;
@@ -857,7 +857,7 @@ namespace Welmerio.Interaction
 			if(col.tag == "Player")
 			{
 				// player is over the object
-				if(!this.isShowing && !Player.Colina_PlayerControl.Instance.PStates.CanPickup && !Player.Colina_PlayerControl.Instance.PStates.IsPickingObject)
+				if(!this.isShowing && !Player.Welmerio_PlayerControl.Instance.PStates.CanPickup && !Player.Welmerio_PlayerControl.Instance.PStates.IsPickingObject)
 					this.interact();
 			}
 		}
@@ -870,24 +870,24 @@ namespace Welmerio.Interaction
 		{
 			// Outside the Playing state (for example, during Question while in close-up) the flag
 			// is cleared, so no other object can be inspected until the state is restored.
-			if(System.Colina_SystemStates.Instance.CurrentState != System.Colina_SystemStates.GameState.Playing)
+			if(System.Welmerio_SystemStates.Instance.CurrentState != System.Welmerio_SystemStates.GameState.Playing)
 			{
-				Player.Colina_PlayerControl.Instance.PStates.CanShowObjInfo = false;
+				Player.Welmerio_PlayerControl.Instance.PStates.CanShowObjInfo = false;
 				return;
 			}
 			
 			if(this.isPlayerFacingObject())
 			{
 				// Set the object information
-				Player.Colina_PlayerControl.Instance.PActions.SetObjectInformation(this);
+				Player.Welmerio_PlayerControl.Instance.PActions.SetObjectInformation(this);
 				// The last object in range that is facing the player wins, because each one
 				// overwrites the reference on every physics step.
-				Player.Colina_PlayerControl.Instance.PStates.CanShowObjInfo = true;
+				Player.Welmerio_PlayerControl.Instance.PStates.CanShowObjInfo = true;
 			}
 			else
 			{
 				// turn off the lock
-				Player.Colina_PlayerControl.Instance.PStates.CanShowObjInfo = false;
+				Player.Welmerio_PlayerControl.Instance.PStates.CanShowObjInfo = false;
 			}
 		}
 		
@@ -900,7 +900,7 @@ namespace Welmerio.Interaction
 			if(col.tag == "Player")
 			{
 				// turn off the lock
-				Player.Colina_PlayerControl.Instance.PStates.CanShowObjInfo = false;
+				Player.Welmerio_PlayerControl.Instance.PStates.CanShowObjInfo = false;
 			}
 		}
 	}

@@ -68,7 +68,7 @@ namespace Welmerio.Interaction
 		{
 			pickableTransform = base.transform;
 			StartCoroutine(CheckPickedObjects());
-			if (Id == Welmerio_Object.Id.SchoolWhiteFlower && Type == ObjectType.Object)
+			if (Id == Welmerio_Object.Id.OldGodsAmulet && Type == ObjectType.Object)
 			{
 				AkSoundEngine.PostEvent("play_sx_env_aura", base.gameObject);
 				AkSoundEngine.PostEvent("play_mx_house_sti_amulet_spawn", base.gameObject);
@@ -179,21 +179,21 @@ namespace Welmerio.Interaction
 				{
 					Welmerio_Achievements.Instance.UnlockAchievement(Welmerio_Achievements.Achievement.PUPPET_STRINGS);
 				}
-				// SchoolWhiteFlower never activates ActivateAfterCollect.
-				if (Id != Welmerio_Object.Id.SchoolWhiteFlower && Type == ObjectType.Object && ActivateAfterCollect != null)
+				// The amulet never activates ActivateAfterCollect.
+				if (Id != Welmerio_Object.Id.OldGodsAmulet && Type == ObjectType.Object && ActivateAfterCollect != null)
 				{
 					ActivateAfterCollect.SetActive(true);
 				}
 				// Stops two of the three loops started in Start; the aura event started there is
 				// not stopped here.
-				if (Id == Welmerio_Object.Id.SchoolWhiteFlower && Type == ObjectType.Object)
+				if (Id == Welmerio_Object.Id.OldGodsAmulet && Type == ObjectType.Object)
 				{
 					AkSoundEngine.PostEvent("stop_mx_house_sti_amulet_spawn", base.gameObject);
 					AkSoundEngine.PostEvent("stop_mx_universal_sti_drone_nontonal_a", base.gameObject);
 				}
 				// The backpack tutorial appears once per profile, on the first ordinary object,
 				// and is then marked as seen.
-				if (Type == ObjectType.Object && Id != Welmerio_Object.Id.HealthString && Id != Welmerio_Object.Id.SchoolWhiteFlower && Id != Welmerio_Object.Id.Flashlight && !Welmerio_ProfileManager.Instance.VisualizedGuide("BackpackTutorial"))
+				if (Type == ObjectType.Object && Id != Welmerio_Object.Id.HealthString && Id != Welmerio_Object.Id.OldGodsAmulet && Id != Welmerio_Object.Id.Flashlight && !Welmerio_ProfileManager.Instance.VisualizedGuide("BackpackTutorial"))
 				{
 					Welmerio_HelperMessage.Instance.ShowInventory(15f);
 					Welmerio_ProfileManager.Instance.VisualizeGuide("BackpackTutorial");

@@ -80,7 +80,7 @@ namespace Welmerio.Menu
         public GameObject XboxController;
         public GameObject KeyboardController;
 
-        Player rw_Player;
+        Rewired.Player rw_Player;
         CanvasGroup OptionsCanvas;
 
         MonoBehaviour exitOBJ;

@@ -8,9 +8,9 @@ namespace Welmerio.Menu
     /// Option button that shows one setting's current value in its first child Text and advances
     /// that setting on click.
     /// </summary>
-    public class Colina_GameOptionsButton : MonoBehaviour, ISelectHandler 
+    public class Welmerio_GameOptionsButton : MonoBehaviour, ISelectHandler 
     {
-        public Colina_GameOptions.OptionButtonType Type;
+        public Welmerio_GameOptions.OptionButtonType Type;
         private Button curButton;
         private Text _valueTxt;
 
@@ -43,7 +43,7 @@ namespace Welmerio.Menu
             }
             if(_valueTxt != null)
             {
-                _valueTxt.text = Colina_GameOptions.Instance.GetOptionButtonValue(Type);
+                _valueTxt.text = Welmerio_GameOptions.Instance.GetOptionButtonValue(Type);
             }
         
         }
@@ -69,7 +69,7 @@ namespace Welmerio.Menu
             AkSoundEngine.PostEvent("play_sx_ui_hover", this.gameObject);
             // The item registered as selected is the grandparent, the whole option row, not the
             // button itself.
-            Colina_GameOptions.Instance.SetSelectedItem(transform.parent.parent.gameObject);
+            Welmerio_GameOptions.Instance.SetSelectedItem(transform.parent.parent.gameObject);
         }
         #endregion
 
@@ -79,23 +79,23 @@ namespace Welmerio.Menu
 
             // Outside the main menu the two language options are locked and a click does nothing,
             // not even the click sound.
-            if (Welmerio.System.Colina_SystemStates.Instance != null
-                && Welmerio.System.Colina_SystemStates.Instance.CurrentState != Welmerio.System.Colina_SystemStates.GameState.MainMenu)
+            if (Welmerio.System.Welmerio_SystemStates.Instance != null
+                && Welmerio.System.Welmerio_SystemStates.Instance.CurrentState != Welmerio.System.Welmerio_SystemStates.GameState.MainMenu)
             {
-                if(Type == Colina_GameOptions.OptionButtonType.SubtitleLanguage) { return; }
-                if (Type == Colina_GameOptions.OptionButtonType.AudioLanguage) { return; }
+                if(Type == Welmerio_GameOptions.OptionButtonType.SubtitleLanguage) { return; }
+                if (Type == Welmerio_GameOptions.OptionButtonType.VoiceLanguage) { return; }
             }
 
 
             // Resolution returns no label here; its text is set elsewhere, so the return value is
             // ignored.
-            if(Type == Colina_GameOptions.OptionButtonType.ScreenResolution)
+            if(Type == Welmerio_GameOptions.OptionButtonType.ScreenResolution)
             {
-                Colina_GameOptions.Instance.ChangeOptionFromButton(Type);
+                Welmerio_GameOptions.Instance.ChangeOptionFromButton(Type);
             }
             else
             {
-                _valueTxt.text = Colina_GameOptions.Instance.ChangeOptionFromButton(Type);
+                _valueTxt.text = Welmerio_GameOptions.Instance.ChangeOptionFromButton(Type);
             }
             AkSoundEngine.PostEvent("play_sx_ui_click", this.gameObject);
         }

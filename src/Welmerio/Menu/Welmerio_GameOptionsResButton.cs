@@ -8,7 +8,7 @@ namespace Welmerio.Menu
     /// One entry in a resolution list; ResIndex picks the resolution and Resolution is the label
     /// shown.
     /// </summary>
-    public class Colina_GameOptionsResButton : MonoBehaviour, ISelectHandler 
+    public class Welmerio_GameOptionsResButton : MonoBehaviour, ISelectHandler 
     {
         public int ResIndex;
         public string Resolution;
@@ -43,7 +43,7 @@ namespace Welmerio.Menu
         public void OnSelect(BaseEventData eventData)
         {
             AkSoundEngine.PostEvent("play_sx_ui_hover", this.gameObject);
-            Colina_GameOptions.Instance.SetSelectedItem(transform.parent.parent.gameObject);
+            Welmerio_GameOptions.Instance.SetSelectedItem(transform.parent.parent.gameObject);
         }
         #endregion
 
@@ -52,7 +52,7 @@ namespace Welmerio.Menu
         {
             // The label is replaced with whatever the change returns, which may differ from
             // Resolution.
-            _valueTxt.text = Colina_GameOptions.Instance.ChangeResolution(ResIndex);
+            _valueTxt.text = Welmerio_GameOptions.Instance.ChangeResolution(ResIndex);
             AkSoundEngine.PostEvent("play_sx_ui_click", this.gameObject);
         }
         #endregion

@@ -7,9 +7,9 @@ namespace Welmerio.Menu
     /// <summary>
     /// Slider bound to one numeric setting; every value change is pushed straight to the options.
     /// </summary>
-    public class Colina_GameOptionsSlider : MonoBehaviour, ISelectHandler 
+    public class Welmerio_GameOptionsSlider : MonoBehaviour, ISelectHandler 
     {
-        public Colina_GameOptions.OptionSliderType Type;
+        public Welmerio_GameOptions.OptionSliderType Type;
         private Slider curSlider;
 
         private bool canHover;
@@ -45,7 +45,7 @@ namespace Welmerio.Menu
         public void OnSelect(BaseEventData eventData)
         {
             if(canHover) { AkSoundEngine.PostEvent("play_sx_ui_hover", this.gameObject); }
-            Colina_GameOptions.Instance.SetSelectedItem(transform.parent.parent.gameObject);
+            Welmerio_GameOptions.Instance.SetSelectedItem(transform.parent.parent.gameObject);
         }
         #endregion
 
@@ -54,14 +54,14 @@ namespace Welmerio.Menu
         {
             // Setting value fires onValueChanged, so loading also writes the same value back
             // through changeValue.
-            curSlider.value = Colina_GameOptions.Instance.GetOptionSliderValue(Type);
+            curSlider.value = Welmerio_GameOptions.Instance.GetOptionSliderValue(Type);
         }
         #endregion
 
         #region Change Value
         void changeValue(float f)
         {
-            Colina_GameOptions.Instance.ChangeOptionFromSlider(Type,f);
+            Welmerio_GameOptions.Instance.ChangeOptionFromSlider(Type,f);
 
             // Throttles the slider sound to at most one every 0.14s while dragging.
             if (canHover && Time.time > _lastPlayedSFX)

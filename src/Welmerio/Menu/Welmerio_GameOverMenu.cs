@@ -14,10 +14,10 @@ namespace Welmerio.Menu
     /// <summary>
     /// Game-over screen: accept reloads a save or restarts, cancel returns to the main menu.
     /// </summary>
-    public class Colina_GameOverMenu : MonoBehaviour 
+    public class Welmerio_GameOverMenu : MonoBehaviour 
     {
 
-        public static Colina_GameOverMenu Instance = null;
+        public static Welmerio_GameOverMenu Instance = null;
 
         public CanvasGroup MenuCanvas;
         public Text ResumeText;
@@ -83,12 +83,12 @@ namespace Welmerio.Menu
         #region Set Language
         IEnumerator setLanguageText()
         {
-            if (Colina_SystemManager.Instance != null)
+            if (Welmerio_SystemManager.Instance != null)
             {
                 // Waits 1s so the language definition is loaded before the labels are set.
                 yield return new WaitForSeconds(1.0f);
-                ResumeText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.LastCheckPoint;
-                QuitText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.Exit;
+                ResumeText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.LastCheckPoint;
+                QuitText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.Exit;
             }
         }
         #endregion
@@ -97,9 +97,9 @@ namespace Welmerio.Menu
         public void ShowMenu()
         {
             //Messages
-            Colina_HelperMessage.Instance.KillAllMessages();
-            Colina_HelperMessage.Instance.KillSubtitle();
-            Colina_HelperMessage.Instance.KillTip();
+            Welmerio_HelperMessage.Instance.KillAllMessages();
+            Welmerio_HelperMessage.Instance.KillSubtitle();
+            Welmerio_HelperMessage.Instance.KillTip();
 
             cv.enabled = true;
             cvsc.enabled = true;
@@ -110,19 +110,19 @@ namespace Welmerio.Menu
             MenuCanvas.interactable = true;
             MenuCanvas.blocksRaycasts = true;
 
-            Colina_SystemStates.Instance.SetState(Colina_SystemStates.GameState.GameOverMenu);
+            Welmerio_SystemStates.Instance.SetState(Welmerio_SystemStates.GameState.GameOverMenu);
             StartCoroutine(FadeObject(0f, 1f, 0.3f, this.MenuCanvas, false, true));
 
 
             // Labels are refreshed on every show, covering a language change since Start.
-            ResumeText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.LastCheckPoint;
-            QuitText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.Exit;
+            ResumeText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.LastCheckPoint;
+            QuitText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.Exit;
 
             // The achievement is unlocked only on the profile's first death, before the count is
             // raised on reload.
-            if(Colina_ProfileManager.Instance.CurrentProfile.TotalDeath < 1 && Colina_Achievements.Instance != null)
+            if(Welmerio_ProfileManager.Instance.CurrentProfile.TotalDeath < 1 && Welmerio_Achievements.Instance != null)
             {
-                Colina_Achievements.Instance.UnlockAchievement(Colina_Achievements.Achievement.PLAYER_DEATH);
+                Welmerio_Achievements.Instance.UnlockAchievement(Welmerio_Achievements.Achievement.PLAYER_DEATH);
             }
         }
         #endregion
@@ -131,9 +131,9 @@ namespace Welmerio.Menu
         public void ReloadGame()
         {
             //Messages
-            Colina_HelperMessage.Instance.KillAllMessages();
-            Colina_HelperMessage.Instance.KillSubtitle();
-            Colina_HelperMessage.Instance.KillTip();
+            Welmerio_HelperMessage.Instance.KillAllMessages();
+            Welmerio_HelperMessage.Instance.KillSubtitle();
+            Welmerio_HelperMessage.Instance.KillTip();
 
             // Everything is hidden at once so the save-slot screen can take over without a fade.
             canControll = false;
@@ -152,24 +152,24 @@ namespace Welmerio.Menu
         {
             yield return new WaitForSeconds(0.5f);
 
-            Colina_SystemStates.Instance.LastScene = Colina_SystemStates.Scenes.A_Menu;
+            Welmerio_SystemStates.Instance.LastScene = Welmerio_SystemStates.Scenes.A_Menu;
             bool hc = false;
             // Save slots are offered only if any profile slot holds at least one save; otherwise
             // the game restarts in the house scene.
-            for (int i = 0; i < Colina_ProfileManager.Instance.ProfileSaveData.Data.Length; i++)
+            for (int i = 0; i < Welmerio_ProfileManager.Instance.ProfileSaveData.Data.Length; i++)
             {
-                if(Colina_ProfileManager.Instance.ProfileSaveData.Data[i].TotalSaves > 0)
+                if(Welmerio_ProfileManager.Instance.ProfileSaveData.Data[i].TotalSaves > 0)
                 {
                     hc = true;
                     break;
                 }
             }
 
-            if (hc && Colina_SaveSlots.Instance != null)
+            if (hc && Welmerio_SaveSlots.Instance != null)
             {
                 // The save-slot screen calls back by method name, so renaming LoadSelectedSave or
                 // BackToGameOverMenu breaks it.
-                Colina_SaveSlots.Instance.ShowSaveSlots(false, this, "LoadSelectedSave", "BackToGameOverMenu");
+                Welmerio_SaveSlots.Instance.ShowSaveSlots(false, this, "LoadSelectedSave", "BackToGameOverMenu");
             }
             else
             {
@@ -183,22 +183,22 @@ namespace Welmerio.Menu
         #region Load House Scene
         public void LoadHouseScene()
         {
-            Colina_PlayerCamera.Instance.SetDOFSettings(5f, 1.7f);
+            Welmerio_PlayerCamera.Instance.SetDOFSettings(5f, 1.7f);
             // The profile is cleared first, so the death count below ends at 1 on the fresh
             // profile.
-            Colina_ProfileManager.Instance.ClearProfile();
-            Colina_ProfileManager.Instance.CurrentProfile.TotalDeath += 1;
-            Colina_SceneLoader.Instance.LoadScene(Colina_SystemStates.Scenes.D_House);
+            Welmerio_ProfileManager.Instance.ClearProfile();
+            Welmerio_ProfileManager.Instance.CurrentProfile.TotalDeath += 1;
+            Welmerio_SceneLoader.Instance.LoadScene(Welmerio_SystemStates.Scenes.D_House);
         }
         #endregion
 
         #region Load Selected Save
         public void LoadSelectedSave()
         {
-            Colina_PlayerCamera.Instance.SetDOFSettings(5f, 1.7f);
-            Colina_ProfileManager.Instance.CurrentProfile.TotalDeath += 1;
-            Colina_SystemStates.Instance.LastScene = Colina_SystemStates.Scenes.A_Menu;
-            Colina_SceneLoader.Instance.LoadScene(Colina_ProfileManager.Instance.CurrentProfile.LastScene);
+            Welmerio_PlayerCamera.Instance.SetDOFSettings(5f, 1.7f);
+            Welmerio_ProfileManager.Instance.CurrentProfile.TotalDeath += 1;
+            Welmerio_SystemStates.Instance.LastScene = Welmerio_SystemStates.Scenes.A_Menu;
+            Welmerio_SceneLoader.Instance.LoadScene(Welmerio_ProfileManager.Instance.CurrentProfile.LastScene);
         }
         #endregion
 
@@ -224,9 +224,9 @@ namespace Welmerio.Menu
         public void QuitGame()
         {
             //Messages
-            Colina_HelperMessage.Instance.KillAllMessages();
-            Colina_HelperMessage.Instance.KillSubtitle();
-            Colina_HelperMessage.Instance.KillTip();
+            Welmerio_HelperMessage.Instance.KillAllMessages();
+            Welmerio_HelperMessage.Instance.KillSubtitle();
+            Welmerio_HelperMessage.Instance.KillTip();
 
             canControll = false;
             // The quit wait (1s) outlasts the 0.5s fade, so the menu is gone before the main menu
@@ -242,7 +242,7 @@ namespace Welmerio.Menu
         IEnumerator waitToQuit()
         {
             yield return new WaitForSeconds(1.0f);
-            Colina_SystemManager.Instance.LoadMainMenu();
+            Welmerio_SystemManager.Instance.LoadMainMenu();
         }
         #endregion
 
@@ -277,7 +277,7 @@ namespace Welmerio.Menu
             // The mouse cursor comes back only after a fade-in that stays visible.
             if(DisableAfter == false && end > 0)
             {
-                Colina_SystemStates.Instance.UseMouseCursor();
+                Welmerio_SystemStates.Instance.UseMouseCursor();
             }
 
         }

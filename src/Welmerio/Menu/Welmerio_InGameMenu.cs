@@ -14,9 +14,9 @@ namespace Welmerio.Menu
     /// <summary>
     /// Pause menu singleton; opening options suspends its cancel handling until options are closed.
     /// </summary>
-    public class Colina_InGameMenu : MonoBehaviour
+    public class Welmerio_InGameMenu : MonoBehaviour
     {
-        public static Colina_InGameMenu Instance = null;
+        public static Welmerio_InGameMenu Instance = null;
 
         [HideInInspector] public CanvasGroup MenuCanvas;
         public Text ContinueText;
@@ -68,7 +68,7 @@ namespace Welmerio.Menu
             if(CanControll)
             {
                 // Closes the menu if the player dies while it is open.
-                if (Colina_PlayerControl.Instance.PStates.IsDead && inTransition == false)
+                if (Welmerio_PlayerControl.Instance.PStates.IsDead && inTransition == false)
                 {
                     HideMenu();
                 }
@@ -116,11 +116,11 @@ namespace Welmerio.Menu
         #region Set Language
         void setLanguageText()
         {
-            if(Colina_SystemManager.Instance != null)
+            if(Welmerio_SystemManager.Instance != null)
             {
-                ContinueText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.Continue;
-                OptionsText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.Options;
-                QuitText.text = Colina_SystemManager.Instance.LanguageDefinition.Game_Options.Exit;
+                ContinueText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.Continue;
+                OptionsText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.Options;
+                QuitText.text = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.Exit;
             }
         }
         #endregion
@@ -140,8 +140,8 @@ namespace Welmerio.Menu
             cv.enabled = true;
             cvsc.enabled = true;
 
-            Colina_SystemStates.Instance.SetState(Colina_SystemStates.GameState.PauseMenu);
-            Colina_SystemStates.Instance.UseMouseCursor();
+            Welmerio_SystemStates.Instance.SetState(Welmerio_SystemStates.GameState.PauseMenu);
+            Welmerio_SystemStates.Instance.UseMouseCursor();
             StartCoroutine(FadeObject(0f, 1f, 0.3f, this.MenuCanvas, false));
 
             AkSoundEngine.PostEvent("play_sx_ui_pause", this.gameObject);
@@ -158,7 +158,7 @@ namespace Welmerio.Menu
 
             if(changed)
             {
-                Colina_SystemManager.Instance.SaveSettings();
+                Welmerio_SystemManager.Instance.SaveSettings();
             }
 
             // canControll false makes the fade end by turning off the canvas and returning to the
@@ -173,9 +173,9 @@ namespace Welmerio.Menu
         public void QuitGame()
         {
             //Messages
-            Colina_HelperMessage.Instance.KillAllMessages();
-            Colina_HelperMessage.Instance.KillSubtitle();
-            Colina_HelperMessage.Instance.KillTip();
+            Welmerio_HelperMessage.Instance.KillAllMessages();
+            Welmerio_HelperMessage.Instance.KillSubtitle();
+            Welmerio_HelperMessage.Instance.KillTip();
 
             AkSoundEngine.PostEvent("play_sx_ui_click", this.gameObject);
             // StopAll cuts every sound at once; resume_all_sound is still posted later to undo the
@@ -193,10 +193,10 @@ namespace Welmerio.Menu
 
             AkSoundEngine.PostEvent("play_sx_ui_click", this.gameObject);
 
-            if (Colina_GameOptions.Instance != null)
+            if (Welmerio_GameOptions.Instance != null)
             {
                 // Options calls BackToMenuIngame by name when closed.
-                Colina_GameOptions.Instance.ShowTheOptions(this, "BackToMenuIngame");
+                Welmerio_GameOptions.Instance.ShowTheOptions(this, "BackToMenuIngame");
             }
         }
         #endregion
@@ -213,7 +213,7 @@ namespace Welmerio.Menu
         void releaseOptions()
         {
             m_inOptions = false;
-            Colina_SystemStates.Instance.SetState(Colina_SystemStates.GameState.PauseMenu);
+            Welmerio_SystemStates.Instance.SetState(Welmerio_SystemStates.GameState.PauseMenu);
         }
         #endregion
 
@@ -223,11 +223,11 @@ namespace Welmerio.Menu
         {
             yield return new WaitForSeconds(1.0f);
             AkSoundEngine.PostEvent("resume_all_sound", this.gameObject);
-            Colina_SystemManager.Instance.ReadProfileData();
+            Welmerio_SystemManager.Instance.ReadProfileData();
             // State is forced to Loading before the main menu loads so no in-game logic runs
             // during the switch.
-            Welmerio.System.Colina_SystemStates.Instance.CurrentState = Welmerio.System.Colina_SystemStates.GameState.Loading;
-            Colina_SystemManager.Instance.LoadMainMenu();
+            Welmerio.System.Welmerio_SystemStates.Instance.CurrentState = Welmerio.System.Welmerio_SystemStates.GameState.Loading;
+            Welmerio_SystemManager.Instance.LoadMainMenu();
         }
         #endregion
 
@@ -273,10 +273,10 @@ namespace Welmerio.Menu
                 cv.enabled = false;
                 cvsc.enabled = false;
 
-                if (Colina_PlayerControl.Instance != null)
+                if (Welmerio_PlayerControl.Instance != null)
                 {
                     clearFocus();
-                    Colina_SystemStates.Instance.SetPlayingState();
+                    Welmerio_SystemStates.Instance.SetPlayingState();
                 }
             }
 

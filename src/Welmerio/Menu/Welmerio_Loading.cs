@@ -8,9 +8,9 @@ namespace Welmerio.Menu {
     /// Loading overlay with three modes: tips with image, plain black, and an in-game black screen;
     /// a spinning icon may show over any of them.
     /// </summary>
-    public class Colina_Loading : MonoBehaviour
+    public class Welmerio_Loading : MonoBehaviour
     {
-        public static Colina_Loading Instance;
+        public static Welmerio_Loading Instance;
 
         public Text PercentageText;
         public Text LoadingTipText;
@@ -72,16 +72,16 @@ namespace Welmerio.Menu {
         {
             PercentageText.text = string.Empty;
             loadingIconVisible = true;
-            Welmerio.System.Colina_SystemStates.Instance.SetState(Welmerio.System.Colina_SystemStates.GameState.Loading);
+            Welmerio.System.Welmerio_SystemStates.Instance.SetState(Welmerio.System.Welmerio_SystemStates.GameState.Loading);
             Group.gameObject.SetActive(true);
             InGameBlackScreenGroup.SetActive(false);
             TipsGroup.SetActive(true);
             BlackGroup.SetActive(false);
 
 
-            if(System.Colina_SystemManager.Instance != null && System.Colina_SystemManager.Instance.LanguageDefinition != null)
+            if(System.Welmerio_SystemManager.Instance != null && System.Welmerio_SystemManager.Instance.LanguageDefinition != null)
             {
-                string[] loadingTips = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Tips.LoadingTips;
+                string[] loadingTips = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Tips.LoadingTips;
                 // Random.Range with int bounds excludes the maximum, so every index is valid; an
                 // empty tips array throws.
                 LoadingTipText.text = loadingTips[Random.Range(0, loadingTips.Length)];

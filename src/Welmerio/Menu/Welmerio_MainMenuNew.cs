@@ -39,7 +39,7 @@ namespace Welmerio.Menu
 
         public MainMenuState State;
 
-        private Player rw_Player;
+        private Rewired.Player rw_Player;
         private CanvasGroup m_cvg;
         private GameObject m_lastSelected;
         private string m_yesMethod;

@@ -6,7 +6,6 @@ using Welmerio.Scene;
 using Welmerio.Player;
 using Welmerio.AI;
 using Welmerio.IGUI;
-using Welmerio.Common;
 
 namespace Welmerio.Mistic
 {

@@ -5,7 +5,6 @@ using Welmerio.Mistic;
 using Welmerio.Interaction;
 using Welmerio.System;
 using Welmerio.IGUI;
-using Welmerio.SoundSystem;
 using Welmerio.Player;
 using Welmerio.Scene;
 

@@ -7,7 +7,7 @@ namespace Welmerio.Mistic
 	{
 		public GameObject Ice;
 		public GameObject IceExplosion;
-		public Welmerio.Interaction.Welmerio_PickableObject Object;
+		public global::Welmerio.Interaction.Welmerio_PickableObject Object;
 
 		public override void Init()
 		{

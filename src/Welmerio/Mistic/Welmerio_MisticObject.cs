@@ -169,8 +169,8 @@ namespace Welmerio.Mistic
 				return false;
 			}
 
-			// DONT_CHECK matches any location; with no system state present, nothing matches.
-			if (PlayerLocatedAt == Welmerio_SystemStates.Location.DONT_CHECK)
+			// None matches any location; with no system state present, nothing matches.
+			if (PlayerLocatedAt == Welmerio_SystemStates.Location.None)
 			{
 				return true;
 			}

@@ -321,7 +321,7 @@ namespace Welmerio.Player
 
                 // The collectable amulet goes through its own cutscene instead of the pickup
                 // animation, and its linked objects are activated here.
-                if (objectToPickup.Id == Welmerio_Object.Id.Amulet && objectToPickup.Type == Welmerio_PickableObject.ObjectType.CollectableObject)
+                if (objectToPickup.Id == Welmerio_Object.Id.OldGodsAmulet && objectToPickup.Type == Welmerio_PickableObject.ObjectType.Object)
                 {
                     Player.PStates.IsPickingObject = true;
                     Player.StartCutsceneGetTheAmulet(objectToPickup.CutSceneObject, objectToPickup);
@@ -435,7 +435,7 @@ namespace Welmerio.Player
                 {
                     string title = string.Empty;
 
-                    if (objectToPickup.Type == Welmerio_PickableObject.ObjectType.CollectableObject)
+                    if (objectToPickup.Type == Welmerio_PickableObject.ObjectType.Object)
                     {
                         // Only collectable objects get a title; other types show an empty title.
                         title = Welmerio_SystemManager.Instance.LanguageDefinition.Object_Names.Objects[(int)objectToPickup.Id].Title;
@@ -479,7 +479,7 @@ namespace Welmerio.Player
                             AkSoundEngine.PostEvent("play_sx_int_item_generic_pickup", Player.PComponents.Camera.gameObject);
                         }
 
-                        if (objectToPickup.Id == Welmerio_Object.Id.Amulet ||
+                        if (objectToPickup.Id == Welmerio_Object.Id.OldGodsAmulet ||
                            objectToPickup.Id == Welmerio_Object.Id.GoldenWombTotem || 
                            objectToPickup.Id == Welmerio_Object.Id.BurningCrimsonTotem ||
                            objectToPickup.Id == Welmerio_Object.Id.MoonchildTotem ||

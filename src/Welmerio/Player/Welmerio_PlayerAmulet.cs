@@ -2,8 +2,6 @@ using System;
 using Welmerio.IGUI;
 using Welmerio.Mistic;
 using Welmerio.System;
-using Welmerio.VFX;
-using General;
 using UnityEngine;
 using Rewired;
 using System.Linq;

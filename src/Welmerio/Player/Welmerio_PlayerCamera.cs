@@ -1,7 +1,6 @@
 #region Using Directives
 using System;
 using System.Collections;
-using UnityStandardAssets.Cameras;
 using UnityStandardAssets.ImageEffects;
 using UnityEngine;
 using Welmerio.System;
@@ -21,7 +20,19 @@ namespace Welmerio.Player
 #region Variables
 
 #region Enums
-
+		/// <summary>
+		/// Camera framings; each value indexes Styles. Style starts at 0 and falls back to following
+		/// the player, so that one comes first; new styles go at the end.
+		/// </summary>
+		public enum Style_Type
+		{
+			CAMERA_FOLLOW_PLAYER,
+			CAMERA_RUNNING,
+			FLASHLIGHT,
+			FLASHLIGHT_AIM,
+			AMULET,
+			SITTED
+		}
 #endregion
 
 #region Private Variables

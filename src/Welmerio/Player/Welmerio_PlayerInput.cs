@@ -199,7 +199,7 @@ namespace Welmerio.Player
 				if (!Welmerio_ProfileManager.Instance.IsObjectAtInventory(Welmerio_Object.Id.BatteryCharger) &&
 					   currentChargerStatus)
 				{
-					if (Welmerio_Charger.Instance.CurrentStatus == Welmerio_Charger.ChargerStatus.NoBatteries)
+					if (Welmerio_Charger.Instance.CurrentStatus == Welmerio_Charger.Status.Idle)
 					{
 						if (!Welmerio_ProfileManager.Instance.CollectedObject(Welmerio_Object.Id.Battery))
 						{
@@ -494,7 +494,7 @@ namespace Welmerio.Player
 		/// </summary>
 		public void VibrateIndividualMotor(float left, float right)
 		{
-			if (Welmerio_SystemManager.Instance.GetInputState() == Welmerio_SystemManager.InputState.Keyboard)
+			if (Welmerio_SystemManager.Instance.GetInputState() == Welmerio_SystemManager.InputState.MouseKeyboard)
 			{
 				return;
 			}
@@ -512,7 +512,7 @@ namespace Welmerio.Player
 
 		public void VibrateForSeconds(float left, float right, float seconds)
 		{
-			if (Welmerio_SystemManager.Instance.GetInputState() == Welmerio_SystemManager.InputState.Keyboard)
+			if (Welmerio_SystemManager.Instance.GetInputState() == Welmerio_SystemManager.InputState.MouseKeyboard)
 			{
 				return;
 			}

@@ -4,7 +4,6 @@ namespace Welmerio.Puzzles
 	using global::System.Collections;
 	using global::System.Collections.Generic;
 	using UnityEngine;
-	using AK.Wwise;
 	using Welmerio.Player;
 	using Welmerio.System;
 	using Welmerio.IGUI;

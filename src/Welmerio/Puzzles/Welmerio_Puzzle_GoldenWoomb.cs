@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Welmerio.Environment;
 using Welmerio.IGUI;
 using Welmerio.Interaction;
 using Welmerio.Player;
-using Welmerio.Sound;
 using Welmerio.System;
 using UnityEngine;
 using UnityEngine.Events;

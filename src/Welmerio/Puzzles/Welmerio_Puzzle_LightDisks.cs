@@ -6,7 +6,7 @@ using Rewired;
 
 namespace Welmerio.Puzzles
 {
-    public class Colina_Puzzle_LightDisks : Colina_Puzzle
+    public class Welmerio_Puzzle_LightDisks : Welmerio_Puzzle
     {
         #region Interface
         public enum Disk : int
@@ -64,7 +64,7 @@ namespace Welmerio.Puzzles
         #region Complementary Stuff
 
         [Header("Glyph Reward")]
-        public Welmerio.Mistic.Colina_Glyph_Unlocker Glyph;
+        public Welmerio.Mistic.Welmerio_Glyph_Unlocker Glyph;
 
         #endregion
 
@@ -144,11 +144,11 @@ namespace Welmerio.Puzzles
             bool doneSpeaking = false;
             // While a collected disc is still in the inventory, the inventory opens instead of the
             // puzzle, so the player places it first via AddObject.
-            if (profileManager.CollectedObject(Interaction.Colina_Object.Id.LightDisc2))
+            if (profileManager.CollectedObject(Interaction.Welmerio_Object.Id.LightDisc2))
             {
-                if (profileManager.IsObjectAtInventory(Interaction.Colina_Object.Id.LightDisc2))
+                if (profileManager.IsObjectAtInventory(Interaction.Welmerio_Object.Id.LightDisc2))
                 {
-                    IGUI.Colina_Inventory.Instance.ShowInventory();
+                    IGUI.Welmerio_Inventory.Instance.ShowInventory();
                     return;
                 }
                 else
@@ -156,11 +156,11 @@ namespace Welmerio.Puzzles
                     doneSpeaking = true;
                 }
             }
-            if (profileManager.CollectedObject(Interaction.Colina_Object.Id.LightDisc1))
+            if (profileManager.CollectedObject(Interaction.Welmerio_Object.Id.LightDisc1))
             {
-                if (profileManager.IsObjectAtInventory(Interaction.Colina_Object.Id.LightDisc1))
+                if (profileManager.IsObjectAtInventory(Interaction.Welmerio_Object.Id.LightDisc1))
                 {
-                    IGUI.Colina_Inventory.Instance.ShowInventory();
+                    IGUI.Welmerio_Inventory.Instance.ShowInventory();
                     return;
                 }
                 else
@@ -171,14 +171,14 @@ namespace Welmerio.Puzzles
 
             SelectionCanvas.SetActive(true);
             setPuzzleState();
-            Player.Colina_PlayerCamera.Instance.GoToPosition(CameraPosition);
+            Player.Welmerio_PlayerCamera.Instance.GoToPosition(CameraPosition);
             player.PComponents.Camera.SetDOFSettings(2.0f, 15.0f);
 
             //play sound
             if (!doneSpeaking && !playedSFX)
             {
                 playedSFX = true;
-                AkSoundEngine.PostEvent("play_vx_alex_wild_ponder", Welmerio.Player.Colina_PlayerControl.Instance.gameObject);
+                AkSoundEngine.PostEvent("play_vx_alex_wild_ponder", Welmerio.Player.Welmerio_PlayerControl.Instance.gameObject);
             }
 
             base.beforeStartPuzzle();
@@ -251,11 +251,11 @@ namespace Welmerio.Puzzles
         /// Discs are accepted only while the player's current puzzle is this type, and only the two
         /// light discs; anything else returns false and is left to the caller.
         /// </summary>
-        public override bool AddObject(Interaction.Colina_Object.Id id)
+        public override bool AddObject(Interaction.Welmerio_Object.Id id)
         {
-            if (checkPlayerPuzzleObject(typeof(Colina_Puzzle_LightDisks)))
+            if (checkPlayerPuzzleObject(typeof(Welmerio_Puzzle_LightDisks)))
             {
-                if (id == Interaction.Colina_Object.Id.LightDisc2 || id == Interaction.Colina_Object.Id.LightDisc1)
+                if (id == Interaction.Welmerio_Object.Id.LightDisc2 || id == Interaction.Welmerio_Object.Id.LightDisc1)
                 {
                     putDisk(id);
                     return true;
@@ -434,9 +434,9 @@ namespace Welmerio.Puzzles
         /// </summary>
         void checkActiveDisks()
         {
-            if (profileManager.CollectedObject(Interaction.Colina_Object.Id.LightDisc2))
+            if (profileManager.CollectedObject(Interaction.Welmerio_Object.Id.LightDisc2))
             {
-                if (profileManager.IsObjectAtInventory(Interaction.Colina_Object.Id.LightDisc2))
+                if (profileManager.IsObjectAtInventory(Interaction.Welmerio_Object.Id.LightDisc2))
                 {
                     _isDisk2Active = false;
                 }
@@ -449,9 +449,9 @@ namespace Welmerio.Puzzles
             {
                 _isDisk2Active = false;
             }
-            if (profileManager.CollectedObject(Interaction.Colina_Object.Id.LightDisc1))
+            if (profileManager.CollectedObject(Interaction.Welmerio_Object.Id.LightDisc1))
             {
-                if (profileManager.IsObjectAtInventory(Interaction.Colina_Object.Id.LightDisc1))
+                if (profileManager.IsObjectAtInventory(Interaction.Welmerio_Object.Id.LightDisc1))
                 {
                     _isDisk1Active = false;
                 }
@@ -560,13 +560,13 @@ namespace Welmerio.Puzzles
             AkSoundEngine.PostEvent("play_sx_ui_shadowpuzzle_select", currentGO);
         }
 
-        private void putDisk(Interaction.Colina_Object.Id obj)
+        private void putDisk(Interaction.Welmerio_Object.Id obj)
         {
-            if (obj == Interaction.Colina_Object.Id.LightDisc2)
+            if (obj == Interaction.Welmerio_Object.Id.LightDisc2)
             {
                 Disk2.gameObject.SetActive(true);
             }
-            if (obj == Interaction.Colina_Object.Id.LightDisc1)
+            if (obj == Interaction.Welmerio_Object.Id.LightDisc1)
             {
                 Disk1.gameObject.SetActive(true);
             }
@@ -613,8 +613,8 @@ namespace Welmerio.Puzzles
                 Glyph.PresentGlyph();
             }
             yield return new WaitForSeconds(1f);
-            AkSoundEngine.PostEvent("play_vx_alex_wild_what", Player.Colina_PlayerControl.Instance.gameObject);
-            IGUI.Colina_HelperMessage.Instance.ShowSubtitle(System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.wild_what_01, 1.5f);
+            AkSoundEngine.PostEvent("play_vx_alex_wild_what", Player.Welmerio_PlayerControl.Instance.gameObject);
+            IGUI.Welmerio_HelperMessage.Instance.ShowSubtitle(System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.wild_what_01, 1.5f);
             // Leaves the puzzle, blocks restarting it and clears the player's puzzle before the
             // component destroys itself 3 seconds later.
             beforeLeavePuzzle();

@@ -6,23 +6,23 @@ using Welmerio.Interaction;
 
 namespace Welmerio.Puzzles
 {
-    public class Colina_Puzzle_PaintingFrame : Colina_Puzzle
+    public class Welmerio_Puzzle_PaintingFrame : Welmerio_Puzzle
     {
         #region Wall Painting
 
         [Space]
         [Header("Painting Frames")]
-        public Colina_WallPaintingFrame POne;
-        public Colina_WallPaintingFrame PTwo;
-        public Colina_WallPaintingFrame PThree;
-        public Colina_WallPaintingFrame PFour;
+        public Welmerio_WallPaintingFrame POne;
+        public Welmerio_WallPaintingFrame PTwo;
+        public Welmerio_WallPaintingFrame PThree;
+        public Welmerio_WallPaintingFrame PFour;
 
         #endregion
 
         #region Complementary Stuff
 
         [Header("Unlock Glyph")]
-        public Mistic.Colina_Glyph_Unlocker Glyph;
+        public Mistic.Welmerio_Glyph_Unlocker Glyph;
 
         #endregion
 
@@ -104,9 +104,9 @@ namespace Welmerio.Puzzles
             PFour.SetInteractive(false);
             StartCoroutine(waitToUnlockGlyph());
             // The achievement is skipped when no achievements instance exists in the scene.
-            if(Colina_Achievements.Instance != null)
+            if(Welmerio_Achievements.Instance != null)
             {
-                Colina_Achievements.Instance.SetProgression(Colina_Achievements.Progression.PAINTINGS_PUZZLE, 1);
+                Welmerio_Achievements.Instance.SetProgression(Welmerio_Achievements.Progression.PAINTINGS_PUZZLE, 1);
             }
         }
 

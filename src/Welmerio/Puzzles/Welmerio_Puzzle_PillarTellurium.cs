@@ -8,7 +8,7 @@ namespace Welmerio.Puzzles
     /// Block entry for the Tellurium pillar. The lock and gear directions are set in the inspector
     /// here.
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public class PillarBlocksT
     {
         public GameObject BlockGo;
@@ -19,7 +19,7 @@ namespace Welmerio.Puzzles
     /// Tellurium variant. A block turns at a constant rotSpeed until within 1 degree of its 45
     /// degree target, and the door opens 3 s after the lock arrives.
     /// </summary>
-    public class Colina_Puzzle_PillarTellurium : Colina_Puzzle
+    public class Welmerio_Puzzle_PillarTellurium : Welmerio_Puzzle
     {
         enum rotDir
         {
@@ -90,23 +90,23 @@ namespace Welmerio.Puzzles
 
         protected override void beforeStartPuzzle()
         {
-            if (!profileManager.CollectedObject(Welmerio.Interaction.Colina_Object.Id.Crank))
+            if (!profileManager.CollectedObject(Welmerio.Interaction.Welmerio_Object.Id.Crank))
             {
-                System.Colina_SystemStates.Instance.SetState(System.Colina_SystemStates.GameState.Question);
-                string pillarDialog = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarBefore;
-                IGUI.Colina_HelperMessage.Instance.ShowSubtitle(pillarDialog, 4.0f);
+                System.Welmerio_SystemStates.Instance.SetState(System.Welmerio_SystemStates.GameState.Question);
+                string pillarDialog = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarBefore;
+                IGUI.Welmerio_HelperMessage.Instance.ShowSubtitle(pillarDialog, 4.0f);
                 
-                Player.Colina_PlayerCamera.Instance.GoToPosition(PillarCameraPosition, 0);
+                Player.Welmerio_PlayerCamera.Instance.GoToPosition(PillarCameraPosition, 0);
                 player.PComponents.Camera.SetDOFSettings(4.0f, 4.0f);
-                Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(false);
+                Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(false);
                 
                 StartCoroutine(showBackButton());
             }
             else
             {
-                if (profileManager.IsObjectAtInventory(Welmerio.Interaction.Colina_Object.Id.Crank))
+                if (profileManager.IsObjectAtInventory(Welmerio.Interaction.Welmerio_Object.Id.Crank))
                 {
-                    IGUI.Colina_Inventory.Instance.ShowInventory();
+                    IGUI.Welmerio_Inventory.Instance.ShowInventory();
                 }
                 else
                 {
@@ -118,14 +118,14 @@ namespace Welmerio.Puzzles
         IEnumerator showBackButton()
         {
             yield return new WaitForSeconds(1);
-            IGUI.Colina_YesOrNoPrompt.Instance.ShowBackOnly(this.gameObject, "ExitCamera");
+            IGUI.Welmerio_YesOrNoPrompt.Instance.ShowBackOnly(this.gameObject, "ExitCamera");
         }
 
         public void ExitCamera()
         {
-            System.Colina_SystemStates.Instance.SetPlayingState();
-            Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(true);
-            IGUI.Colina_HelperMessage.Instance.KillAllMessages();
+            System.Welmerio_SystemStates.Instance.SetPlayingState();
+            Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(true);
+            IGUI.Welmerio_HelperMessage.Instance.KillAllMessages();
         }
 
         protected override void onStartPuzzle()
@@ -140,7 +140,7 @@ namespace Welmerio.Puzzles
             player.RenderPlayerOnOff(false);
             setPuzzleState();
 
-            Player.Colina_PlayerCamera.Instance.GoToPosition(PillarCameraPosition);
+            Player.Welmerio_PlayerCamera.Instance.GoToPosition(PillarCameraPosition);
             player.PComponents.Camera.SetDOFSettings(4.0f, 4.0f);
         }
 
@@ -185,17 +185,17 @@ namespace Welmerio.Puzzles
             }
         }
 
-        public override bool AddObject(Welmerio.Interaction.Colina_Object.Id id)
+        public override bool AddObject(Welmerio.Interaction.Welmerio_Object.Id id)
         {
             // The crank is accepted only when the base check passes for this puzzle type.
-            if (!checkPlayerPuzzleObject(typeof(Colina_Puzzle_PillarTellurium)))
+            if (!checkPlayerPuzzleObject(typeof(Welmerio_Puzzle_PillarTellurium)))
             {
                 return false;
             }
 
             switch (id)
             {
-                case Welmerio.Interaction.Colina_Object.Id.Crank:
+                case Welmerio.Interaction.Welmerio_Object.Id.Crank:
                     Crank.SetActive(true);
                     Invoke("beforeStartPuzzle", 0.5f);
                     break;
@@ -214,9 +214,9 @@ namespace Welmerio.Puzzles
             StartCoroutine(waitToShowPlayer());
 
             Crank.SetActive(false);
-            if (profileManager.CollectedObject(Welmerio.Interaction.Colina_Object.Id.Crank))
+            if (profileManager.CollectedObject(Welmerio.Interaction.Welmerio_Object.Id.Crank))
             {
-                profileManager.SetObjectInventory(Welmerio.Interaction.Colina_Object.Id.Crank, true);
+                profileManager.SetObjectInventory(Welmerio.Interaction.Welmerio_Object.Id.Crank, true);
             }
         }
 
@@ -224,7 +224,7 @@ namespace Welmerio.Puzzles
         {
 
             yield return new WaitForSeconds(0.2f);
-            Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(true);
+            Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(true);
 
             if (Solved)
             {
@@ -292,7 +292,7 @@ namespace Welmerio.Puzzles
         void openDoorLockAndFinishPuzzle()
         {
 
-            Player.Colina_PlayerCamera.Instance.GoToPosition(MainDoorCamera);
+            Player.Welmerio_PlayerCamera.Instance.GoToPosition(MainDoorCamera);
 
             if (!isOpen)
             {
@@ -368,7 +368,7 @@ namespace Welmerio.Puzzles
             // Unlike the other pillar, solving happens here, after the lock wait.
             solvePuzzle();
 
-            Colina_Puzzle_SwordDoor.Instance.TryOpenningDoor();
+            Welmerio_Puzzle_SwordDoor.Instance.TryOpenningDoor();
 
             beforeLeavePuzzle();
 

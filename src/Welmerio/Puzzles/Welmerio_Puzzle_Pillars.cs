@@ -9,7 +9,7 @@ namespace Welmerio.Puzzles
     /// Crank-driven pillar puzzle. The player picks a block vertically, turns it in 45 degree steps
     /// horizontally, and once every block matches its target the door lock slides open.
     /// </summary>
-    public class Colina_Puzzle_Pillars : Colina_Puzzle
+    public class Welmerio_Puzzle_Pillars : Welmerio_Puzzle
     {
         enum rotDir
         {
@@ -22,7 +22,7 @@ namespace Welmerio.Puzzles
 		/// Per-block setup. FinalLocalRotation is the solved local euler angle, and only its y is
 		/// compared when checking for a solution.
 		/// </summary>
-		[System.Serializable]
+		[global::System.Serializable]
 		public struct PillarBlocksT
 		{
 			public GameObject BlockGo;
@@ -154,31 +154,31 @@ namespace Welmerio.Puzzles
 
             // Without the crank, the player only gets a camera look, a subtitle and a delayed Back
             // button that calls ExitCamera.
-            if (!profileManager.CollectedObject(Welmerio.Interaction.Colina_Object.Id.Crank))
+            if (!profileManager.CollectedObject(Welmerio.Interaction.Welmerio_Object.Id.Crank))
             {
 
-                System.Colina_SystemStates.Instance.SetState(System.Colina_SystemStates.GameState.Question);
-                string pillarDialog = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarBefore;
-                IGUI.Colina_HelperMessage.Instance.ShowSubtitle(pillarDialog, 4f);
+                System.Welmerio_SystemStates.Instance.SetState(System.Welmerio_SystemStates.GameState.Question);
+                string pillarDialog = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Interactions.TempleTellurianPillarBefore;
+                IGUI.Welmerio_HelperMessage.Instance.ShowSubtitle(pillarDialog, 4f);
 
-                Player.Colina_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
+                Player.Welmerio_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
                 player.PComponents.Camera.SetDOFSettings(4.0f, 4.0f);
-                Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(false);
+                Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(false);
                 
                 StartCoroutine(showBackButton());
 
                 // The ponder line plays once per component lifetime.
                 if (!playedSFX) {
                     playedSFX = true;
-                    AkSoundEngine.PostEvent("play_vx_alex_wild_ponder", Player.Colina_PlayerControl.Instance.gameObject);
+                    AkSoundEngine.PostEvent("play_vx_alex_wild_ponder", Player.Welmerio_PlayerControl.Instance.gameObject);
                 }
             }
             else {
                 // A crank still in the inventory opens the inventory so the player can insert it,
                 // and AddObject then restarts this flow. Otherwise the puzzle starts normally.
-                if (profileManager.IsObjectAtInventory(Welmerio.Interaction.Colina_Object.Id.Crank))
+                if (profileManager.IsObjectAtInventory(Welmerio.Interaction.Welmerio_Object.Id.Crank))
                 {
-                    Colina_Inventory.Instance.ShowInventory();
+                    Welmerio_Inventory.Instance.ShowInventory();
                 }
                 else
                 {
@@ -194,7 +194,7 @@ namespace Welmerio.Puzzles
         IEnumerator showBackButton()
         {
             yield return new WaitForSeconds(1);
-            Colina_YesOrNoPrompt.Instance.ShowBackOnly(this.gameObject, "ExitCamera");
+            Welmerio_YesOrNoPrompt.Instance.ShowBackOnly(this.gameObject, "ExitCamera");
         }
 
         /// <summary>
@@ -202,9 +202,9 @@ namespace Welmerio.Puzzles
         /// </summary>
         public void ExitCamera()
         {
-            System.Colina_SystemStates.Instance.SetPlayingState();
-            Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(true);
-            Colina_HelperMessage.Instance.KillAllMessages();
+            System.Welmerio_SystemStates.Instance.SetPlayingState();
+            Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(true);
+            Welmerio_HelperMessage.Instance.KillAllMessages();
         }
         
         protected override void onStartPuzzle() {
@@ -219,7 +219,7 @@ namespace Welmerio.Puzzles
 			player.RenderPlayerOnOff(false);
 			setPuzzleState();
             
-            Player.Colina_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
+            Player.Welmerio_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
             player.PComponents.Camera.SetDOFSettings(4.0f, 4.0f);
         }
         
@@ -283,11 +283,11 @@ namespace Welmerio.Puzzles
 			}
         }
 
-		public override bool AddObject(Welmerio.Interaction.Colina_Object.Id id)
+		public override bool AddObject(Welmerio.Interaction.Welmerio_Object.Id id)
         {
             switch (id)
             {
-                case Welmerio.Interaction.Colina_Object.Id.Crank:
+                case Welmerio.Interaction.Welmerio_Object.Id.Crank:
                     Crank.SetActive(true);
                     // The 0.5 s delay lets the crank appear before beforeStartPuzzle checks the
                     // inventory again.
@@ -317,11 +317,11 @@ namespace Welmerio.Puzzles
                         profileManager.IsPuzzleSolved(PuzzleId.TellurianPillar) &&
                         profileManager.IsPuzzleSolved(PuzzleId.BurningCrinsomPillar))
             {
-                profileManager.SetObjectInventory(Welmerio.Interaction.Colina_Object.Id.Crank, false);
+                profileManager.SetObjectInventory(Welmerio.Interaction.Welmerio_Object.Id.Crank, false);
             }
-            else if (profileManager.CollectedObject(Welmerio.Interaction.Colina_Object.Id.Crank))
+            else if (profileManager.CollectedObject(Welmerio.Interaction.Welmerio_Object.Id.Crank))
             {
-                profileManager.SetObjectInventory(Welmerio.Interaction.Colina_Object.Id.Crank, true);
+                profileManager.SetObjectInventory(Welmerio.Interaction.Welmerio_Object.Id.Crank, true);
             }
         }
 
@@ -333,7 +333,7 @@ namespace Welmerio.Puzzles
 
 			yield return new WaitForSeconds(0.2f);
             disableGameObjects(PuzzleUI);
-            Player.Colina_PlayerControl.Instance.RenderPlayerOnOff(true);
+            Player.Welmerio_PlayerControl.Instance.RenderPlayerOnOff(true);
 			
 			if (Solved) {
 				Destroy(PuzzleUI);
@@ -351,7 +351,7 @@ namespace Welmerio.Puzzles
 
         void rotateBlock()
         {
-            bool isRepositioning = Player.Colina_PlayerCamera.Instance.IsRepositioning;
+            bool isRepositioning = Player.Welmerio_PlayerCamera.Instance.IsRepositioning;
 
 			// Selection changes only while idle, not in cooldown, allowed to interact, and while
 			// the camera is not moving. Up moves to a lower index and down to a higher one.
@@ -361,7 +361,7 @@ namespace Welmerio.Puzzles
 					currBlockIndex--;
                     if (NeedMoveCamera && CameraPositions != null && CameraPositions.Length > 0)
                     {
-                        Player.Colina_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
+                        Player.Welmerio_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
                         // The UI hides during the camera move and is shown again below once
                         // IsRepositioning clears.
                         disableGameObjects(PuzzleUI);
@@ -374,7 +374,7 @@ namespace Welmerio.Puzzles
 					currBlockIndex++;
                     if (NeedMoveCamera && CameraPositions != null && CameraPositions.Length > 0)
                     {
-                        Player.Colina_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
+                        Player.Welmerio_PlayerCamera.Instance.GoToPosition(CameraPositions[currBlockIndex], 0);
                         disableGameObjects(PuzzleUI);
                     }
 					// The cooldown is asymmetric: 0.2 s going up and 0.3 s going down.
@@ -422,8 +422,8 @@ namespace Welmerio.Puzzles
 
         void openDoorLockAndFinishPuzzle() {
 
-            System.Colina_SystemStates.Instance.SetState(System.Colina_SystemStates.GameState.Puzzle);
-			Player.Colina_PlayerCamera.Instance.GoToPosition(MainDoorCamera);
+            System.Welmerio_SystemStates.Instance.SetState(System.Welmerio_SystemStates.GameState.Puzzle);
+			Player.Welmerio_PlayerCamera.Instance.GoToPosition(MainDoorCamera);
 
 			if (!isOpen) {
 				// open door lock
@@ -519,7 +519,7 @@ namespace Welmerio.Puzzles
         /// </summary>
         void finishPillarPUzzle() {
 
-			Colina_Puzzle_SwordDoor.Instance.TryOpenningDoor();
+			Welmerio_Puzzle_SwordDoor.Instance.TryOpenningDoor();
 
 			beforeLeavePuzzle();
 			

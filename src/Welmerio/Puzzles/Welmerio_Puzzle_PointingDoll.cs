@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Welmerio.AI.ObjectBrain;
 using Welmerio.Mistic;
 using Welmerio.Player;
 
@@ -11,17 +10,17 @@ namespace Welmerio.Puzzles
     /// Dolls appear in turn as PointingDollState rises from 0 to 3. Reaching 4 solves the puzzle
     /// and presents the glyph reward.
     /// </summary>
-    public class Colina_Puzzle_PointingDoll : Colina_Puzzle
+    public class Welmerio_Puzzle_PointingDoll : Welmerio_Puzzle
     {
 
         public GameObject FirstDoll;
         public GameObject SecondDoll;
         public GameObject ThirdDoll;
         public GameObject FourthDoll;
-        public Welmerio.Interaction.Colina_ObjectInformation ObjInfo;
+        public Welmerio.Interaction.Welmerio_ObjectInformation ObjInfo;
 
         [Header("Glyph Reward")]
-        public Colina_Glyph_Unlocker Glyph;
+        public Welmerio_Glyph_Unlocker Glyph;
 
         protected override void setupPuzzle() {
 
@@ -171,11 +170,11 @@ namespace Welmerio.Puzzles
                 Glyph.PresentGlyph();
             }
 
-            if (!System.Colina_ProfileManager.Instance.VisualizedGuide("CombatTip1"))
+            if (!System.Welmerio_ProfileManager.Instance.VisualizedGuide("CombatTip1"))
             {
-                string message = System.Colina_SystemManager.Instance.LanguageDefinition.Game_Tips.CombatTip;
-                IGUI.Colina_HelperMessage.Instance.ShowTipText(message, 15);
-                System.Colina_ProfileManager.Instance.VisualizeGuide("CombatTip1");
+                string message = System.Welmerio_SystemManager.Instance.LanguageDefinition.Game_Tips.CombatTip;
+                IGUI.Welmerio_HelperMessage.Instance.ShowTipText(message, 15);
+                System.Welmerio_ProfileManager.Instance.VisualizeGuide("CombatTip1");
             }
 
             Destroy(this, 0.2f);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Welmerio.Profile;
 using Welmerio.Puzzles;
 using Welmerio.Interaction;
 using Welmerio.System;

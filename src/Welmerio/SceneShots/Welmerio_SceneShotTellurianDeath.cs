@@ -3,7 +3,6 @@ using Welmerio.Mistic;
 using Welmerio.System;
 using Welmerio.Player;
 using Welmerio.IGUI;
-using SCM.Misc;
 using GARVALIX;
 
 namespace Welmerio.SceneShots

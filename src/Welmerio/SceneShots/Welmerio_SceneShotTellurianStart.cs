@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using Welmerio.Player;
-using Welmerio.IEnemies;
 using Welmerio.System;
 using Welmerio.IGUI;
-using SCM.Misc;
 using GARVALIX;
 
 namespace Welmerio.SceneShots

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.IO;
 using Steamworks;
-using SCM.Misc;
 
 namespace Welmerio.System
 {

@@ -64,7 +64,7 @@ namespace Welmerio.System
 		/// </summary>
 		private bool _isLocked = true;
 
-		private Player rw_Player;
+		private Rewired.Player rw_Player;
 
 		private Welmerio_PlayerControl CPlayer;
 

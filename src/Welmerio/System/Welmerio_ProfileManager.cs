@@ -2,22 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Welmerio;
-using Welmerio.CutScenes;
-using Welmerio.SFX;
-using Welmerio.GUI;
 using Welmerio.Player;
-using Welmerio.Levels;
-using Welmerio.Cinematic;
 using Welmerio.SceneShots;
 using Welmerio.Interaction;
 using Welmerio.Scene;
 using Welmerio.Puzzles;
-using Welmerio.Text;
-using Welmerio.Colliders;
-using Welmerio.Movie;
-using Welmerio.Sprites;
-using Welmerio.Utils;
-using Welmerio.World;
 using System.Linq;
 
 namespace Welmerio.System

@@ -218,7 +218,7 @@ namespace Welmerio.System
 
 		private void detectHardware()
 		{
-			Player	p = ReInput.players.GetPlayer(0);
+			Rewired.Player	p = ReInput.players.GetPlayer(0);
 			Controller c = p.controllers.GetLastActiveController();
 
 			if (c == null)

@@ -64,7 +64,7 @@ namespace Welmerio.System
                 // Sistema de controle do cursor
                 if (_showCursor)
                 {
-                    if (Welmerio_SystemManager.Instance.GetInputState() == Welmerio_SystemManager.Input.Keyboard)
+                    if (Welmerio_SystemManager.Instance.GetInputState() == Welmerio_SystemManager.InputState.MouseKeyboard)
                     {
                         if (!Cursor.visible || Cursor.lockState != CursorLockMode.None)
                         {

@@ -129,7 +129,7 @@ namespace GARVALIX.Scheme.Actions
 		/// </summary>
 		private void Sum()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				if (Target == OperationTarget.Value)
 				{
@@ -155,7 +155,7 @@ namespace GARVALIX.Scheme.Actions
 
 		private void Subtraction()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				if (Target == OperationTarget.Value)
 				{
@@ -181,7 +181,7 @@ namespace GARVALIX.Scheme.Actions
 
 		private void Multiplication()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				if (Target == OperationTarget.Value)
 				{
@@ -218,7 +218,7 @@ namespace GARVALIX.Scheme.Actions
 				return;
 			}
 
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				if (Target == OperationTarget.Value)
 				{
@@ -274,7 +274,7 @@ namespace GARVALIX.Scheme.Actions
 		/// </summary>
 		private void Square()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(VariableA.GetValue(0f) * VariableA.GetValue(0f));
 			}
@@ -290,7 +290,7 @@ namespace GARVALIX.Scheme.Actions
 		/// </summary>
 		private void SquareRoot()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(Mathf.Sqrt(VariableA.GetValue(0f)));	
 			}
@@ -302,7 +302,7 @@ namespace GARVALIX.Scheme.Actions
 
 		private void Sine()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(Mathf.Sin(VariableA.GetValue(0f)));
 			}
@@ -314,7 +314,7 @@ namespace GARVALIX.Scheme.Actions
 
 		private void Cosine()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(Mathf.Cos(VariableA.GetValue(0f)));
 			}
@@ -326,7 +326,7 @@ namespace GARVALIX.Scheme.Actions
 		
 		private void Tangent()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(Mathf.Tan(VariableA.GetValue(0f)));
 			}
@@ -338,7 +338,7 @@ namespace GARVALIX.Scheme.Actions
 
 		private void Exponential()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(Mathf.Exp(VariableA.GetValue(0f)));
 			}
@@ -354,7 +354,7 @@ namespace GARVALIX.Scheme.Actions
 		/// </summary>
 		private void Logarithm()
 		{
-			if (VariableA.Type == GARVALIX_Variable.VariableType.Float)
+			if (VariableA.Type == GARVALIX_VarType.Of.Float)
 			{
 				VariableA.SetValue(Mathf.Log(VariableA.GetValue(0f)));
 			}

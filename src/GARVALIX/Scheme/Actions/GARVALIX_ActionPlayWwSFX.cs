@@ -1,10 +1,11 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace GARVALIX.Scheme.Actions
 {
 	/// <summary>
-	/// Holds a sound name and a start delay; Execute is not overridden here.
+	/// Posts the Wwise event SfxName on the AI's object, StartDelay seconds after the action runs.
 	/// </summary>
 	[Serializable]
 	public class GARVALIX_ActionPlayWwSFX : GARVALIX_Action
@@ -15,6 +16,22 @@ namespace GARVALIX.Scheme.Actions
 		public override void Init(GARVALIX garvalix)
 		{
 			base.Init(garvalix);
+		}
+
+		public override void Execute()
+		{
+			if (!CheckConditions() || string.IsNullOrEmpty(SfxName))
+			{
+				return;
+			}
+
+			_baseAI.StartCoroutine(playSfx());
+		}
+
+		private IEnumerator playSfx()
+		{
+			yield return new WaitForSeconds(StartDelay);
+			AkSoundEngine.PostEvent(SfxName, _baseAI.AIGameObject);
 		}
 	}
 }

@@ -7,12 +7,10 @@ using Welmerio.AI;
 using Welmerio.Common;
 using Welmerio.Player;
 using Welmerio.Interaction;
-using Welmerio.Inventory;
 
 using Welmerio.IGUI;
 using Welmerio.VoiceOver;
 using Welmerio.System;
-using Welmerio.Spells;
 
 namespace GARVALIX.Scheme.Base.Brain
 {
@@ -1073,7 +1071,7 @@ namespace GARVALIX.Scheme.Base.Brain
 
 			// Health only drops for glyph 2; any other glyph still runs the stun and animation
 			// logic below but leaves health unchanged.
-			if(damageObj.GlyphId == 2) // Light Glyph Damage ID 2. Only this, other dmgs are ignored by Blue Fairy
+			if(damageObj.GlyphId == 2) // Death Glyph Damage ID 2. Only this, other dmgs are ignored by Blue Fairy
 			{
 				// While a Blood effect is active the hit is scaled: 20 damage removes 30 health.
 				if(selectedDamage != null && selectedDamage.Id == GlyphsIds.Blood)

@@ -26,7 +26,7 @@ namespace GARVALIX.Scheme.Base.Brain
 		public int ChasingStateId;
 		[HideInInspector, StateAttribute(StateAttribute.StateColor.White, "Attacking State")]
 		public int AttackingStateId;
-		[HideInInspector, VariableAttribute(GARVALIX.Scheme.Variable.GARVALIX_VarType.Of.Float, "AI Health")]
+		[HideInInspector, VariableAttribute(global::GARVALIX.Scheme.Variable.GARVALIX_VarType.Of.Float, "AI Health")]
 		public int HealthVariable = -1;
 		[HideInInspector]
 		public GARVALIX_TBArmTrigger LeftArm;

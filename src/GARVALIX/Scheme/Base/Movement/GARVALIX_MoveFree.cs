@@ -65,7 +65,7 @@ namespace GARVALIX.Scheme.Base.Movement
             // last velocity stays on the rigidbody.
             if (MaxSpeedVariableId < 0 || MinSpeedVariableId < 0 || _destination == Vector3.zero) { return; }
 
-            if (NavigationSystem == NavigationType.OwnSystem)
+            if (NavigationSystem == NavigationType.None)
             {
                 UpdateFreeMovement();
             }
