@@ -6,7 +6,8 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		bool m_Enabled = true;
-		Material m_SharedMaterial;
+		// A scene's renderer shows some material: the art is not here, so a blank one.
+		Material m_SharedMaterial = new Material { name = "Default-Material" };
 		MaterialPropertyBlock m_PropertyBlock;
 		// The copy this renderer made for itself; a clone of the object does not own it and copies again.
 		[NonSerialized] Material m_Instance;
