@@ -278,6 +278,7 @@ namespace UnityEngine
 			s_InFixedUpdate = true;
 			Time.s_FixedTime += FrameTime * Time.timeScale;
 			ForEachActive("FixedUpdate");
+			Physics.FixedStep();
 			s_InFixedUpdate = false;
 			RunCoroutines(CoroutineWait.FixedUpdate);
 			RunStarts();
