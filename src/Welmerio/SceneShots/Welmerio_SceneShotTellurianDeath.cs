@@ -25,6 +25,7 @@ namespace Welmerio.SceneShots
 
         protected override void onStart()
         {
+            TellurianAI.Shot = this;
         }
 
         public override void PlayShot()
