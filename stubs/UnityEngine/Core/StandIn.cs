@@ -43,7 +43,10 @@ namespace UnityEngine
 			string text = message == null ? "Null" : message.ToString();
 			s_Logs.Add(new KeyValuePair<LogType, string>(type, text));
 			if (Echo != null && (type == LogType.Error || type == LogType.Exception))
-				Echo.WriteLine(type + ": " + text);
+			{
+				string[] lines = text.Split('\n');
+				Echo.WriteLine("ERROR " + lines[0].Trim() + (lines.Length > 1 ? " " + lines[1].Trim() : ""));
+			}
 		}
 
 		public static void ClearLogs()

@@ -1,0 +1,43 @@
+// The host's part: the scenes the game loads by name, each with what its code expects of it (the scenes themselves
+// are not written here): a scene starter with its camera, the menu in A_Menu, the credits in O_Credits, and in the
+// game scenes the player and the spawn points.
+using UnityEngine;
+using UnityEngine.PostProcessing;
+using UnityEngine.UI;
+using Welmerio.Menu;
+using Welmerio.Scene;
+using Welmerio.System;
+
+public static partial class Host
+{
+	static void BuildScene(Welmerio_SystemStates.Scenes scene)
+	{
+		Welmerio_SceneStarter starter = Add<Welmerio_SceneStarter>(Obj("SceneStarter"));
+		starter.SceneCamera.tag = "MainCamera";
+		starter.SceneCamera.gameObject.AddComponent<PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+		switch (scene)
+		{
+			case Welmerio_SystemStates.Scenes.A_Menu:
+				MainMenu();
+				break;
+			case Welmerio_SystemStates.Scenes.O_Credits:
+				Add<Welmerio_Credits>(Canvas("Credits"));
+				break;
+		}
+	}
+
+	static void MainMenu()
+	{
+		GameObject go = Canvas("MainMenu");
+		Welmerio_MainMenuNew menu = Add<Welmerio_MainMenuNew>(go);
+		menu.NewGameButton = Button("NewGame", menu.MainMenuPanel.transform, menu, "StartNewGame");
+		menu.ContinueButton = Button("Continue", menu.MainMenuPanel.transform, menu, "OpenContinue");
+		menu.SettingsButton = Button("Settings", menu.MainMenuPanel.transform, menu, "OpenSettings");
+		menu.CreditsButton = Button("Credits", menu.MainMenuPanel.transform, menu, "OpenCredits");
+		menu.QuitButton = Button("Quit", menu.MainMenuPanel.transform, menu, "ExitGame");
+		menu.BrightnessButton = Button("Brightness", menu.BrightnessPanel.transform, menu, "SaveBrightness");
+		menu.BrightnessSlider = Obj("BrightnessSlider", menu.BrightnessPanel.transform, true).AddComponent<Slider>();
+		menu.BrightnessSlider.maxValue = 6f;
+		menu.BrightnessSlider.onValueChanged.AddPersistentListener(menu, "ChangeBrightness");
+	}
+}
