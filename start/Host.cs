@@ -120,7 +120,7 @@ public static partial class Host
 		system.WWiseAudioPrefab = Prefab(() => Obj("_WwiseAudio"));
 		system.EventSystemPrefab = Prefab(() => { GameObject go = Obj("_RewiredEventSystem"); go.AddComponent<EventSystem>(); return go; });
 		system.GameOptionsMenuPrefab = Prefab(Options);
-		system.UI_PlayerHUD = Prefab(() => UiPrefab<Welmerio_PlayerHud>("UI_PlayerHUD"));
+		system.UI_PlayerHUD = Prefab(PlayerHud);
 		system.UI_HelpMessagesPrefab = Prefab(HelpMessages);
 		system.UI_YesOrNoQuestionPrefab = Prefab(YesOrNo);
 		system.UI_CollectItemsCanvasPrefab = Prefab(() => { GameObject go = UiPrefab<Welmerio_Message>("UI_CollectItemsCanvas"); Add<Welmerio_UI3DItem>(go); return go; });

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Welmerio.IGUI;
 using Welmerio.Interaction;
 using Welmerio.Menu;
+using Welmerio.Player;
 using Welmerio.System;
 
 public static partial class Host
@@ -70,6 +71,16 @@ public static partial class Host
 				Obj("Text" + i, panel.transform, true).AddComponent<Text>();
 		}
 		help._MSG_PlayerThoughts.AddComponent<CanvasGroup>();
+		return go;
+	}
+
+	// The health bar shows up to seven slots: the four a new game has and three more from the orbs.
+	static GameObject PlayerHud()
+	{
+		GameObject go = UiPrefab<Welmerio_PlayerHud>("UI_PlayerHUD");
+		Welmerio_PlayerHud hud = go.GetComponent<Welmerio_PlayerHud>();
+		hud.HealthSlots = Enumerable.Range(0, 7).Select(i => Obj("HealthSlot" + i, go.transform, true).AddComponent<Image>()).ToArray();
+		hud.HealthBars = Enumerable.Range(0, 7).Select(i => Obj("HealthBar" + i, go.transform, true).AddComponent<Image>()).ToArray();
 		return go;
 	}
 

@@ -23,6 +23,15 @@ public static partial class Host
 			case Welmerio_SystemStates.Scenes.O_Credits:
 				Add<Welmerio_Credits>(Canvas("Credits"));
 				break;
+			case Welmerio_SystemStates.Scenes.D_House:
+			case Welmerio_SystemStates.Scenes.D_House_Xmas:
+			case Welmerio_SystemStates.Scenes.E_Backyard:
+			case Welmerio_SystemStates.Scenes.F_Forest:
+			case Welmerio_SystemStates.Scenes.G_Subterrain:
+			case Welmerio_SystemStates.Scenes.H_FinalBattle:
+				Floor();
+				starter.Alexander = Player(Vector3.zero).gameObject;
+				break;
 		}
 	}
 

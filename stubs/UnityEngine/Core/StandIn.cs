@@ -45,7 +45,7 @@ namespace UnityEngine
 			if (Echo != null && (type == LogType.Error || type == LogType.Exception))
 			{
 				string[] lines = text.Split('\n');
-				Echo.WriteLine("ERROR " + lines[0].Trim() + (lines.Length > 1 ? " " + lines[1].Trim() : ""));
+				Echo.WriteLine("ERROR " + string.Join(" ", lines.Take(4).Select(l => l.Trim())));
 			}
 		}
 
