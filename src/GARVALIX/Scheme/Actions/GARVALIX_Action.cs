@@ -99,6 +99,12 @@ namespace GARVALIX.Scheme.Actions
 	
 		public override void Execute ()
 		{
+			if (!CheckConditions())
+			{
+				return;
+			}
+			
+			_baseAI.Brain.ChangeState(StateId);
 		}
 	}
 		

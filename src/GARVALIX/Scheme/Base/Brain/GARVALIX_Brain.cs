@@ -48,14 +48,13 @@ namespace GARVALIX.Scheme.Base.Brain
 		}
 
 		/// <summary>
-		/// LeaveState is called on _lastState, the state before the current one, not on
-		/// CurrentState. Which state is left therefore depends on this order.
+		/// Leaves the current state, then enters the state id; _lastState keeps the state left.
 		/// </summary>
 		public void ChangeState(int id)
 		{
-			if (this._lastState > -1)
+			if (this.CurrentState > -1)
 			{
-				_baseAI.States[this._lastState].LeaveState();
+				_baseAI.States[this.CurrentState].LeaveState();
 			}
 			
 			this._lastState = this.CurrentState;
