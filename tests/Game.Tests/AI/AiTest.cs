@@ -1,0 +1,206 @@
+using System.Linq;
+using GARVALIX;
+using GARVALIX.Scheme;
+using GARVALIX.Scheme.Actions;
+using GARVALIX.Scheme.Base.Brain;
+using GARVALIX.Scheme.Base.Movement;
+using GARVALIX.Scheme.Base.Sensor;
+using GARVALIX.Scheme.States;
+using GARVALIX.Scheme.Variable;
+using UnityEngine;
+using UnityEngine.AI;
+using Welmerio.Player;
+using Welmerio.Scene;
+using Welmerio.System;
+using AI = GARVALIX.GARVALIX;
+
+// The enemies' jobs start in a game scene with a new game's profile; each test builds the enemy as its prefab and
+// scheme asset hold it, and sends the trigger messages and animation events the engine would.
+public abstract class AiTest : GameTest
+{
+	// The layer of the walls that hide the player from the sensors' line checks.
+	protected const int WallLayer = 9;
+
+	protected static Welmerio_PlayerControl Player
+	{
+		get { return Welmerio_PlayerControl.Instance; }
+	}
+
+	protected static Welmerio_Profile Profile
+	{
+		get { return Welmerio_ProfileManager.Instance.CurrentProfile; }
+	}
+
+	// Boots, starts a new game in the scene and stands the player at a place (a zero position means "no target" to the
+	// sensors, so never the origin).
+	protected static Welmerio_PlayerControl Enter(Welmerio_SystemStates.Scenes scene, Vector3 at)
+	{
+		Boot();
+		Welmerio_ProfileManager.Instance.ClearProfile();
+		Welmerio_SceneLoader.Instance.LoadScene(scene);
+		StandIn.Wait(3f);
+		// The dissolve copy's script on the player itself would destroy him; gone once start/Player.cs stops adding it.
+		Welmerio_PlayerDissolve dissolve = Player.GetComponent<Welmerio_PlayerDissolve>();
+		if (dissolve != null)
+			Object.DestroyImmediate(dissolve);
+		Player.transform.position = at;
+		return Player;
+	}
+
+	// A few frames let the sensor, the brain and the agent (on the physics step) each take the new place in turn.
+	protected static void MovePlayer(Vector3 to)
+	{
+		Player.transform.position = to;
+		StandIn.Step(4);
+	}
+
+	protected static GARVALIX_Scheme Scheme(GARVALIX_Brain brain, GARVALIX_Sensor sensor, GARVALIX_Move move, string[] states, params GARVALIX_Variable[] variables)
+	{
+		GARVALIX_Scheme scheme = ScriptableObject.CreateInstance<GARVALIX_Scheme>();
+		scheme.Brain = brain;
+		scheme.Sensor = sensor;
+		scheme.Movement = move;
+		scheme.States = states.Select(s => new GARVALIX_State(s)).ToList();
+		scheme.Variables = variables.ToList();
+		return scheme;
+	}
+
+	protected static GARVALIX_Variable Var(string name, float value)
+	{
+		return new GARVALIX_Variable(GARVALIX_VarType.Of.Float) { Name = name, ValueFloat = value };
+	}
+
+	protected static GARVALIX_Variable Var(string name, int value)
+	{
+		return new GARVALIX_Variable(GARVALIX_VarType.Of.Int) { Name = name, ValueInteger = value };
+	}
+
+	protected static GARVALIX_Variable Var(string name, bool value)
+	{
+		return new GARVALIX_Variable(GARVALIX_VarType.Of.Bool) { Name = name, ValueBool = value };
+	}
+
+	// The enter (or leave) actions of a state, as the scheme asset lists them.
+	protected static void Actions(GARVALIX_Scheme scheme, bool enter, int state, params GARVALIX_Action[] actions)
+	{
+		var list = enter ? scheme.OnEnter : scheme.OnLeave;
+		while (list.Count <= state)
+			list.Add(null);
+		list[state] = ScriptableObject.CreateInstance<GARVALIX_SchemeStateActions>();
+		list[state].Init(state);
+		list[state].Actions.AddRange(actions);
+	}
+
+	protected static T Action<T>(System.Action<T> set) where T : GARVALIX_Action
+	{
+		T action = ScriptableObject.CreateInstance<T>();
+		set(action);
+		return action;
+	}
+
+	protected static T Brain<T>(System.Action<T> set) where T : GARVALIX_Brain
+	{
+		T brain = ScriptableObject.CreateInstance<T>();
+		set(brain);
+		return brain;
+	}
+
+	protected static GARVALIX_SensorPresence Presence()
+	{
+		GARVALIX_SensorPresence sensor = ScriptableObject.CreateInstance<GARVALIX_SensorPresence>();
+		sensor.HeadTransformName = "Head";
+		sensor.ChestTransformName = "Chest";
+		sensor.PelvisTransformName = "Pelvis";
+		sensor.TargetTag = "Player";
+		sensor.ObstacleLayers = 1 << WallLayer;
+		return sensor;
+	}
+
+	protected static GARVALIX_SensorPresenceGroup PresenceGroup()
+	{
+		GARVALIX_SensorPresenceGroup sensor = ScriptableObject.CreateInstance<GARVALIX_SensorPresenceGroup>();
+		sensor.HeadTransformName = "Head";
+		sensor.ChestTransformName = "Chest";
+		sensor.PelvisTransformName = "Pelvis";
+		sensor.TargetTag = "Player";
+		sensor.ObstacleLayers = 1 << WallLayer;
+		return sensor;
+	}
+
+	protected static GARVALIX_MoveAnimator NavMove()
+	{
+		GARVALIX_MoveAnimator move = ScriptableObject.CreateInstance<GARVALIX_MoveAnimator>();
+		move.NavigationSystem = GARVALIX_Move.NavigationType.UnityNavmesh;
+		return move;
+	}
+
+	// The enemy as its prefab holds it: animator, rigidbody, collider, nav mesh agent, the sensor's bones, the sight
+	// trigger that hands the player's entry to GARVALIX, and the named children its brain looks up.
+	protected static AI Enemy(string name, GARVALIX_Scheme scheme, Vector3 at, params string[] children)
+	{
+		AI ai = StandIn.Build(() => Body(name, scheme, at, children));
+		StandIn.Step(1);
+		OnFloor(ai);
+		return ai;
+	}
+
+	// The floor holds the body up: the stand-in solves no contacts, so its height is kept as the floor would keep it.
+	protected static void OnFloor(AI ai)
+	{
+		ai.AiRigidBody.constraints |= RigidbodyConstraints.FreezePositionY;
+	}
+
+	protected static AI Body(string name, GARVALIX_Scheme scheme, Vector3 at, params string[] children)
+	{
+		GameObject go = Host.Obj(name);
+		go.transform.position = at;
+		go.AddComponent<Animator>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<CapsuleCollider>();
+		go.AddComponent<NavMeshAgent>();
+		foreach (string bone in new[] { "Head", "Chest", "Pelvis" })
+			Host.Obj(bone, go.transform).transform.localPosition = Vector3.up;
+		foreach (string child in children)
+			Host.Obj(child, go.transform);
+		AI ai = Host.Add<AI>(go);
+		ai.AIScheme = scheme;
+		GameObject sight = Host.Obj("Sight", go.transform);
+		SphereCollider range = sight.AddComponent<SphereCollider>();
+		range.isTrigger = true;
+		range.radius = 15f;
+		Host.Add<GARVALIX_Trigger>(sight).AIComponent = ai;
+		return ai;
+	}
+
+	// The engine's trigger messages for the player walking into and out of the enemy's sight range.
+	protected static void Sees(AI ai)
+	{
+		ai.transform.Find("Sight").gameObject.SendMessage("OnTriggerEnter", Player.PComponents.Collider);
+		StandIn.Step(2);
+	}
+
+	protected static void Leaves(AI ai)
+	{
+		ai.transform.Find("Sight").gameObject.SendMessage("OnTriggerExit", Player.PComponents.Collider);
+		StandIn.Step(2);
+	}
+
+	protected static void Event(AI ai, string id)
+	{
+		ai.gameObject.SendMessage("brainAnimatorEvent", id);
+	}
+
+	protected static void Tag(AI ai, string tag)
+	{
+		ai.AIAnimator.SetState(0, tag, tag);
+	}
+
+	protected static BoxCollider Wall(Vector3 at, Vector3 size)
+	{
+		BoxCollider wall = Host.Obj("Wall").AddComponent<BoxCollider>();
+		wall.gameObject.layer = WallLayer;
+		wall.transform.position = at;
+		wall.size = size;
+		return wall;
+	}
+}

@@ -1,0 +1,69 @@
+using GARVALIX.Scheme.Actions;
+using GARVALIX.Scheme.Base.Brain;
+using UnityEngine;
+using Welmerio.System;
+using Xunit;
+using AI = GARVALIX.GARVALIX;
+
+public class HunterTests : AiTest
+{
+	const int Patrol = 0, Chasing = 1, Attacking = 2, Searching = 3, SearchFail = 4, Dead = 5;
+
+	// The generic hunter's scheme: attack distance, search time-out and radius, attack delay; attacking triggers the
+	// animator's attack and a sound, a failed search goes back to patrol through a change-state action.
+	static AI Hunter(Vector3 at)
+	{
+		GARVALIX_BrainHunter brain = Brain<GARVALIX_BrainHunter>(b =>
+		{
+			b.InitialStateId = Patrol;
+			b.FinalStateId = Dead;
+			b.ChasingStateId = Chasing;
+			b.AttackingStateId = Attacking;
+			b.SearchingStateId = Searching;
+			b.PatrolingStateId = Patrol;
+			b.SearchFailStateId = SearchFail;
+			b.AttackDistanceVariableId = 0;
+			b.SearchTimeOutVariableId = 1;
+			b.SearchRadiusVariableId = 2;
+			b.NextAttackDelayVariableId = 3;
+		});
+		var scheme = Scheme(brain, Presence(), NavMove(), new[] { "Patrol", "Chasing", "Attacking", "Searching", "SearchFail", "Dead" },
+			Var("AttackDistance", 3f), Var("SearchTimeOut", 2f), Var("SearchRadius", 4f), Var("NextAttackDelay", 1f));
+		Actions(scheme, true, Attacking,
+			Action<GARVALIX_ActionTriggerAnimator>(a => a.Trigger = "Attack"),
+			Action<GARVALIX_ActionPlayWwSFX>(a => a.SfxName = "play_sx_npc_hunter_attack"));
+		Actions(scheme, true, SearchFail, Action<GARVALIX_ActionChangeState>(a => a.StateId = Patrol));
+		AI ai = Enemy("Hunter", scheme, at, "RightArm");
+		GameObject arm = ai.transform.Find("RightArm").gameObject;
+		arm.AddComponent<BoxCollider>().isTrigger = true;
+		arm.AddComponent<Welmerio_TriggerDamage>();
+		return ai;
+	}
+
+	[Fact]
+	public void HunterChasesTheSeenPlayerAttacksAndAfterAFailedSearchPatrolsAgain()
+	{
+		Enter(Welmerio_SystemStates.Scenes.F_Forest, new Vector3(0f, 0f, 10f));
+		AI hunter = Hunter(new Vector3(0f, 0f, 20f));
+		StandIn.Wait(3.5f);
+		Assert.Equal(Patrol, hunter.Brain.CurrentState);
+
+		Sees(hunter);
+		Assert.Equal(Chasing, hunter.Brain.CurrentState);
+		MovePlayer(new Vector3(0f, 0f, 18f));
+		Assert.Equal(Attacking, hunter.Brain.CurrentState);
+		Assert.True(hunter.AIAnimator.GetBool("Attack"));
+		StandIn.Step(1);
+		Assert.True(Posted("play_sx_npc_hunter_attack"));
+		float health = Profile.CurrentHealth;
+		hunter.transform.Find("RightArm").gameObject.SendMessage("OnTriggerEnter", Player.PComponents.Collider);
+		StandIn.Wait(1f);
+		Assert.True(Profile.CurrentHealth < health);
+
+		Leaves(hunter);
+		Assert.Equal(Searching, hunter.Brain.CurrentState);
+		StandIn.Wait(2.5f);
+		Assert.Equal(Patrol, hunter.Brain.CurrentState);
+		NoErrors();
+	}
+}
