@@ -33,6 +33,9 @@ public static partial class Host
 				starter.Alexander = Player(Vector3.zero).gameObject;
 				break;
 		}
+		// The subterrain holds the moonchildren, whose chase music plays through this.
+		if (scene == Welmerio_SystemStates.Scenes.G_Subterrain)
+			Add<Welmerio_MoonchildAudio>(Obj("MoonchildAudio"));
 	}
 
 	static void MainMenu()

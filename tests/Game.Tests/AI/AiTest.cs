@@ -144,9 +144,12 @@ public abstract class AiTest : GameTest
 		return ai;
 	}
 
-	// The floor holds the body up: the stand-in solves no contacts, so its height is kept as the floor would keep it.
+	// The floor holds the body up: the stand-in solves no contacts, so the body is kept on it as the floor would keep it.
 	protected static void OnFloor(AI ai)
 	{
+		Vector3 at = ai.transform.position;
+		ai.transform.position = new Vector3(at.x, 0f, at.z);
+		ai.AiRigidBody.velocity = Vector3.zero;
 		ai.AiRigidBody.constraints |= RigidbodyConstraints.FreezePositionY;
 	}
 
@@ -160,6 +163,7 @@ public abstract class AiTest : GameTest
 		go.AddComponent<NavMeshAgent>();
 		foreach (string bone in new[] { "Head", "Chest", "Pelvis" })
 			Host.Obj(bone, go.transform).transform.localPosition = Vector3.up;
+		Host.Obj("Mesh", go.transform).AddComponent<MeshRenderer>();
 		foreach (string child in children)
 			Host.Obj(child, go.transform);
 		AI ai = Host.Add<AI>(go);
@@ -193,6 +197,18 @@ public abstract class AiTest : GameTest
 	protected static void Tag(AI ai, string tag)
 	{
 		ai.AIAnimator.SetState(0, tag, tag);
+	}
+
+	protected static GARVALIX_PatrolManager Patrol(string name, params Vector3[] points)
+	{
+		GARVALIX_PatrolManager patrol = Host.Add<GARVALIX_PatrolManager>(Host.Obj(name));
+		patrol.Waypoints = points.Select((p, i) =>
+		{
+			Transform t = Host.Obj("Waypoint" + i, patrol.transform).transform;
+			t.position = p;
+			return t;
+		}).ToArray();
+		return patrol;
 	}
 
 	protected static BoxCollider Wall(Vector3 at, Vector3 size)

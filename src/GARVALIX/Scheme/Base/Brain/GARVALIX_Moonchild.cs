@@ -224,6 +224,7 @@ namespace GARVALIX.Scheme.Base.Brain
             {
                 ChangeState(FinalStateId);
                 _baseAI.StartCoroutine(GiveRewardAndDissolve(false));
+                return;
             }
 
 

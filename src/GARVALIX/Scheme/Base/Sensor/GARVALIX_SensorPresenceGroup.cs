@@ -122,7 +122,7 @@ namespace GARVALIX.Scheme.Base.Sensor
                 {
                     if (Others[i] != null)
                     {
-                        if (Others[i].IsTargetInSight())
+                        if (Others[i].MyTargetInsight)
                         {
                             // Seeing through a peer returns early, so this sensor's own timer and
                             // positions stay frozen until no peer sees the target.
@@ -246,7 +246,7 @@ namespace GARVALIX.Scheme.Base.Sensor
                 {
                     if (Others[i] != null)
                     {
-                        if (Others[i].IsTargetInSight())
+                        if (Others[i].MyTargetInsight)
                         {
                             // This getter changes state, so calling it can turn isTargetInSight on
                             // between Updates.
