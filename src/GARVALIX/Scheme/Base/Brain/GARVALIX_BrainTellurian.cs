@@ -191,9 +191,6 @@ namespace GARVALIX.Scheme.Base.Brain
 			AkSoundEngine.PostEvent("play_sx_npc_enemy_tellurian_scream", _baseAI.gameObject);
 
 			_baseAI.StartCoroutine(ReleaseScream());
-			// Besides the coroutine, a delayed Invoke is requested by method name on the AI
-			// behaviour; the coroutine alone clears m_isScreaming after 2.5 seconds.
-			_baseAI.Invoke("ReleaseScream", 3.0f);			
 		}
 
 
