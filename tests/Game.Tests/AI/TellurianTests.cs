@@ -140,4 +140,62 @@ public class TellurianTests : AiTest
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, Welmerio_SystemStates.Instance.CurrentState);
 		NoErrors();
 	}
+
+	[Fact]
+	public void TheTellurianLeapsAtAFarPlayerIsResetByTheLimboAndItsBeamBurnsThePlayer()
+	{
+		Enter(Welmerio_SystemStates.Scenes.H_FinalBattle, new Vector3(0f, 0f, 40f));
+		AI tellurian = Tellurian(new Vector3(0f, 0f, 10f));
+		Welmerio_SceneShotTellurianStart start = StandIn.Build(() => Host.Add<Welmerio_SceneShotTellurianStart>(Host.Obj("ShotTellurianStart")));
+		start.TellurianAI = tellurian;
+		start.Tellurian = tellurian.transform;
+		start.TellurianPos.position = tellurian.transform.position;
+		StandIn.Wait(1.5f);
+
+		// Beyond the beam's reach it leaps; the leap's root motion carries it next to the player.
+		Assert.Equal(Attacking, tellurian.Brain.CurrentState);
+		Assert.True(Posted("play_sx_npc_enemy_tellurian_attack_jump"));
+		Event(tellurian, "JumpStart");
+		Assert.False(tellurian.GetComponent<Collider>().enabled);
+		tellurian.transform.position = new Vector3(0f, 0f, 36f);
+		float health = Profile.CurrentHealth;
+		Event(tellurian, "JumpEnd");
+		StandIn.Wait(1f);
+		Assert.True(tellurian.GetComponent<Collider>().enabled);
+		Assert.Equal(health - 120f, Profile.CurrentHealth, 3);
+		Assert.True(Posted("play_sx_npc_enemy_tellurian_attack_jump_hit"));
+
+		// Whoever falls off the arena is put back.
+		Welmerio_Limbo limbo = StandIn.Build(() => Host.Add<Welmerio_Limbo>(Host.Obj("Limbo")));
+		limbo.TellGARVALIX = tellurian;
+		limbo.TellRigidbody = tellurian.AiRigidBody;
+		limbo.PlayerResetPos.position = new Vector3(0f, 0f, 25f);
+		limbo.EnemyResetPos.position = new Vector3(0f, 0f, 10f);
+		limbo.gameObject.SendMessage("OnTriggerEnter", tellurian.GetComponent<Collider>());
+		limbo.gameObject.SendMessage("OnTriggerEnter", Player.PComponents.Collider);
+		Assert.Equal(Welmerio_SystemStates.GameState.Action, Welmerio_SystemStates.Instance.CurrentState);
+		StandIn.Wait(0.2f);
+		Assert.Equal(new Vector3(0f, 0f, 10f), tellurian.transform.position);
+		Assert.Equal(new Vector3(0f, 0f, 25f), Player.transform.position);
+		Assert.False(tellurian.AiRigidBody.isKinematic);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, Welmerio_SystemStates.Instance.CurrentState);
+
+		// After the leap's cooldown it chooses again (seeded so that its next random choice is the beam).
+		while (tellurian.Brain.CurrentState != Chasing)
+			StandIn.Step(1);
+		Random.InitState(0);
+		StandIn.Step(2);
+		Assert.Equal(Attacking, tellurian.Brain.CurrentState);
+		Assert.True(tellurian.transform.Find("ChargingVFX").gameObject.activeSelf);
+		Assert.True(Posted("play_sx_npc_enemy_tellurian_attack_magicspell"));
+		Event(tellurian, "Shoot");
+		GameObject beam = tellurian.transform.Find("BeamVFX").gameObject;
+		Assert.True(beam.activeSelf);
+		StandIn.Step(1);
+		beam.transform.Find("ShootTrigger").gameObject.SendMessage("OnTriggerEnter", Player.PComponents.Collider);
+		Assert.True(Posted("play_sx_npc_enemy_tellurian_attack_magicspell_hit"));
+		StandIn.Wait(2.5f);
+		Assert.True(Player.PStates.IsDead);
+		NoErrors();
+	}
 }
