@@ -31,12 +31,14 @@ public abstract class AiTest : GameTest
 		get { return Welmerio_ProfileManager.Instance.CurrentProfile; }
 	}
 
-	// Boots, starts a new game in the scene and stands the player at a place (a zero position means "no target" to the
-	// sensors, so never the origin).
-	protected static Welmerio_PlayerControl Enter(Welmerio_SystemStates.Scenes scene, Vector3 at)
+	// Boots, starts a new game (with what the game so far has put in the profile) in the scene and stands the player at
+	// a place (a zero position means "no target" to the sensors, so never the origin).
+	protected static Welmerio_PlayerControl Enter(Welmerio_SystemStates.Scenes scene, Vector3 at, System.Action played = null)
 	{
 		Boot();
 		Welmerio_ProfileManager.Instance.ClearProfile();
+		if (played != null)
+			played();
 		Welmerio_SceneLoader.Instance.LoadScene(scene);
 		StandIn.Wait(3f);
 		// The dissolve copy's script on the player itself would destroy him; gone once start/Player.cs stops adding it.

@@ -1,0 +1,124 @@
+using GARVALIX;
+using GARVALIX.Scheme.Base.Brain;
+using UnityEngine;
+using Welmerio.AI;
+using Welmerio.Interaction;
+using Welmerio.Mistic;
+using Welmerio.Puzzles;
+using Welmerio.System;
+using Xunit;
+using AI = GARVALIX.GARVALIX;
+
+public class BlueFairyTests : AiTest
+{
+	const int Respawn = 0, Patrolling = 1, Chasing = 2, Attacking = 3, Cooldown = 4, Searching = 5, Stun = 6, Dead = 7;
+
+	// The living doll's prefab: a slapping arm, a foot that strikes the floor, and the amulet's target on its body.
+	static GameObject BlueFairyPrefab()
+	{
+		GARVALIX_BrainBlueFairy brain = Brain<GARVALIX_BrainBlueFairy>(b =>
+		{
+			b.InitialStateId = Respawn;
+			b.FinalStateId = Dead;
+			b.PatrollingStateId = Patrolling;
+			b.ChasingStateId = Chasing;
+			b.AttackingStateId = Attacking;
+			b.CooldownStateId = Cooldown;
+			b.SearchingStateId = Searching;
+			b.StunStateId = Stun;
+			b.HealthVariable = 0;
+			b.RandomAttacks = new[] { GARVALIX_BrainBlueFairy.Attacks.LongSlap };
+			b.RandomCooldown = new[] { GARVALIX_BrainBlueFairy.Cooldowns.Normal };
+			b.Damage = new[] { new Damages { Id = GARVALIX_BrainBlueFairy.GlyphsIds.Death, Animation = 1, StunAnimation = 1 } };
+			b.DeathCollider = new GARVALIX_BrainBlueFairy.BFCollider { Radius = 0.3f, Height = 0.5f };
+			b.Reward_UI3D = Host.Prefab(() => Host.Obj("UI3D_HealthString"));
+			b.Reward_ID = Welmerio_Object.Id.HealthString;
+		});
+		var scheme = Scheme(brain, Presence(), NavMove(), new[] { "Respawn", "Patrolling", "Chasing", "Attacking", "Cooldown", "Searching", "Stun", "Dead" }, Var("Health", 100f));
+		return Host.Prefab(() =>
+		{
+			AI body = Body("BlueFairy", scheme, Vector3.zero, "Arm", "Foot");
+			GameObject arm = body.transform.Find("Arm").gameObject;
+			arm.AddComponent<SphereCollider>().isTrigger = true;
+			Host.Add<GARVALIX_ArmTrigger>(arm).AIComponent = body;
+			body.transform.Find("Foot").gameObject.AddComponent<SphereCollider>();
+			Host.Add<Welmerio_AIFootsteps>(body.transform.Find("Foot").gameObject);
+			Host.Add<Welmerio_MisitcBlueFairy>(body.gameObject).BlueFairyAI = body;
+			return body.gameObject;
+		});
+	}
+
+	[Fact]
+	public void TheInstantiatorSpawnsTheBlueFairyWhoChasesSlapsAndDiesToTheDeathGlyph()
+	{
+		// The amulet is collected and the projector's disks are solved: the countdown runs.
+		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
+		{
+			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
+		});
+		Welmerio_BlueFairyInstantiator spawner = StandIn.Build(() =>
+		{
+			Welmerio_BlueFairyInstantiator s = Host.Add<Welmerio_BlueFairyInstantiator>(Host.Obj("BlueFairyInstantiator"));
+			s.TimeOuts = new[] { 1f };
+			s.BlueFairyPrefab = BlueFairyPrefab();
+			s.PatrolManager = Patrol("PatrolHouse", new Vector3(-10f, 0f, 0f), new Vector3(10f, 0f, 0f));
+			Transform point = Host.Obj("RespawnLivingRoom").transform;
+			point.position = new Vector3(0f, 0f, 10f);
+			s.RespawnPoints = new[] { new Welmerio_BlueFairyInstantiator.DollRespawPoint { HouseLocation = Welmerio_SystemStates.Location.House_LivingRoom, Mode = GARVALIX_BrainBlueFairy.Respawns.Normal, Position = point } };
+			return s;
+		});
+
+		// One "minute" of thirty seconds later the doll appears in a room the player is not in.
+		StandIn.Wait(29.5f);
+		for (int i = 0; i < 100 && spawner.BlueFairyAI == null; i++)
+			StandIn.Step(1);
+		Assert.Equal(Welmerio_BlueFairyInstantiator.RespawnState.InGame, spawner.CurrentState);
+		AI doll = spawner.BlueFairyAI;
+		StandIn.Step(1);
+		OnFloor(doll);
+		StandIn.Wait(3f);
+		Assert.Contains("soundbank_npc_bluefairy", AkBankManager.LoadedBanks);
+		Assert.Equal(new Vector3(0f, 0f, 10f), doll.transform.position);
+		Assert.True(Posted("play_vx_bluefairy_wild_weeping"));
+		Assert.Equal(1, Profile.BlueFairyRespawns);
+		Assert.Equal(Respawn, doll.Brain.CurrentState);
+
+		Sees(doll);
+		StandIn.Wait(0.2f);
+		Assert.Equal(Chasing, doll.Brain.CurrentState);
+		Assert.True(Posted("play_sx_npc_bluefairy_encounter"));
+		doll.transform.Find("Foot").gameObject.SendMessage("OnTriggerEnter", Object.FindObjectOfType<BoxCollider>());
+		Assert.True(Posted("play_sx_npc_bluefairy_fs"));
+
+		MovePlayer(new Vector3(0f, 0f, 11.5f));
+		Assert.Equal(Attacking, doll.Brain.CurrentState);
+		Assert.True(Posted("play_sx_npc_enemy_bluefairy_attack_slap_short"));
+		Tag(doll, "ArmAttack");
+		Event(doll, "ArmAttack");
+		float health = Profile.CurrentHealth;
+		doll.transform.Find("Arm").gameObject.SendMessage("OnTriggerEnter", Player.PComponents.Collider);
+		StandIn.Wait(1f);
+		Assert.True(Profile.CurrentHealth < health);
+		Tag(doll, "Cooldown");
+		StandIn.Step(2);
+		Assert.Equal(Cooldown, doll.Brain.CurrentState);
+
+		// The amulet's Death glyph: fifty a hit.
+		Welmerio_MisitcBlueFairy target = doll.GetComponent<Welmerio_MisitcBlueFairy>();
+		target.UnlockElement();
+		Assert.True(doll.AIAnimator.GetBool("Damage"));
+		Assert.Equal(50f, doll.GetFloatVariable(0));
+		target.UnlockElement();
+		Assert.Equal(Dead, doll.Brain.CurrentState);
+		Assert.True(Steamworks.SteamUserStats.GetAchievement("DEFEAT_BLUE_FAIRY", out bool got) && got);
+		StandIn.Wait(7.5f);
+		Assert.Equal(1, Profile.TotalBlueFairyDefeated);
+		Assert.True(Welmerio_ProfileManager.Instance.CollectedObject(Welmerio_Object.Id.HealthString));
+		Assert.Equal(Welmerio_BlueFairyInstantiator.RespawnState.Waiting, spawner.CurrentState);
+		Assert.DoesNotContain("soundbank_npc_bluefairy", AkBankManager.LoadedBanks);
+		StandIn.Wait(6f);
+		Assert.True(doll == null);
+		NoErrors();
+	}
+}
