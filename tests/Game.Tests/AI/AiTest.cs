@@ -82,6 +82,11 @@ public abstract class AiTest : GameTest
 		return new GARVALIX_Variable(GARVALIX_VarType.Of.Bool) { Name = name, ValueBool = value };
 	}
 
+	protected static GARVALIX_Variable Var(string name, Vector3 value)
+	{
+		return new GARVALIX_Variable(GARVALIX_VarType.Of.Vector3) { Name = name, ValueVector3 = value };
+	}
+
 	// The enter (or leave) actions of a state, as the scheme asset lists them.
 	protected static void Actions(GARVALIX_Scheme scheme, bool enter, int state, params GARVALIX_Action[] actions)
 	{

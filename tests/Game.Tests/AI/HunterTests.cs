@@ -7,7 +7,7 @@ using AI = GARVALIX.GARVALIX;
 
 public class HunterTests : AiTest
 {
-	const int Patrol = 0, Chasing = 1, Attacking = 2, Searching = 3, SearchFail = 4, Dead = 5;
+	const int Patrolling = 0, Chasing = 1, Attacking = 2, Searching = 3, SearchFail = 4, Dead = 5;
 
 	// The generic hunter's scheme: attack distance, search time-out and radius, attack delay; attacking triggers the
 	// animator's attack and a sound, a failed search goes back to patrol through a change-state action.
@@ -15,12 +15,12 @@ public class HunterTests : AiTest
 	{
 		GARVALIX_BrainHunter brain = Brain<GARVALIX_BrainHunter>(b =>
 		{
-			b.InitialStateId = Patrol;
+			b.InitialStateId = Patrolling;
 			b.FinalStateId = Dead;
 			b.ChasingStateId = Chasing;
 			b.AttackingStateId = Attacking;
 			b.SearchingStateId = Searching;
-			b.PatrolingStateId = Patrol;
+			b.PatrolingStateId = Patrolling;
 			b.SearchFailStateId = SearchFail;
 			b.AttackDistanceVariableId = 0;
 			b.SearchTimeOutVariableId = 1;
@@ -32,7 +32,7 @@ public class HunterTests : AiTest
 		Actions(scheme, true, Attacking,
 			Action<GARVALIX_ActionTriggerAnimator>(a => a.Trigger = "Attack"),
 			Action<GARVALIX_ActionPlayWwSFX>(a => a.SfxName = "play_sx_npc_hunter_attack"));
-		Actions(scheme, true, SearchFail, Action<GARVALIX_ActionChangeState>(a => a.StateId = Patrol));
+		Actions(scheme, true, SearchFail, Action<GARVALIX_ActionChangeState>(a => a.StateId = Patrolling));
 		AI ai = Enemy("Hunter", scheme, at, "RightArm");
 		GameObject arm = ai.transform.Find("RightArm").gameObject;
 		arm.AddComponent<BoxCollider>().isTrigger = true;
@@ -46,7 +46,7 @@ public class HunterTests : AiTest
 		Enter(Welmerio_SystemStates.Scenes.F_Forest, new Vector3(0f, 0f, 10f));
 		AI hunter = Hunter(new Vector3(0f, 0f, 20f));
 		StandIn.Wait(3.5f);
-		Assert.Equal(Patrol, hunter.Brain.CurrentState);
+		Assert.Equal(Patrolling, hunter.Brain.CurrentState);
 
 		Sees(hunter);
 		Assert.Equal(Chasing, hunter.Brain.CurrentState);
@@ -63,7 +63,7 @@ public class HunterTests : AiTest
 		Leaves(hunter);
 		Assert.Equal(Searching, hunter.Brain.CurrentState);
 		StandIn.Wait(2.5f);
-		Assert.Equal(Patrol, hunter.Brain.CurrentState);
+		Assert.Equal(Patrolling, hunter.Brain.CurrentState);
 		NoErrors();
 	}
 }

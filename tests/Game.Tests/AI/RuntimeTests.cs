@@ -1,0 +1,140 @@
+using System.Linq;
+using GARVALIX.Scheme.Actions;
+using GARVALIX.Scheme.Base.Brain;
+using GARVALIX.Scheme.Base.Movement;
+using GARVALIX.Scheme.Base.Sensor;
+using GARVALIX.Scheme.Conditions;
+using GARVALIX.Scheme.Variable;
+using UnityEngine;
+using Welmerio.System;
+using Xunit;
+using AI = GARVALIX.GARVALIX;
+using Op = GARVALIX.Scheme.Conditions.GARVALIX_Operator.Type;
+using Of = GARVALIX.Scheme.Variable.GARVALIX_VarType.Of;
+using Math = GARVALIX.Scheme.Actions.GARVALIX_ActionMath;
+
+// The rules of the scheme runtime: conditions, actions, states entered and left, sensors losing sight, movements, and
+// the menus that freeze the enemies.
+public class RuntimeTests : AiTest
+{
+	// A scheme's own script action: counts its runs.
+	public class Probe : GARVALIX_ActionScript
+	{
+		public int Runs;
+
+		public override void RunScript()
+		{
+			Runs++;
+		}
+	}
+
+	// An enemy with no sensor and movement whose brain only enters its initial state (state 0), where the scheme's
+	// actions run; the system states are all it reads of the game.
+	static AI Machine(GARVALIX.Scheme.GARVALIX_Scheme scheme)
+	{
+		Host.Add<Welmerio_SystemStates>(Host.Obj("SystemStates")).enabled = false;
+		AI ai = StandIn.Build(() =>
+		{
+			GameObject go = Host.Obj("Machine");
+			go.AddComponent<Animator>();
+			AI a = Host.Add<AI>(go);
+			a.AIScheme = scheme;
+			return a;
+		});
+		StandIn.Step(1);
+		return ai;
+	}
+
+	static GARVALIX_BrainHunter Idle()
+	{
+		return Brain<GARVALIX_BrainHunter>(b => { b.FinalStateId = 9; b.AttackDistanceVariableId = -1; });
+	}
+
+	static GARVALIX_Variable Value(Of type, float value)
+	{
+		return new GARVALIX_Variable(type) { ValueInteger = (int)value, ValueFloat = value, ValueBool = value != 0f };
+	}
+
+	[Theory]
+	[InlineData(Of.Int, 5f, Op.Equal, 5f, false, true)]
+	[InlineData(Of.Int, 5f, Op.NotEqual, 5f, false, false)]
+	[InlineData(Of.Int, 5f, Op.LessThan, 5f, false, false)]
+	[InlineData(Of.Int, 5f, Op.LessThanOrEqual, 5f, false, true)]
+	[InlineData(Of.Int, 5f, Op.GreaterThan, 4f, true, true)]
+	[InlineData(Of.Float, 2.5f, Op.GreaterThanOrEqual, 2.6f, false, false)]
+	[InlineData(Of.Float, 2.5f, Op.LessThan, 2.6f, true, true)]
+	[InlineData(Of.Bool, 1f, Op.Equal, 1f, false, true)]
+	[InlineData(Of.Bool, 1f, Op.GreaterThan, 0f, false, false)]
+	public void AConditionLetsItsActionRunOnlyWhenTheVariableComparesTrue(Of type, float value, Op op, float than, bool withVariable, bool runs)
+	{
+		GARVALIX_Condition condition = new GARVALIX_Condition(null, op, 0) { VariableId = 0 };
+		if (withVariable)
+		{
+			condition.ValueMode = GARVALIX_Operator.Value.Variable;
+			condition.ValueVariableId = 1;
+		}
+		else
+		{
+			GARVALIX_Variable constant = Value(type, than);
+			condition.ValueInteger = constant.ValueInteger;
+			condition.ValueFloat = constant.ValueFloat;
+			condition.ValueBool = constant.ValueBool;
+		}
+		var scheme = Scheme(Idle(), null, null, new[] { "Start" }, Value(type, value), Value(type, withVariable ? than : 0f));
+		Actions(scheme, true, 0, Action<Probe>(a => a.Conditions = new System.Collections.Generic.List<GARVALIX_Condition> { condition }));
+		AI ai = Machine(scheme);
+		Assert.Equal(runs ? 1 : 0, ((Probe)ai.OnEnter[0].Actions[0]).Runs);
+		NoErrors();
+	}
+
+	[Theory]
+	[InlineData(Math.Operation.Sum, Of.Float, 7f, Math.OperationTarget.Value, 2.5f, 9.5f)]
+	[InlineData(Math.Operation.Sum, Of.Int, 7f, Math.OperationTarget.Value, 2.9f, 9f)]
+	[InlineData(Math.Operation.Subtraction, Of.Int, 7f, Math.OperationTarget.Variable, 3f, 4f)]
+	[InlineData(Math.Operation.Multiplication, Of.Float, 1.5f, Math.OperationTarget.Value, 4f, 6f)]
+	[InlineData(Math.Operation.Division, Of.Int, 7f, Math.OperationTarget.Value, 2f, 3f)]
+	[InlineData(Math.Operation.Division, Of.Float, 7f, Math.OperationTarget.Value, -2f, 0f)]
+	[InlineData(Math.Operation.Division, Of.Int, 7f, Math.OperationTarget.Variable, 0f, 0f)]
+	[InlineData(Math.Operation.Square, Of.Int, 7f, Math.OperationTarget.Value, 0f, 49f)]
+	[InlineData(Math.Operation.SquareRoot, Of.Float, 16f, Math.OperationTarget.Value, 0f, 4f)]
+	[InlineData(Math.Operation.Exponential, Of.Float, 0f, Math.OperationTarget.Value, 0f, 1f)]
+	public void AMathActionWorksOnItsVariable(Math.Operation operation, Of type, float a, Math.OperationTarget target, float b, float result)
+	{
+		var scheme = Scheme(Idle(), null, null, new[] { "Start" }, Value(type, a), Value(type, b));
+		Actions(scheme, true, 0, Action<Math>(m =>
+		{
+			m.Operate = operation;
+			m.Target = target;
+			m.Input = b;
+			m.VariableAId = 0;
+			m.VariableBId = 1;
+			m.VariableA = new GARVALIX_Variable(type);
+			m.VariableB = new GARVALIX_Variable(type);
+		}));
+		AI ai = Machine(scheme);
+		Assert.Equal(result, type == Of.Float ? ai.GetFloatVariable(0) : ai.GetIntegerVariable(0), 4);
+		NoErrors();
+	}
+
+	// Entering A changes to B, entering B changes to C: each state left runs its own leave actions, the state never left
+	// does not; C's enter actions set the animator.
+	[Fact]
+	public void ChangingStateRunsTheLeftStatesLeaveActionsAndTheNewStatesEnterActions()
+	{
+		var scheme = Scheme(Idle(), null, null, new[] { "A", "B", "C" }, Var("LeftA", false), Var("LeftB", 0), Var("LeftC", false));
+		Actions(scheme, true, 0, Action<GARVALIX_ActionChangeState>(a => a.StateId = 1));
+		Actions(scheme, true, 1, Action<GARVALIX_ActionChangeState>(a => a.StateId = 2));
+		Actions(scheme, true, 2, Action<GARVALIX_ActionTriggerAnimator>(a => { a.ParamId = "AttackId"; a.ParamValue = 2; a.Trigger = "Attack"; }));
+		Actions(scheme, false, 0, Action<GARVALIX_ActionSetValue>(a => { a.VariableId = 0; a.ValueBool = true; a.Variable = new GARVALIX_Variable(GARVALIX_VarType.Of.Bool); }));
+		Actions(scheme, false, 1, Action<Math>(m => { m.Operate = Math.Operation.Sum; m.Input = 1f; m.VariableAId = 1; m.VariableA = new GARVALIX_Variable(GARVALIX_VarType.Of.Int); }));
+		Actions(scheme, false, 2, Action<GARVALIX_ActionSetValue>(a => { a.VariableId = 2; a.ValueBool = true; a.Variable = new GARVALIX_Variable(GARVALIX_VarType.Of.Bool); }));
+		AI ai = Machine(scheme);
+		Assert.Equal("C", ai.GetCurrentState().Name);
+		Assert.True(ai.GetBoolVariable(0));
+		Assert.Equal(1, ai.GetIntegerVariable(1));
+		Assert.False(ai.GetBoolVariable(2));
+		Assert.Equal(2, ai.AIAnimator.GetInteger("AttackId"));
+		Assert.True(ai.AIAnimator.GetBool("Attack"));
+		NoErrors();
+	}
+}
