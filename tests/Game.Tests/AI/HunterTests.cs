@@ -1,5 +1,7 @@
 using GARVALIX.Scheme.Actions;
 using GARVALIX.Scheme.Base.Brain;
+using GARVALIX.Scheme.Base.Movement;
+using GARVALIX.Scheme.Base.Sensor;
 using UnityEngine;
 using Welmerio.System;
 using Xunit;
@@ -7,11 +9,12 @@ using AI = GARVALIX.GARVALIX;
 
 public class HunterTests : AiTest
 {
-	const int Patrolling = 0, Chasing = 1, Attacking = 2, Searching = 3, SearchFail = 4, Dead = 5;
+	internal const int Patrolling = 0, Chasing = 1, Attacking = 2, Searching = 3, SearchFail = 4, Dead = 5;
 
-	// The generic hunter's scheme: attack distance, search time-out and radius, attack delay; attacking triggers the
-	// animator's attack and a sound, a failed search goes back to patrol through a change-state action.
-	static AI Hunter(Vector3 at)
+	// The generic hunter's scheme: attack distance, search time-out and radius, attack delay (and the vision sensor's
+	// and free mover's variables); attacking triggers the animator's attack and a sound, a failed search goes back to
+	// patrol through a change-state action. Presence sensor and nav mesh movement unless others are given.
+	internal static AI Hunter(Vector3 at, GARVALIX_Sensor sensor = null, GARVALIX_Move move = null)
 	{
 		GARVALIX_BrainHunter brain = Brain<GARVALIX_BrainHunter>(b =>
 		{
@@ -27,13 +30,14 @@ public class HunterTests : AiTest
 			b.SearchRadiusVariableId = 2;
 			b.NextAttackDelayVariableId = 3;
 		});
-		var scheme = Scheme(brain, Presence(), NavMove(), new[] { "Patrol", "Chasing", "Attacking", "Searching", "SearchFail", "Dead" },
-			Var("AttackDistance", 3f), Var("SearchTimeOut", 2f), Var("SearchRadius", 4f), Var("NextAttackDelay", 1f));
+		var scheme = Scheme(brain, sensor ?? Presence(), move ?? NavMove(), new[] { "Patrol", "Chasing", "Attacking", "Searching", "SearchFail", "Dead" },
+			Var("AttackDistance", 3f), Var("SearchTimeOut", 2f), Var("SearchRadius", 4f), Var("NextAttackDelay", 1f),
+			Var("InSight", false), Var("TargetPosition", Vector3.zero), Var("MaxSpeed", 4f), Var("MinSpeed", 1f), Var("CloseThreshold", 1.5f), Var("Deceleration", 1f));
 		Actions(scheme, true, Attacking,
 			Action<GARVALIX_ActionTriggerAnimator>(a => a.Trigger = "Attack"),
 			Action<GARVALIX_ActionPlayWwSFX>(a => a.SfxName = "play_sx_npc_hunter_attack"));
 		Actions(scheme, true, SearchFail, Action<GARVALIX_ActionChangeState>(a => a.StateId = Patrolling));
-		AI ai = Enemy("Hunter", scheme, at, "RightArm");
+		AI ai = Enemy("Hunter", scheme, at, "RightArm", "_Sensor");
 		GameObject arm = ai.transform.Find("RightArm").gameObject;
 		arm.AddComponent<BoxCollider>().isTrigger = true;
 		arm.AddComponent<Welmerio_TriggerDamage>();

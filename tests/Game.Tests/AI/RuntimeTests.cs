@@ -137,4 +137,94 @@ public class RuntimeTests : AiTest
 		Assert.True(ai.AIAnimator.GetBool("Attack"));
 		NoErrors();
 	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void APresenceSensorLosesThePlayerBehindAWallOrOutOfItsRange(bool wall)
+	{
+		Enter(Welmerio_SystemStates.Scenes.F_Forest, new Vector3(0f, 0f, 10f));
+		AI hunter = HunterTests.Hunter(new Vector3(0f, 0f, 20f));
+		StandIn.Wait(3.5f);
+		Sees(hunter);
+		Assert.Equal(HunterTests.Chasing, hunter.Brain.CurrentState);
+		if (wall)
+		{
+			Wall(new Vector3(0f, 0f, 15f), new Vector3(6f, 6f, 0.5f));
+			StandIn.Step(2);
+		}
+		else
+			Leaves(hunter);
+		Assert.False(hunter.Sensor.IsTargetInSight());
+		Assert.Equal(100f, hunter.Sensor.GetTargetDistance());
+		Assert.Equal(new Vector3(0f, 0f, 10f), hunter.Sensor.GetLastTargetPosition());
+		Assert.Equal(HunterTests.Searching, hunter.Brain.CurrentState);
+		NoErrors();
+	}
+
+	// The vision sensor's fan of rays, from the "_Sensor" child, writes the sight and the player's place in variables.
+	[Fact]
+	public void AVisionSensorSeesThePlayerInItsFieldOfViewAndLosesHimOutOfRange()
+	{
+		Enter(Welmerio_SystemStates.Scenes.F_Forest, new Vector3(0f, 0f, 16f));
+		GARVALIX_SensorVision vision = ScriptableObject.CreateInstance<GARVALIX_SensorVision>();
+		vision.EnemyTag = "Player";
+		vision.ValidLayers = 1;
+		vision.InSightVariableId = 4;
+		vision.TargetPosVariableId = 5;
+		AI hunter = HunterTests.Hunter(new Vector3(0f, 0f, 10f), vision);
+		hunter.transform.Find("_Sensor").localPosition = new Vector3(0f, 0.5f, 0f);
+		StandIn.Step(2);
+		Assert.True(hunter.GetBoolVariable(4));
+		Assert.Equal(Player.transform.position, hunter.GetVector3Variable(5));
+		Assert.Equal(HunterTests.Chasing, hunter.Brain.CurrentState);
+		MovePlayer(new Vector3(0f, 0f, 40f));
+		Assert.False(hunter.Sensor.IsTargetInSight());
+		Assert.Equal(HunterTests.Searching, hunter.Brain.CurrentState);
+		NoErrors();
+	}
+
+	// A free mover sets the body's velocity toward the destination, speeding up and slowing down by its variables.
+	[Fact]
+	public void AFreeMoverCarriesTheHunterToThePlayerUntilHeIsInReach()
+	{
+		Enter(Welmerio_SystemStates.Scenes.F_Forest, new Vector3(0f, 0f, 10f));
+		GARVALIX_MoveFree move = ScriptableObject.CreateInstance<GARVALIX_MoveFree>();
+		move.MaxSpeedVariableId = 6;
+		move.MinSpeedVariableId = 7;
+		move.CloseThresholdVariableId = 8;
+		move.DecelerationVariableId = 9;
+		AI hunter = HunterTests.Hunter(new Vector3(0f, 0f, 20f), null, move);
+		StandIn.Wait(3.5f);
+		Sees(hunter);
+		for (int i = 0; i < 500 && hunter.Brain.CurrentState != HunterTests.Attacking; i++)
+			StandIn.Step(1);
+		Assert.Equal(HunterTests.Attacking, hunter.Brain.CurrentState);
+		Assert.InRange(hunter.transform.position.z, 10f, 13f);
+		Assert.Equal(GARVALIX_Move.DestinationStatus.InProgress, hunter.Movement.GetDestinationStatus());
+		NoErrors();
+	}
+
+	// In the pause menu, the inventory, the glyph wheel or a puzzle the enemies' brains and sensors wait, their
+	// animators stopped; back in play they go on.
+	[Theory]
+	[InlineData(Welmerio_SystemStates.GameState.PauseMenu)]
+	[InlineData(Welmerio_SystemStates.GameState.Inventory)]
+	[InlineData(Welmerio_SystemStates.GameState.Glyphs)]
+	[InlineData(Welmerio_SystemStates.GameState.Puzzle)]
+	public void MenusFreezeTheEnemies(Welmerio_SystemStates.GameState menu)
+	{
+		Enter(Welmerio_SystemStates.Scenes.F_Forest, new Vector3(0f, 0f, 10f));
+		AI hunter = HunterTests.Hunter(new Vector3(0f, 0f, 20f));
+		StandIn.Wait(3.5f);
+		Welmerio_SystemStates.Instance.CurrentState = menu;
+		Sees(hunter);
+		Assert.Equal(HunterTests.Patrolling, hunter.Brain.CurrentState);
+		Assert.Equal(0f, hunter.AIAnimator.speed);
+		Welmerio_SystemStates.Instance.SetPlayingState();
+		StandIn.Step(2);
+		Assert.Equal(HunterTests.Chasing, hunter.Brain.CurrentState);
+		Assert.Equal(1f, hunter.AIAnimator.speed);
+		NoErrors();
+	}
 }
