@@ -48,16 +48,10 @@ public class BlueFairyTests : AiTest
 		});
 	}
 
-	[Fact]
-	public void TheInstantiatorSpawnsTheBlueFairyWhoChasesSlapsAndDiesToTheDeathGlyph()
+	// The house's instantiator: a one-"minute" countdown and one respawn point, in the living room.
+	static Welmerio_BlueFairyInstantiator Spawner()
 	{
-		// The amulet is collected and the projector's disks are solved: the countdown runs.
-		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
-		{
-			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
-			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
-		});
-		Welmerio_BlueFairyInstantiator spawner = StandIn.Build(() =>
+		return StandIn.Build(() =>
 		{
 			Welmerio_BlueFairyInstantiator s = Host.Add<Welmerio_BlueFairyInstantiator>(Host.Obj("BlueFairyInstantiator"));
 			s.TimeOuts = new[] { 1f };
@@ -68,6 +62,18 @@ public class BlueFairyTests : AiTest
 			s.RespawnPoints = new[] { new Welmerio_BlueFairyInstantiator.DollRespawPoint { HouseLocation = Welmerio_SystemStates.Location.House_LivingRoom, Mode = GARVALIX_BrainBlueFairy.Respawns.Normal, Position = point } };
 			return s;
 		});
+	}
+
+	[Fact]
+	public void TheInstantiatorSpawnsTheBlueFairyWhoChasesSlapsAndDiesToTheDeathGlyph()
+	{
+		// The amulet is collected and the projector's disks are solved: the countdown runs.
+		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
+		{
+			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
+		});
+		Welmerio_BlueFairyInstantiator spawner = Spawner();
 
 		// One "minute" of thirty seconds later the doll appears in a room the player is not in.
 		StandIn.Wait(29.5f);
@@ -119,6 +125,31 @@ public class BlueFairyTests : AiTest
 		Assert.DoesNotContain("soundbank_npc_bluefairy", AkBankManager.LoadedBanks);
 		StandIn.Wait(6f);
 		Assert.True(doll == null);
+		NoErrors();
+	}
+
+	// The countdown counts only once the amulet is collected and the projector's disks are solved, and the doll does
+	// not appear in the room the player is in.
+	[Theory]
+	[InlineData(false, true, Welmerio_SystemStates.Location.House_Kitchen)]
+	[InlineData(true, false, Welmerio_SystemStates.Location.House_Kitchen)]
+	[InlineData(true, true, Welmerio_SystemStates.Location.House_LivingRoom)]
+	public void NoDollAppearsBeforeTheAmuletAndTheDisksOrInThePlayersRoom(bool amulet, bool disks, Welmerio_SystemStates.Location room)
+	{
+		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
+		{
+			Profile.TotalSaves = 1;
+			if (amulet)
+				Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			if (disks)
+				Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
+		});
+		Welmerio_SystemStates.Instance.CurrentLocation = room;
+		Welmerio_BlueFairyInstantiator spawner = Spawner();
+		StandIn.Wait(31f);
+		Assert.True(spawner.BlueFairyAI == null);
+		Assert.Equal(Welmerio_BlueFairyInstantiator.RespawnState.Waiting, spawner.CurrentState);
+		Assert.Equal(0, Profile.BFInstantiatorMinutesPassed);
 		NoErrors();
 	}
 }

@@ -44,17 +44,22 @@ public class MoonchildTests : AiTest
 		});
 	}
 
-	// The first floor's moonchildren wake when the player walks into the initializer's trigger.
-	static AI[] WakeFirstFloor(params Vector3[] at)
+	static Welmerio_MoonchildInitializer Initializer(AI[] floor)
 	{
-		AI[] floor = at.Select((p, i) => Moonchild("Moonchild" + i, p)).ToArray();
-		Welmerio_MoonchildInitializer init = StandIn.Build(() =>
+		return StandIn.Build(() =>
 		{
 			Welmerio_MoonchildInitializer i = Host.Add<Welmerio_MoonchildInitializer>(Host.Obj("MoonchildInitializer"));
 			i.FirstFloor = floor.Select(a => a.gameObject).ToArray();
 			i.PMFirstFloor = Patrol("PatrolFirstFloor", new Vector3(-10f, 0f, 0f), new Vector3(-10f, 0f, 20f));
 			return i;
 		});
+	}
+
+	// The first floor's moonchildren wake when the player walks into the initializer's trigger.
+	static AI[] WakeFirstFloor(params Vector3[] at)
+	{
+		AI[] floor = at.Select((p, i) => Moonchild("Moonchild" + i, p)).ToArray();
+		Welmerio_MoonchildInitializer init = Initializer(floor);
 		StandIn.Step(1);
 		init.gameObject.SendMessage("OnTriggerEnter", Player.PComponents.Collider);
 		StandIn.Wait(1f);
@@ -130,6 +135,28 @@ public class MoonchildTests : AiTest
 		Assert.Equal(Searching, floor[0].Brain.CurrentState);
 		Assert.Equal(Searching, floor[1].Brain.CurrentState);
 		Assert.True(Posted("stop_mx_subterrain_amb_moonchild_aggro"));
+		NoErrors();
+	}
+
+	// Loaded again, the initializer wakes the floors by itself once the profile says they started; once the sword has
+	// banished them it removes itself, and their sounds are not loaded.
+	[Theory]
+	[InlineData(true, true)]
+	[InlineData(false, true)]
+	[InlineData(true, false)]
+	public void OnALaterVisitTheFloorsWakeByThemselvesOnlyIfStartedAndNotBanished(bool started, bool alive)
+	{
+		Enter(Welmerio_SystemStates.Scenes.G_Subterrain, new Vector3(0f, 0f, 30f), () =>
+		{
+			Profile.MoonchildStarted = started;
+			Profile.MoonchildAlive = alive;
+		});
+		AI moonchild = Moonchild("Moonchild0", new Vector3(0f, 0f, 10f));
+		Welmerio_MoonchildInitializer init = Initializer(new[] { moonchild });
+		StandIn.Wait(3f);
+		Assert.Equal(started && alive, moonchild.gameObject.activeSelf);
+		Assert.Equal(alive, init != null);
+		Assert.Equal(alive, AkBankManager.LoadedBanks.Contains("soundbank_npc_moonchild"));
 		NoErrors();
 	}
 }

@@ -99,4 +99,15 @@ public class ThebesTests : AiTest
 		Assert.DoesNotContain("soundbank_npc_thebes", AkBankManager.LoadedBanks);
 		NoErrors();
 	}
+
+	[Fact]
+	public void ThebesOnceDefeatedIsGoneWhenTheBackyardLoads()
+	{
+		Enter(Welmerio_SystemStates.Scenes.E_Backyard, new Vector3(0f, 0f, 40f), () => Profile.ThebesDefeated = true);
+		AI thebes = Thebes(new Vector3(0f, 0f, 10f));
+		StandIn.Wait(1f);
+		Assert.True(thebes == null);
+		Assert.DoesNotContain("soundbank_npc_thebes", AkBankManager.LoadedBanks);
+		NoErrors();
+	}
 }
