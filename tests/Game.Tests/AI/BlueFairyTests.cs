@@ -33,6 +33,7 @@ public class BlueFairyTests : AiTest
 			b.DeathCollider = new GARVALIX_BrainBlueFairy.BFCollider { Radius = 0.3f, Height = 0.5f };
 			b.Reward_UI3D = Host.Prefab(() => Host.Obj("UI3D_HealthString"));
 			b.Reward_ID = Welmerio_Object.Id.HealthString;
+			b.SearchingTimeout = 2f;
 		});
 		var scheme = Scheme(brain, Presence(), NavMove(), new[] { "Respawn", "Patrolling", "Chasing", "Attacking", "Cooldown", "Searching", "Stun", "Dead" }, Var("Health", 100f));
 		return Host.Prefab(() =>
@@ -49,7 +50,7 @@ public class BlueFairyTests : AiTest
 	}
 
 	// The house's instantiator: a one-"minute" countdown and one respawn point, in the living room.
-	static Welmerio_BlueFairyInstantiator Spawner()
+	static Welmerio_BlueFairyInstantiator Spawner(GARVALIX_BrainBlueFairy.Respawns mode = GARVALIX_BrainBlueFairy.Respawns.Normal)
 	{
 		return StandIn.Build(() =>
 		{
@@ -59,7 +60,7 @@ public class BlueFairyTests : AiTest
 			s.PatrolManager = Patrol("PatrolHouse", new Vector3(-10f, 0f, 0f), new Vector3(10f, 0f, 0f));
 			Transform point = Host.Obj("RespawnLivingRoom").transform;
 			point.position = new Vector3(0f, 0f, 10f);
-			s.RespawnPoints = new[] { new Welmerio_BlueFairyInstantiator.DollRespawPoint { HouseLocation = Welmerio_SystemStates.Location.House_LivingRoom, Mode = GARVALIX_BrainBlueFairy.Respawns.Normal, Position = point } };
+			s.RespawnPoints = new[] { new Welmerio_BlueFairyInstantiator.DollRespawPoint { HouseLocation = Welmerio_SystemStates.Location.House_LivingRoom, Mode = mode, Position = point } };
 			return s;
 		});
 	}
@@ -150,6 +151,40 @@ public class BlueFairyTests : AiTest
 		Assert.True(spawner.BlueFairyAI == null);
 		Assert.Equal(Welmerio_BlueFairyInstantiator.RespawnState.Waiting, spawner.CurrentState);
 		Assert.Equal(0, Profile.BFInstantiatorMinutesPassed);
+		NoErrors();
+	}
+
+	// Nursing her baby, unseen, the doll tells Nina's tale; seeing the player breaks it off (kept for later) and she
+	// chases; losing him, she searches, then patrols the house's points.
+	[Fact]
+	public void TheNursingDollsTaleIsBrokenOffWhenSheSeesThePlayerAndAfterTheSearchSheIsOnPatrol()
+	{
+		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
+		{
+			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
+		});
+		Welmerio_BlueFairyInstantiator spawner = Spawner(GARVALIX_BrainBlueFairy.Respawns.NursingBaby);
+		StandIn.Wait(30.1f);
+		AI doll = spawner.BlueFairyAI;
+		StandIn.Step(1);
+		OnFloor(doll);
+		StandIn.Wait(4f);
+		Assert.Contains("soundbank_vx_ingame_05", AkBankManager.LoadedBanks);
+
+		Sees(doll);
+		StandIn.Wait(1f);
+		Assert.True(Posted("stop_all_vx_ingame_05"));
+		Assert.Equal(Chasing, doll.Brain.CurrentState);
+		StandIn.Wait(10f);
+		Assert.NotEqual("", Profile.BlueFairyTaleLastId);
+		Assert.Equal(0, Profile.BlueFairyTale);
+
+		Leaves(doll);
+		Assert.Equal(Searching, doll.Brain.CurrentState);
+		StandIn.Wait(2.5f);
+		Assert.Equal(Patrolling, doll.Brain.CurrentState);
+		Assert.True(Posted("play_mx_house_amb_bluefairy_escaped"));
 		NoErrors();
 	}
 }
