@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Welmerio.Menu;
+using Welmerio.Player;
+using Welmerio.Scene;
+using Welmerio.System;
+
+// What the menu tests share: the game played from the start, the options screen opened, the settings read back.
+public abstract class MenuTest : GameTest
+{
+	protected static Welmerio_ProfileCfg Cfg
+	{
+		get { return Welmerio_ProfileManager.Instance.CurrentProfileCfg; }
+	}
+
+	protected static Welmerio_SystemStates.GameState State
+	{
+		get { return Welmerio_SystemStates.Instance.CurrentState; }
+	}
+
+	protected static Welmerio_GameOptions Options
+	{
+		get { return Welmerio_GameOptions.Instance; }
+	}
+
+	protected static void Press(string action, float wait = 0.5f)
+	{
+		Rewired.ReInput.Press(action);
+		StandIn.Wait(wait);
+	}
+
+	// Boot, the first brightness answered, then a new game's profile playing in the backyard (a scene the player is
+	// spawned in and left in control).
+	protected static void Play()
+	{
+		Boot();
+		Click("Brightness");
+		Welmerio_ProfileManager.Instance.ClearProfile();
+		Welmerio_SceneLoader.Instance.LoadScene(Welmerio_SystemStates.Scenes.E_Backyard);
+		while (Welmerio_PlayerControl.Instance == null)
+			StandIn.Step();
+		// start/Player.cs puts the dissolve copy's script on Alex himself, which destroys him 4 s after he starts; the
+		// player area moves it to the dissolve prefab (drop this once that is merged).
+		foreach (Welmerio_PlayerDissolve d in Object.FindObjectsOfType<Welmerio_PlayerDissolve>().Where(d => d.GetComponent<Welmerio_PlayerControl>() != null))
+			Object.DestroyImmediate(d);
+		StandIn.Wait(6f);
+	}
+
+	// The options opened from the main menu, on the given page (0 General, 1 Video, 2 Graphics, 3 Controls).
+	protected static void OpenOptions(int page = 0)
+	{
+		Boot();
+		Click("Brightness");
+		Click("Settings");
+		StandIn.Wait(1f);
+		for (int i = 0; i < page; i++)
+			Press("UI-NEXT", 0.3f);
+	}
+
+	// The value an option row shows (its button's first child).
+	protected static string Label(string row)
+	{
+		return Find(row).transform.GetChild(0).GetComponent<Text>().text;
+	}
+
+	protected static object Setting(string field)
+	{
+		return typeof(Welmerio_ProfileCfg).GetField(field).GetValue(Cfg);
+	}
+}
