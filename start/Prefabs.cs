@@ -99,6 +99,8 @@ public static partial class Host
 	{
 		GameObject go = Canvas("UI_MenuIngame");
 		Welmerio_InGameMenu menu = Add<Welmerio_InGameMenu>(go);
+		// The Continue button takes the place of the blank one of the same name.
+		UnityEngine.Object.DestroyImmediate(menu.ContinueButton.gameObject);
 		menu.ContinueButton = Button("ContinueButton", go.transform, menu, "HideMenu");
 		Button("OptionsButton", go.transform, menu, "Options");
 		Button("QuitButton", go.transform, menu, "QuitGame");
