@@ -14,6 +14,8 @@ public static partial class Host
 	static GameObject Options()
 	{
 		GameObject go = Canvas("_GameOptions");
+		// Hidden until shown: its input is read only at full alpha.
+		go.GetComponent<CanvasGroup>().alpha = 0f;
 		Welmerio_GameOptions options = Add<Welmerio_GameOptions>(go);
 		options.ResolutionBtn = Prefab(() =>
 		{
