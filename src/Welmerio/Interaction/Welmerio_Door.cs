@@ -384,13 +384,13 @@ namespace Welmerio.Interaction
 		}
 
 		/// <summary>
-		/// Checks that someone is in the trigger, the door is not jammed, it is fully closed, and
-		/// the player faces it within MaxDistance. The call in OnTriggerEnter ignores the returned
-		/// value.
+		/// Checks that someone is in the trigger, it is fully closed, and the player faces it
+		/// within MaxDistance; a jammed door passes, so the player's OpenDoor can say it will
+		/// never open. The call in OnTriggerEnter ignores the returned value.
 		/// </summary>
 		public bool CanOpenDoor()
 		{
-			if ((!isPlayerInside && !isEnemyInside) || IsJammed)
+			if (!isPlayerInside && !isEnemyInside)
 			{
 				return false;
 			}
