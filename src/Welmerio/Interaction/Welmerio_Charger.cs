@@ -174,6 +174,17 @@ namespace Welmerio.Interaction {
             if(!this.IsChargerOnTheJack) {
                 return;
             }
+
+            // As PutCharger: a charge starts only from Idle; Update takes the battery out of the
+            // inventory while it charges.
+            if(this.CurrentStatus == Status.Idle) {
+                AkSoundEngine.PostEvent("play_int_battery_charge_start", this.gameObject);
+                this.ChargerMaterial.SetColor("_EmissionColor", Color.red * 13.0f);
+                this.IsBatteryOnCharger = true;
+                this.CurrentStatus = Status.Charging;
+
+                StartCoroutine(this.startCharging());
+            }
         }
 
         public void PutCharger(bool sfx = true) {

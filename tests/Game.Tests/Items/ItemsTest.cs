@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using Rewired;
 using UnityEngine;
+using Welmerio.IGUI;
 using Welmerio.Player;
 using Welmerio.Scene;
 using Welmerio.System;
@@ -60,13 +62,29 @@ public abstract class ItemsTest : GameTest
 	protected void Enter(Component trigger)
 	{
 		Collider player = Alex.GetComponent<Collider>();
-		trigger.gameObject.SendMessage("OnTriggerEnter", player);
-		trigger.gameObject.SendMessage("OnTriggerStay", player);
+		trigger.gameObject.SendMessage("OnTriggerEnter", player, SendMessageOptions.DontRequireReceiver);
+		trigger.gameObject.SendMessage("OnTriggerStay", player, SendMessageOptions.DontRequireReceiver);
 	}
 
 	protected void Leave(Component trigger)
 	{
-		trigger.gameObject.SendMessage("OnTriggerExit", Alex.GetComponent<Collider>());
+		trigger.gameObject.SendMessage("OnTriggerExit", Alex.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+	}
+
+	// An action pressed while the player stays in a trigger that reads it in its stay message, as that frame's physics step sends it.
+	protected void PressIn(Component trigger, string action, float wait = 0.5f)
+	{
+		ReInput.Press(action);
+		StandIn.Step();
+		trigger.gameObject.SendMessage("OnTriggerStay", Alex.GetComponent<Collider>());
+		StandIn.Wait(wait);
+	}
+
+	// A carried item's slot clicked in the open inventory.
+	protected static void UseItem(string slot)
+	{
+		Assert.True(UnityEngine.EventSystems.EventSystem.current.Click(Welmerio_Inventory.Instance.GetComponentsInChildren<Welmerio_InventoryItem>().Single(s => s.name == slot).gameObject));
+		StandIn.Wait(0.5f);
 	}
 
 	protected static void Press(string action, float wait = 0.5f)
