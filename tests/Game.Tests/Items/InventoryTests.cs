@@ -62,6 +62,11 @@ public class InventoryTests : ItemsTest
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		Assert.False(Inventory.IsVisible);
 		Assert.True(Posted("play_sx_ui_back"));
+		// "Inventory" closes it too.
+		Press("Inventory");
+		Assert.True(Inventory.IsVisible);
+		Press("Inventory");
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		NoErrors();
 	}
 

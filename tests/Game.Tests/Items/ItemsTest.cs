@@ -29,10 +29,10 @@ public abstract class ItemsTest : GameTest
 		Boot();
 		Profile.ClearProfile();
 		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		while (GameObject.Find("Alex") == null)
+		while (Welmerio_PlayerControl.Instance == null)
 			StandIn.Step();
 		// The death's dissolve copy is its own prefab: its script on the player would end him after 200 frames.
-		Welmerio_PlayerDissolve dissolve = GameObject.Find("Alex").GetComponent<Welmerio_PlayerDissolve>();
+		Welmerio_PlayerDissolve dissolve = Welmerio_PlayerControl.Instance.GetComponent<Welmerio_PlayerDissolve>();
 		if (dissolve != null)
 			UnityEngine.Object.DestroyImmediate(dissolve);
 		StandIn.Wait(8f);

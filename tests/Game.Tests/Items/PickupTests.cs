@@ -20,6 +20,9 @@ public class PickupTests : ItemsTest
 		});
 	}
 
+	// A page's object id is left as the inspector has it.
+	const Welmerio_Object.Id Page = default(Welmerio_Object.Id);
+
 	void Pick(Welmerio_PickableObject pickable)
 	{
 		Enter(pickable);
@@ -67,7 +70,7 @@ public class PickupTests : ItemsTest
 	{
 		Play();
 		Welmerio_SystemManager.Instance.LanguageDefinition.IPages.Pages[2].Text = "One[P]Two[P]Three";
-		Pick(Pickable(Welmerio_Object.Id.None, 1f, Welmerio_PickableObject.ObjectType.PageFile, 3));
+		Pick(Pickable(Page, 1f, Welmerio_PickableObject.ObjectType.PageFile, 3));
 
 		Assert.True(Profile.CollectedPage(3));
 		Assert.True(Posted("play_sx_int_item_paper_pickup"));
@@ -87,6 +90,9 @@ public class PickupTests : ItemsTest
 		Press("UI-CANCEL", 1f);
 		Assert.False(message.IsVisible);
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		Welmerio_PickableObject again = Pickable(Page, 1f, Welmerio_PickableObject.ObjectType.PageFile, 3);
+		StandIn.Wait(0.5f);
+		Assert.True(again == null);
 		NoErrors();
 	}
 
