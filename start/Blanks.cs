@@ -31,6 +31,9 @@ public static class Blanks
 				if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
 					continue;
 				object value = f.GetValue(target);
+				// A field hidden from the inspector keeps what the code gives it: nothing in a scene points it anywhere.
+				if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(HideInInspector), false))
+					continue;
 				if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
 				{
 					value = Blank(f.FieldType, f.Name, owner);
