@@ -28,15 +28,21 @@ public static partial class Host
 		alex.tag = "Player";
 		alex.transform.position = position;
 		Animator animator = alex.AddComponent<Animator>();
+		// The controller's state-machine script, and the model (named Alex, as the ragdoll matches it) with its bones.
+		animator.AddBehaviour(ScriptableObject.CreateInstance<Welmerio_AnimatorStates>());
+		Transform model = Obj("Alex", alex.transform).transform;
 		foreach (HumanBodyBones bone in new[] { HumanBodyBones.Hips, HumanBodyBones.Chest, HumanBodyBones.Head, HumanBodyBones.RightHand })
-			animator.SetBone(bone, Obj(bone.ToString(), alex.transform).transform);
+			animator.SetBone(bone, Obj(bone.ToString(), model).transform);
 		alex.AddComponent<Rigidbody>().useGravity = false;
-		alex.AddComponent<CapsuleCollider>();
+		CapsuleCollider capsule = alex.AddComponent<CapsuleCollider>();
+		capsule.center = new Vector3(0f, 0.9f, 0f);
+		capsule.height = 1.8f;
+		capsule.radius = 0.3f;
 		alex.AddComponent<LookAtIK>();
 		alex.AddComponent<FullBodyBipedIK>();
 		alex.AddComponent<GrounderFBBIK>();
 		Welmerio_PlayerControl player = Add<Welmerio_PlayerControl>(alex);
-		player.PlayerMeshRenderer = new Renderer[] { Obj("Body", alex.transform).AddComponent<MeshRenderer>() };
+		player.PlayerMeshRenderer = new Renderer[] { Obj("Body", model).AddComponent<MeshRenderer>() };
 		Add<Welmerio_PlayerInput>(alex).Player = player;
 		Add<Welmerio_PlayerPhysics>(alex).Player = player;
 		player.PPhysics = alex.GetComponent<Welmerio_PlayerPhysics>();
@@ -44,18 +50,30 @@ public static partial class Host
 		player.PActions = Add<Welmerio_PlayerActions>(alex);
 		player.PActions.Player = player;
 		player.PFlashLight = Add<Welmerio_PlayerFlashlight>(alex);
-		player.PFlashLight.Player = player;
+		// The light leaves from the hand, in front of the body.
+		player.PFlashLight.FLightSourcePosition.localPosition = new Vector3(0.2f, 1.3f, 0.4f);
 		player.PAmulet = alex.AddComponent<Welmerio_PlayerAmulet>();
-		player.PAmulet.Player = player;
 		player.PAmulet.Glyphs = AmuletGlyphs.Select(g => new Welmerio_PlayerAmulet.Glyph { GlyphType = g, GlyphSprite = Blank<Sprite>(g.ToString()) }).ToArray();
+		// The beam finds the mistic objects on the Default layer.
+		player.PAmulet.ValidLayers = 1;
 		Blanks.Fill(player.PAmulet);
-		// The amulet's model is kept down until it is used.
+		// The amulet's model and the unlock effect are kept down until they are used.
 		player.PAmulet.AmuletGO.SetActive(false);
-		player.PDamage = Add<Welmerio_PlayerDamage>(alex);
+		player.PAmulet.UnlockVFX.SetActive(false);
+		player.PDamage = alex.AddComponent<Welmerio_PlayerDamage>();
 		player.PDamage.Player = player;
-		Add<Welmerio_PlayerFootsteps>(alex);
-		Add<Welmerio_PlayerRagDoll>(alex);
-		Add<Welmerio_PlayerDissolve>(alex);
+		player.PDamage.AlexDissolvePrefab = Prefab(() => { GameObject go = Obj("AlexDissolve"); Add<Welmerio_PlayerDissolve>(go); Obj("Alex", go.transform); return go; });
+		Blanks.Fill(player.PDamage);
+		// A foot strikes the floor through its own trigger.
+		foreach (string foot in new[] { "LeftFoot", "RightFoot" })
+		{
+			GameObject f = Obj(foot, model);
+			f.transform.localPosition = new Vector3(foot == "LeftFoot" ? -0.15f : 0.15f, 0.05f, 0f);
+			f.AddComponent<SphereCollider>().radius = 0.08f;
+			Add<Welmerio_PlayerFootsteps>(f);
+		}
+		Welmerio_PlayerRagDoll ragdoll = alex.AddComponent<Welmerio_PlayerRagDoll>();
+		ragdoll.RagdollPrefab = Prefab(() => { GameObject go = Obj("AlexRagdoll"); Obj("Hips", Obj("Alex", go.transform).transform); return go; });
 		return player;
 	}
 

@@ -73,7 +73,7 @@ namespace Welmerio.IGUI
         /// </summary>
         public void OnPointerEnter(PointerEventData eventData)
         {
-            if (Type == Glyphs.Wind)
+            if (Type == Glyphs.Light)
             {
                 Welmerio_Symbols.Instance.HoverGlyph(0);
             }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using Welmerio.IGUI;
+using Welmerio.Interaction;
 using Welmerio.Mistic;
 using Welmerio.System;
 using UnityEngine;
@@ -67,6 +69,8 @@ namespace Welmerio.Player
         public Vector3 RayCastHitPosition { get; private set; }
         
         private Transform _unlockVFXT;
+
+        private readonly List<Welmerio_HiddenImage> _shownImages = new List<Welmerio_HiddenImage>();
 
         private void Start()
         {
@@ -694,14 +698,43 @@ namespace Welmerio.Player
             }
         }
 
+        /// <summary>
+        /// Shows the hidden images that lie inside the flashlight's beam, within its range and
+        /// half its spot angle, and hides the ones shown before that have left it.
+        /// </summary>
         private void findHiddenImages()
         {
+            Transform beam = Player.PFlashLight.FLightTransform;
+            Light fLight = Player.PFlashLight.FLight;
 
+            foreach (Welmerio_HiddenImage image in FindObjectsOfType<Welmerio_HiddenImage>())
+            {
+                Vector3 toImage = image.transform.position - beam.position;
+                if (toImage.magnitude <= fLight.range && Vector3.Angle(beam.forward, toImage) <= fLight.spotAngle * 0.5f)
+                {
+                    image.Show();
+                    if (!_shownImages.Contains(image))
+                    {
+                        _shownImages.Add(image);
+                    }
+                }
+                else if (_shownImages.Remove(image))
+                {
+                    image.Hide();
+                }
+            }
         }
 
         private void hideHiddenImage()
         {
-
+            for (int i = 0; i < _shownImages.Count; i++)
+            {
+                if (_shownImages[i] != null)
+                {
+                    _shownImages[i].Hide();
+                }
+            }
+            _shownImages.Clear();
         }
 
         /// <summary>

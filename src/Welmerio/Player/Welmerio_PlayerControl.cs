@@ -882,7 +882,7 @@ namespace Welmerio.Player
         //Anim Event
         void _eventBedWaitInput()
         {
-
+            WaitInputToGetUp();
         }
 
         /// <summary>
