@@ -41,6 +41,8 @@ public static partial class Host
 		alex.AddComponent<LookAtIK>();
 		alex.AddComponent<FullBodyBipedIK>();
 		alex.AddComponent<GrounderFBBIK>();
+		// The camera follows the player.
+		camera.Settings.Target = alex.transform;
 		Welmerio_PlayerControl player = Add<Welmerio_PlayerControl>(alex);
 		player.PlayerMeshRenderer = new Renderer[] { Obj("Body", model).AddComponent<MeshRenderer>() };
 		Add<Welmerio_PlayerInput>(alex).Player = player;

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Welmerio.Interaction;
+using Welmerio.Mistic;
 using Welmerio.Player;
 using Welmerio.System;
 using Xunit;
@@ -112,6 +113,147 @@ public class PlayerJobTests : PlayerTest
 		Welmerio_ProfileManager.Instance.CurrentProfileCfg.InvertCameraX = true;
 		StandIn.Step(20);
 		Assert.Equal(10 * sensitivity * 1.8f * Time.fixedDeltaTime, camera.CameraX, 3);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheFlashlightComesOutLightsDrainsIntoTheProfileAndGoesBack()
+	{
+		PlayWithTools(0.5f);
+		LightOn();
+		Assert.True(P.PStates.IsUsingFlashLight);
+		Assert.True(P.PFlashLight.FLight.enabled);
+		Assert.Equal(0, Anim.GetInteger("ActionUpperBodyId"));
+		Assert.Equal(1, Anim.GetInteger("UsingFlashlightAmulet"));
+		Assert.True(Posted("play_sx_player_flashlight_on"));
+		Assert.Equal((int)Welmerio_PlayerCamera.Style_Type.FLASHLIGHT, P.PComponents.Camera.Style);
+
+		StandIn.Wait(5f);
+		Assert.Equal(0.45f, P.PFlashLight.CurrentEnergy, 2);
+		Assert.Equal(P.PFlashLight.CurrentEnergy, Current.FlahsLightCurrentEnergy);
+
+		Rewired.ReInput.Press("FlashLight");
+		StandIn.Step(2);
+		Assert.False(P.PStates.IsUsingFlashLight);
+		Assert.Equal(1, Anim.GetInteger("ActionUpperBodyId"));
+		P.SendMessage("_eventStoreFlashLight", 1);
+		P.SendMessage("_eventStoreFlashLight", 2);
+		Assert.False(P.PFlashLight.FLight.enabled);
+		Assert.True(Posted("play_sx_player_flashlight_off"));
+		float energy = P.PFlashLight.CurrentEnergy;
+		StandIn.Wait(1f);
+		Assert.Equal(energy, P.PFlashLight.CurrentEnergy);
+		NoErrors();
+	}
+
+	// A pool of blood the Blood glyph drains, on the Default layer in front of the player.
+	static Welmerio_MisticBlood Blood(Vector3 position)
+	{
+		return StandIn.Build(() =>
+		{
+			GameObject go = Host.Obj("BathBlood");
+			go.transform.position = position;
+			go.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 0.5f);
+			Welmerio_MisticBlood blood = go.AddComponent<Welmerio_MisticBlood>();
+			blood.Type = Glyphs.Blood;
+			blood.GlyphId = 1;
+			blood.UpdateVertices = false;
+			blood.UpdateEmission = false;
+			blood.CollectItem = false;
+			return Blanks.Fill(blood);
+		});
+	}
+
+	[Fact]
+	public void HoldingTheAmuletWithTheLightOnDrainsTheGlyphIntoAMisticObjectAndUnlocksIt()
+	{
+		PlayWithTools();
+		Welmerio_MisticBlood blood = Blood(new Vector3(0f, 1f, 4f));
+		LightOn();
+		StandIn.Wait(0.5f);
+		Rewired.ReInput.Hold("Amulet");
+		StandIn.Step(3);
+		Assert.True(P.PStates.IsUsingAmulet);
+		Assert.True(P.PAmulet.AmuletGO.activeSelf);
+		Assert.Equal(2, Anim.GetInteger("UsingFlashlightAmulet"));
+		Assert.Equal((int)Welmerio_PlayerCamera.Style_Type.AMULET, P.PComponents.Camera.Style);
+		Assert.True(Posted("play_sx_player_flashlight_reveal_mode"));
+
+		StandIn.Wait(0.3f);
+		Welmerio_PlayerAmulet.Glyph glyph = P.PAmulet.Glyphs[P.PAmulet.SelectedGlyphIndex];
+		Assert.Equal(Glyphs.Blood, glyph.GlyphType);
+		Assert.True(blood.IsReceivingPower);
+		Assert.Equal(Welmerio_PlayerAmulet.PowerStates.Consuming, glyph.PowerState);
+		Assert.True(Posted("play_sx_int_symbol_react"));
+
+		StandIn.Wait(1f);
+		Assert.True(blood.IsUnlocked);
+		Assert.True(Profile.MistcElementLocked("1Blood"));
+		Assert.True(Posted("play_sx_int_glyph_activate_shatter"));
+		Assert.Equal(Welmerio_PlayerAmulet.PowerStates.Restoring, glyph.PowerState);
+		Assert.True(P.PStates.IsAmuletCharging);
+
+		// Let go: the amulet goes down and the glyph cools down back to full power.
+		Rewired.ReInput.Release("Amulet");
+		StandIn.Wait(2.5f);
+		Assert.False(P.PStates.IsUsingAmulet);
+		Assert.False(P.PAmulet.AmuletGO.activeSelf);
+		Assert.Equal(Welmerio_PlayerAmulet.PowerStates.Idle, glyph.PowerState);
+		Assert.Equal(1f, glyph.GlyphPower);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheAmuletsBeamRevealsAHiddenImageUntilItIsLowered()
+	{
+		PlayWithTools();
+		Welmerio_HiddenImage image = StandIn.Build(() =>
+		{
+			GameObject go = Host.Obj("HiddenWriting");
+			go.transform.position = new Vector3(0f, 1.2f, 5f);
+			go.AddComponent<MeshRenderer>();
+			return go.AddComponent<Welmerio_HiddenImage>();
+		});
+		LightOn();
+		StandIn.Wait(0.5f);
+		Assert.False(image.IsVisible);
+		Rewired.ReInput.Hold("Amulet");
+		StandIn.Wait(1f);
+		Assert.True(image.IsVisible);
+		Assert.Equal(1f, image.GetComponent<Renderer>().material.color.a);
+		Assert.True(Posted("play_sx_int_text_reveal"));
+		Assert.True(Profile.VisualizedHiddenImage(image.gameObject.GetInstanceID()));
+
+		Rewired.ReInput.Release("Amulet");
+		StandIn.Wait(0.5f);
+		Assert.False(image.IsVisible);
+		Assert.Equal(0f, image.GetComponent<Renderer>().material.color.a);
+		NoErrors();
+	}
+
+	[Fact]
+	public void NextAndPrevSymbolCycleTheOwnedGlyphs()
+	{
+		PlayWithTools();
+		Profile.UnlockGlyph(Glyphs.Light);
+		Profile.UnlockGlyph(Glyphs.Moon);
+		P.PAmulet.ChangeGlyph(Glyphs.Blood);
+		Rewired.ReInput.SetAxis("NextSymbol", 1f);
+		StandIn.Step(2);
+		Rewired.ReInput.SetAxis("NextSymbol", 0f);
+		Assert.Equal(Glyphs.Moon, P.PAmulet.GetSelectedGlyphId());
+		Assert.Equal((int)Glyphs.Moon, Current.SelectedGlyph);
+		Assert.True(Posted("play_sx_ui_glyph_quickswap"));
+
+		// A held axis changes one glyph, then waits before the next.
+		StandIn.Wait(0.3f);
+		Rewired.ReInput.SetAxis("PrevSymbol", -1f);
+		StandIn.Step(4);
+		Assert.Equal(Glyphs.Blood, P.PAmulet.GetSelectedGlyphId());
+		StandIn.Wait(0.3f);
+		Assert.Equal(Glyphs.Light, P.PAmulet.GetSelectedGlyphId());
+		StandIn.Wait(0.3f);
+		Assert.Equal(Glyphs.Light, P.PAmulet.GetSelectedGlyphId());
 		NoErrors();
 	}
 }
