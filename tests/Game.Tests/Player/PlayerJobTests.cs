@@ -256,4 +256,88 @@ public class PlayerJobTests : PlayerTest
 		Assert.Equal(Glyphs.Light, P.PAmulet.GetSelectedGlyphId());
 		NoErrors();
 	}
+
+	[Fact]
+	public void SymbolOpensTheGlyphWheelWhereAClickedGlyphIsChosen()
+	{
+		PlayWithTools();
+		Profile.UnlockGlyph(Glyphs.Light);
+		Rewired.ReInput.Press("Symbol");
+		StandIn.Step(2);
+		Assert.True(P.PStates.IsSelectingGlyph);
+		Assert.Equal(Welmerio_SystemStates.GameState.Glyphs, State);
+		Assert.Equal(4, Anim.GetInteger("ActionId"));
+		Assert.True(Anim.GetBool("Action"));
+
+		P.SendMessage("_eventGlyphSelection", 0);
+		P.SendMessage("_eventGlyphSelection", 1);
+		Assert.True(P.PAmulet.AmuletGO.activeSelf);
+		Assert.True(Posted("play_sx_ui_glyphwheel_open"));
+		StandIn.Wait(0.5f);
+		Welmerio.IGUI.Welmerio_Symbols wheel = Welmerio.IGUI.Welmerio_Symbols.Instance;
+		Assert.True(wheel.CanControll);
+		// Only owned glyphs show on the wheel.
+		Assert.True(Find("SymbolLight").GetComponent<UnityEngine.UI.Image>().enabled);
+		Assert.False(Find("SymbolMoon").GetComponent<UnityEngine.UI.Image>().enabled);
+
+		Click("SymbolLight");
+		Assert.Equal(Glyphs.Light, P.PAmulet.GetSelectedGlyphId());
+		Assert.True(Posted("play_sx_ui_glyphwheel_close"));
+		StandIn.Wait(0.6f);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		Assert.False(P.PStates.IsSelectingGlyph);
+		Assert.True(Anim.GetBool("Finish"));
+		Assert.False(P.PAmulet.AmuletGO.activeSelf);
+		NoErrors();
+	}
+
+	[Fact]
+	public void HealUsesAHealthStringToRefillToTheSlotsTotalWhileTheHudShowsIt()
+	{
+		PlayWithTools();
+		// A new game holds three health strings.
+		Current.CurrentHealth = 60f;
+		Welmerio_PlayerHud hud = Object.FindObjectOfType<Welmerio_PlayerHud>();
+		StandIn.Step(2);
+		Assert.Equal(0f, hud.Group.alpha);
+
+		Rewired.ReInput.Press("Heal");
+		StandIn.Step(2);
+		Assert.True(P.PStates.IsHealing);
+		Assert.True(Posted("play_sx_player_health_recover"));
+		Assert.Equal(2, Profile.GetObjectCount(Welmerio_Object.Id.HealthString));
+		StandIn.Wait(1f);
+		Assert.Equal(1f, hud.Group.alpha);
+		Assert.Equal("2", hud.StringsCounter.text);
+		Assert.Equal(1f, hud.HealthBars[0].fillAmount);
+		Assert.True(hud.HealthBars[3].fillAmount < 1f);
+
+		StandIn.Wait(2f);
+		Assert.False(P.PStates.IsHealing);
+		Assert.Equal(200f, Current.CurrentHealth);
+		Assert.Equal(1f, hud.HealthBars[3].fillAmount);
+		// The HUD stays three seconds after the healing, then fades out.
+		StandIn.Wait(3.5f);
+		Assert.Equal(0f, hud.Group.alpha);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ClosingTheCompletedOrbsMessageAddsAFullHealthSlot()
+	{
+		PlayWithTools();
+		Profile.CollectObject(Welmerio_Object.Id.OrbHalf1);
+		Profile.CollectObject(Welmerio_Object.Id.OrbHalf2);
+		Profile.CollectObject(Welmerio_Object.Id.OrbHalf3);
+		Welmerio.IGUI.Welmerio_Message.Instance.ShowMessage("Moon orb", null, true, Welmerio_Object.Id.CompletedOrb);
+		StandIn.Wait(0.5f);
+		Rewired.ReInput.Press("UI-ACCEPT");
+		StandIn.Wait(1.5f);
+		Assert.Equal(5, Current.HealthSlots);
+		Assert.False(Profile.HasAllOrbParts());
+		StandIn.Wait(1.5f);
+		Assert.Equal(250f, Current.CurrentHealth);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		NoErrors();
+	}
 }
