@@ -340,4 +340,109 @@ public class PlayerJobTests : PlayerTest
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		NoErrors();
 	}
+
+	[Fact]
+	public void ADamageTriggerHurtsThePlayerAndAtZeroHealthHeDiesAndTheGameOverMenuFollows()
+	{
+		PlayWithTools();
+		Welmerio_TriggerDamage spikes = new GameObject("Spikes").AddComponent<Welmerio_TriggerDamage>();
+		spikes.SendMessage("OnTriggerEnter", P.PComponents.Collider);
+		Assert.True(P.PStates.IsRecivingDamage);
+		Assert.Equal(2, Anim.GetInteger("DamageId"));
+		Assert.True(Anim.GetBool("Damage"));
+		Assert.True(Posted("play_sx_player_takedamage"));
+		Assert.True(Posted("play_sx_player_generic_dealdamage"));
+		StandIn.Wait(0.5f);
+		Assert.Equal(190f, Current.CurrentHealth);
+
+		// The hit's clip plays, then Locomotion gives control back.
+		Anim.SetTransition(0, true, "Hit", "Damage");
+		StandIn.Step();
+		Anim.SetState(0, "Locomotion.Idle", null, 0f, 1f, "Damage");
+		StandIn.Step();
+		Assert.False(P.PStates.IsRecivingDamage);
+
+		// Three seconds later the trigger hurts again; with little health left that kills.
+		Current.CurrentHealth = 8f;
+		StandIn.Wait(3f);
+		spikes.SendMessage("OnTriggerStay", P.PComponents.Collider);
+		StandIn.Wait(0.5f);
+		Assert.Equal(0f, Current.CurrentHealth);
+		Assert.True(P.PStates.IsDead);
+		Assert.Equal(Welmerio_SystemStates.GameState.Dying, State);
+		Assert.Equal(1, Current.TotalDeath);
+		Assert.True(Anim.GetBool("Die"));
+		Assert.True(Posted("play_vx_alex_wild_death"));
+		Assert.True(Achieved("PLAYER_DEATH"));
+		StandIn.Wait(6f);
+		Assert.Equal(Welmerio_SystemStates.GameState.Dying, State);
+		StandIn.Wait(1f);
+		Assert.Equal(Welmerio_SystemStates.GameState.GameOverMenu, State);
+		NoErrors();
+	}
+
+	static int Count(string eventName)
+	{
+		return AkSoundEngine.Posted.Count(e => e.EventName == eventName);
+	}
+
+	[Fact]
+	public void AFootOnTheFloorSetsItsMaterialAndPostsWalkAndRunSteps()
+	{
+		PlayWithTools();
+		Collider floor = GameObject.Find("Floor").GetComponent<Collider>();
+		floor.gameObject.tag = "Wood";
+		GameObject left = Find("LeftFoot");
+		GameObject right = Find("RightFoot");
+		// The animator's root motion carries the walking body.
+		Rewired.ReInput.SetAxis("Move Vertical", 1f);
+		P.PComponents.RigidBody.velocity = new Vector3(0f, 0f, 1.2f);
+		StandIn.Step();
+		left.SendMessage("OnTriggerEnter", floor);
+		Assert.Equal("wood", AkSoundEngine.GetSwitch("fs_material", left));
+		Assert.Equal(1, Count("play_sx_player_fs_walk"));
+		// The same foot strikes again too soon: one step only.
+		left.SendMessage("OnTriggerEnter", floor);
+		Assert.Equal(1, Count("play_sx_player_fs_walk"));
+
+		Rewired.ReInput.Hold("Run");
+		StandIn.Wait(0.4f);
+		left.SendMessage("OnTriggerEnter", floor);
+		Assert.Equal(1, Count("play_sx_player_fs_run"));
+
+		// High grass adds its rustle while the player is inside it.
+		Welmerio_FootstepArea grass = new GameObject("HighGrass").AddComponent<Welmerio_FootstepArea>();
+		grass.Type = Welmerio_FootstepArea.AreaType.Grass;
+		grass.SendMessage("OnTriggerEnter", P.PComponents.Collider);
+		floor.gameObject.tag = "Grass";
+		right.SendMessage("OnTriggerEnter", floor);
+		Assert.Equal("grass", AkSoundEngine.GetSwitch("fs_material", right));
+		Assert.True(Posted("play_sx_env_highgrass_rustle"));
+		grass.SendMessage("OnTriggerExit", P.PComponents.Collider);
+		Assert.False(P.PStates.IsInsideGrassArea);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheAnimatorsTaggedStatesSetTheGameStateAndLocomotionGivesPlayBack()
+	{
+		PlayWithTools();
+		Anim.SetState(0, "Actions.OpenDoor", "Action");
+		Assert.Equal(Welmerio_SystemStates.GameState.Action, State);
+		Anim.SetState(0, "Locomotion.Idle", null);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		Anim.SetState(0, "Cutscenes.GetAmulet", null);
+		Assert.Equal(Welmerio_SystemStates.GameState.Cutscene, State);
+		Anim.SetTrigger("Finish");
+		Anim.SetState(0, "Locomotion.Idle", null);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		Assert.False(Anim.GetBool("Finish"));
+
+		// Entering Locomotion leaves other states, such as a menu, as they are.
+		Anim.SetState(0, "Walk", null);
+		Welmerio_SystemStates.Instance.SetState(Welmerio_SystemStates.GameState.Inventory);
+		Anim.SetState(0, "Locomotion.Idle", null);
+		Assert.Equal(Welmerio_SystemStates.GameState.Inventory, State);
+		NoErrors();
+	}
 }
