@@ -67,6 +67,9 @@ public class ToolRulesTests : PlayerTest
 		StandIn.Wait(10f);
 		Assert.True(P.PFlashLight.CurrentEnergy <= 0f);
 		Assert.False(P.PStates.IsUsingFlashLight);
+		Assert.Equal(1, Anim.GetInteger("ActionUpperBodyId"));
+		P.SendMessage("_eventStoreFlashLight", 1);
+		StandIn.Step();
 		Assert.False(P.PFlashLight.FLight.enabled);
 
 		Rewired.ReInput.Press("FlashLight");
