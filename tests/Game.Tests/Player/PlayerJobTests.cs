@@ -131,6 +131,12 @@ public class PlayerJobTests : PlayerTest
 		StandIn.Wait(5f);
 		Assert.Equal(0.45f, P.PFlashLight.CurrentEnergy, 2);
 		Assert.Equal(P.PFlashLight.CurrentEnergy, Current.FlahsLightCurrentEnergy);
+		// The HUD shows the charge and the glyphs while the light is out.
+		Welmerio_PlayerHud hud = Object.FindObjectOfType<Welmerio_PlayerHud>();
+		Assert.Equal(1f, hud.Group.alpha);
+		Assert.Equal(P.PFlashLight.CurrentEnergy, hud.FlashLightPower.fillAmount);
+		Assert.Equal(1f, hud.PowerCircle.fillAmount);
+		Assert.True(hud.PowerCircle.enabled);
 
 		Rewired.ReInput.Press("FlashLight");
 		StandIn.Step(2);

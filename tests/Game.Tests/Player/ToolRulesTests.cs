@@ -103,6 +103,24 @@ public class ToolRulesTests : PlayerTest
 		NoErrors();
 	}
 
+	// The first light of a game never saved, with the amulet already held, tells how to use it.
+	[Theory]
+	[InlineData(0, true)]
+	[InlineData(1, false)]
+	public void TheFirstLightWithTheAmuletShowsItsHint(int saves, bool hint)
+	{
+		Play(Welmerio_SystemStates.Scenes.E_Backyard, p =>
+		{
+			p.CurrentProfile.TotalSaves = saves;
+			p.CollectObject(Welmerio_Object.Id.Flashlight);
+			p.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+		});
+		LightOn();
+		StandIn.Wait(0.6f);
+		Assert.Equal(hint, Find("_MSG_UsoAmuleto").activeSelf);
+		NoErrors();
+	}
+
 	[Fact]
 	public void ZoomTakesTheLightOutAndAimsItWhileHeld()
 	{
