@@ -746,7 +746,7 @@ namespace Welmerio.System
 			Screen.SetResolution(
 				Welmerio_ProfileManager.Instance.CurrentProfileCfg.ResolutionWidth, 
 				Welmerio_ProfileManager.Instance.CurrentProfileCfg.ResolutionHeight, 
-				true,
+				Welmerio_ProfileManager.Instance.CurrentProfileCfg.FullScreen,
 				Welmerio_ProfileManager.Instance.CurrentProfileCfg.ResolutionRefreshRate
 			);
 		}
