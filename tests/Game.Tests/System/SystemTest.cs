@@ -23,6 +23,17 @@ public abstract class SystemTest : GameTest
 		Click("Brightness");
 	}
 
+	// A new game's profile alone, as the boot scene's progression tips and the system manager's profile manager hold it.
+	protected static void NewProfile()
+	{
+		StandIn.Build(() =>
+		{
+			Host.Add<Welmerio_ProgressionTip>(Host.Obj("ProgressionTip"));
+			return Host.Obj("_ProfileManager").AddComponent<Welmerio_ProfileManager>();
+		});
+		Profiles.ClearProfile();
+	}
+
 	// The house loaded with a new game's profile and the player in it, playing, as the scene starter leaves it once it
 	// has spawned the player; returns the player's collider, for the triggers it walks into.
 	protected static Collider Play()
