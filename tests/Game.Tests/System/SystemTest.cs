@@ -55,6 +55,7 @@ public abstract class SystemTest : GameTest
 		GameObject go = Host.Obj("Alex");
 		go.tag = "Player";
 		Collider collider = go.AddComponent<CapsuleCollider>();
+		Host.Obj("Body", go.transform).AddComponent<MeshRenderer>();
 		Welmerio_PlayerControl control = Host.Add<Welmerio_PlayerControl>(go);
 		control.enabled = false;
 		GameObject cam = Host.Obj("PlayerCamera");
