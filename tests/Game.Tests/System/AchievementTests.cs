@@ -1,6 +1,7 @@
 using System.Linq;
 using Steamworks;
 using UnityEngine;
+using Welmerio.Puzzles;
 using Welmerio.System;
 using Xunit;
 using Achievement = Welmerio.System.Welmerio_Achievements.Achievement;
@@ -21,7 +22,8 @@ public class AchievementTests : SystemTest
 		get { return StandIn.Logs.Count(l => l == "Log: steam_storeStats"); }
 	}
 
-	// The fortieth page collected unlocks COLLECT_ALL_NOTES: set on Steam and in the game's list, stored once.
+	// The fortieth page collected unlocks COLLECT_ALL_NOTES: set on Steam and in the game's list, stored once. Every text
+	// (68 pages and the seven sphinx stashes) unlocks COLLECT_ALL_TEXT.
 	[Fact]
 	public void CollectingEveryPageUnlocksItsAchievement()
 	{
@@ -37,7 +39,14 @@ public class AchievementTests : SystemTest
 		Assert.True(Welmerio_Achievements.Instance.Achievements[(int)Achievement.COLLECT_ALL_NOTES].Achieved);
 		StandIn.Step(5);
 		Assert.Equal(1, Stores);
+
+		foreach (Welmerio_Puzzle.PuzzleId stash in System.Enum.GetValues(typeof(Welmerio_Puzzle.PuzzleId)).Cast<Welmerio_Puzzle.PuzzleId>().Where(p => p.ToString().StartsWith("SphynxStaches_")))
+			Profiles.SolvePuzzle(stash);
+		for (int page = 41; page < 68; page++)
+			Profiles.CollectPage(page);
 		Assert.False(Achieved(Achievement.COLLECT_ALL_TEXT));
+		Profiles.CollectPage(68);
+		Assert.True(Achieved(Achievement.COLLECT_ALL_TEXT));
 		NoErrors();
 	}
 

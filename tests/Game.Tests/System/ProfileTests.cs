@@ -48,6 +48,7 @@ public class ProfileTests : SystemTest
 		Profiles.UseObject(Id.Book1);
 		Profiles.UnlockDoor((int)DoorId.HouseBasement);
 		Profiles.SetDoorOpen((int)DoorId.HouseBasement, true);
+		Profiles.LockDoor((int)DoorId.PARK_GATE);
 		Profiles.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ShelfBooks);
 		Profiles.CheckPuzzles();
 		Profiles.CollectPage(7);
@@ -73,6 +74,7 @@ public class ProfileTests : SystemTest
 		Assert.False(Profiles.CheckLockedDoor((int)DoorId.HouseBasement));
 		Assert.True(Current.GameDoors[(int)DoorId.HouseBasement].IsOpen);
 		Assert.True(Profiles.CheckLockedDoor((int)DoorId.HouseArtRoom));
+		Assert.True(Profiles.CheckLockedDoor((int)DoorId.PARK_GATE));
 		Assert.True(Profiles.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.ShelfBooks));
 		Assert.True(Profiles.HasGlyph(Glyphs.Moon));
 		Assert.True(Profiles.CollectedPage(7));
