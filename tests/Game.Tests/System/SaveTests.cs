@@ -1,7 +1,6 @@
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Welmerio.IGUI;
 using Welmerio.System;
 using Xunit;

@@ -71,7 +71,8 @@ public abstract class SystemTest : GameTest
 		return collider;
 	}
 
-	// The HUD shows the player's health in four slots, each with its bar, as the HUD prefab holds them.
+	// The HUD shows the player's health in four slots, each with its bar, as the HUD prefab holds them (the start's HUD
+	// prefab has none yet, and the HUD divides by their number once a player plays).
 	static void HudBars()
 	{
 		Welmerio_PlayerHud hud = Object.FindObjectOfType<Welmerio_PlayerHud>();
