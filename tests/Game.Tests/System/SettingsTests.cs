@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.PostProcessing;
@@ -6,8 +7,31 @@ using Welmerio.System;
 using Xunit;
 
 // The settings: read at boot, applied to the engine, the camera's post-processing and the sound, and saved.
-public class SettingsTests : SystemTest
+public class SettingsTests : SystemTest, IDisposable
 {
+	// The screen and the quality settings are the machine's, kept from one run to the next: each test puts back what it
+	// found.
+	readonly Resolution m_Screen = Screen.currentResolution;
+	readonly bool m_FullScreen = Screen.fullScreen;
+	readonly int m_Quality = QualitySettings.GetQualityLevel();
+	readonly int m_VSync = QualitySettings.vSyncCount;
+	readonly ShadowQuality m_Shadows = QualitySettings.shadows;
+	readonly ShadowResolution m_ShadowResolution = QualitySettings.shadowResolution;
+	readonly float m_ShadowDistance = QualitySettings.shadowDistance;
+	readonly bool m_Reflections = QualitySettings.realtimeReflectionProbes;
+
+	void IDisposable.Dispose()
+	{
+		Screen.SetResolution(m_Screen.width, m_Screen.height, m_FullScreen, m_Screen.refreshRate);
+		QualitySettings.SetQualityLevel(m_Quality);
+		QualitySettings.vSyncCount = m_VSync;
+		QualitySettings.shadows = m_Shadows;
+		QualitySettings.shadowResolution = m_ShadowResolution;
+		QualitySettings.shadowDistance = m_ShadowDistance;
+		QualitySettings.realtimeReflectionProbes = m_Reflections;
+		Dispose();
+	}
+
 	static Welmerio_ProfileCfg Cfg
 	{
 		get { return Profiles.CurrentProfileCfg; }
