@@ -89,23 +89,23 @@ public static partial class Host
 	static GameObject YesOrNo()
 	{
 		GameObject go = Canvas("UI_YesOrNoQuestion");
-		Welmerio_YesOrNoPrompt prompt = Add<Welmerio_YesOrNoPrompt>(go);
+		Welmerio_YesOrNoPrompt prompt = go.AddComponent<Welmerio_YesOrNoPrompt>();
 		prompt.YesBtn = Button("YesBtn", go.transform, prompt, "AnswerYes").gameObject;
 		prompt.NoBtn = Button("NoBtn", go.transform, prompt, "AnswerNo").gameObject;
 		prompt.BackBtn = Button("BackBtn", go.transform, prompt, "GoBackCallback").gameObject;
 		prompt.SkipBtn = Button("SkipBtn", go.transform, prompt, "GoBackCallback").gameObject;
+		Blanks.Fill(prompt);
 		return go;
 	}
 
 	static GameObject InGameMenu()
 	{
 		GameObject go = Canvas("UI_MenuIngame");
-		Welmerio_InGameMenu menu = Add<Welmerio_InGameMenu>(go);
-		// The Continue button takes the place of the blank one of the same name.
-		UnityEngine.Object.DestroyImmediate(menu.ContinueButton.gameObject);
+		Welmerio_InGameMenu menu = go.AddComponent<Welmerio_InGameMenu>();
 		menu.ContinueButton = Button("ContinueButton", go.transform, menu, "HideMenu");
 		Button("OptionsButton", go.transform, menu, "Options");
 		Button("QuitButton", go.transform, menu, "QuitGame");
+		Blanks.Fill(menu);
 		return go;
 	}
 

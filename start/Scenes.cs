@@ -38,7 +38,9 @@ public static partial class Host
 	static void MainMenu()
 	{
 		GameObject go = Canvas("MainMenu");
-		Welmerio_MainMenuNew menu = Add<Welmerio_MainMenuNew>(go);
+		Welmerio_MainMenuNew menu = go.AddComponent<Welmerio_MainMenuNew>();
+		menu.MainMenuPanel = Obj("MainMenuPanel", go.transform, true);
+		menu.BrightnessPanel = Obj("BrightnessPanel", go.transform, true);
 		menu.NewGameButton = Button("NewGame", menu.MainMenuPanel.transform, menu, "StartNewGame");
 		menu.ContinueButton = Button("Continue", menu.MainMenuPanel.transform, menu, "OpenContinue");
 		menu.SettingsButton = Button("Settings", menu.MainMenuPanel.transform, menu, "OpenSettings");
@@ -48,5 +50,6 @@ public static partial class Host
 		menu.BrightnessSlider = Obj("BrightnessSlider", menu.BrightnessPanel.transform, true).AddComponent<Slider>();
 		menu.BrightnessSlider.maxValue = 6f;
 		menu.BrightnessSlider.onValueChanged.AddPersistentListener(menu, "ChangeBrightness");
+		Blanks.Fill(menu);
 	}
 }
