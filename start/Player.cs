@@ -55,7 +55,8 @@ public static partial class Host
 		player.PDamage.Player = player;
 		Add<Welmerio_PlayerFootsteps>(alex);
 		Add<Welmerio_PlayerRagDoll>(alex);
-		Add<Welmerio_PlayerDissolve>(alex);
+		// The dissolve is the copy of Alex that his death by dissolving leaves, which fades and destroys itself.
+		player.PDamage.AlexDissolvePrefab = Prefab(() => Add<Welmerio_PlayerDissolve>(Obj("AlexDissolve")).gameObject);
 		return player;
 	}
 

@@ -1,6 +1,8 @@
 // The host's part: the scenes the game loads by name, each with what its code expects of it (the scenes themselves
 // are not written here): a scene starter with its camera, the menu in A_Menu, the credits in O_Credits, and in the
 // game scenes the player and the spawn points.
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using UnityEngine.UI;
@@ -30,9 +32,18 @@ public static partial class Host
 			case Welmerio_SystemStates.Scenes.G_Subterrain:
 			case Welmerio_SystemStates.Scenes.H_FinalBattle:
 				Floor();
+				SpawnPoints(starter);
 				starter.Alexander = Player(Vector3.zero).gameObject;
 				break;
 		}
+	}
+
+	// The spawn points stand apart, each at its own marker, so where the player is put tells which one was chosen.
+	static void SpawnPoints(Welmerio_SceneStarter starter)
+	{
+		int i = 0;
+		foreach (FieldInfo f in typeof(Welmerio_SceneStarter).GetFields().Where(f => f.Name.StartsWith("PSP_")))
+			((Transform)f.GetValue(starter)).position = new Vector3(10f * ++i, 0f, 0f);
 	}
 
 	static void MainMenu()
