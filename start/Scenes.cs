@@ -1,13 +1,15 @@
 // The host's part: the scenes the game loads by name, each with what its code expects of it (the scenes themselves
-// are not written here): a scene starter with its camera, the menu in A_Menu, the credits in O_Credits, and in the
-// game scenes the player and the spawn points.
+// are not written here): a scene starter with its camera, the menu in A_Menu, the credits in O_Credits, in the game
+// scenes the player and the spawn points, and the shots that open the final battle and make the final cutscene.
 using System.Linq;
 using System.Reflection;
+using Cinemachine;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Welmerio.Menu;
 using Welmerio.Scene;
+using Welmerio.SceneShots;
 using Welmerio.System;
 
 public static partial class Host
@@ -34,8 +36,23 @@ public static partial class Host
 				Floor();
 				SpawnPoints(starter);
 				starter.Alexander = Player(Vector3.zero).gameObject;
+				if (scene == Welmerio_SystemStates.Scenes.H_FinalBattle)
+					Shot<Welmerio_SceneShotTellurianStart>(Welmerio_SceneShot.Shots.TellurianStart, 8f, s => Add<CinemachineBasicMultiChannelPerlin>(Obj("Noise", s.ShakeCam.transform)));
+				break;
+			case Welmerio_SystemStates.Scenes.I_FinalCutscene:
+				Shot<Welmerio_SceneShotFinal>(Welmerio_SceneShot.Shots.Final, 20f, s => s.Car = Add<C_RHG_SUV>(Obj("SUV")));
 				break;
 		}
+	}
+
+	// The shot that opens the final battle (the Tellurian's arrival, which hands over to play) or makes the ending
+	// (which ends in the credits), with its timeline's length.
+	static void Shot<T>(Welmerio_SceneShot.Shots id, float seconds, System.Action<T> set) where T : Welmerio_SceneShot
+	{
+		T shot = Add<T>(Obj(typeof(T).Name));
+		shot.Id = id;
+		shot.ShotDirector.duration = seconds;
+		set(shot);
 	}
 
 	// The spawn points stand apart, each at its own marker, so where the player is put tells which one was chosen.

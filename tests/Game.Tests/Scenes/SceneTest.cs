@@ -51,8 +51,11 @@ public abstract class SceneTest : GameTest
 	protected static void Play(Scenes scene, Scenes from = Scenes.A_Menu)
 	{
 		NewProfile();
-		Profile.CollectObject(Welmerio.Interaction.Welmerio_Object.Id.OldGodsAmulet, 1);
+		Profile.CurrentProfile.TotalSaves = 1;
 		Load(scene, from);
+		// The final battle plays once the Tellurian's arrival is over.
+		for (int i = 0; i < 300 && States.CurrentState != Welmerio_SystemStates.GameState.Playing; i++)
+			StandIn.Step();
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, States.CurrentState);
 	}
 
