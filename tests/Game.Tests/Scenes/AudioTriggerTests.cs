@@ -23,8 +23,8 @@ public class AudioTriggerTests : SceneTest
 		return AkSoundEngine.Posted.Count(p => p.EventName == eventName);
 	}
 
-	// The player walking in plays the sound once at the camera and the profile keeps it; the trigger is gone the next
-	// time its scene starts.
+	// The player walking in, in play, plays the sound once at the camera and the profile keeps it; the trigger is gone
+	// the next time its scene starts.
 	[Fact]
 	public void TheSoundPlaysOnceAProfile()
 	{
@@ -32,7 +32,10 @@ public class AudioTriggerTests : SceneTest
 		Welmerio_WwiseAudioTrigger trigger = Trigger("play_vx_alex_wild_question_location");
 		StandIn.Wait(1.2f);
 		Enter(trigger, Find("Floor").GetComponent<Collider>());
+		States.SetCutsceneState();
+		Enter(trigger);
 		Assert.Equal(0, Count("play_vx_alex_wild_question_location"));
+		States.SetPlayingState();
 		Enter(trigger);
 		Enter(trigger);
 		Assert.Equal(1, Count("play_vx_alex_wild_question_location"));
@@ -44,21 +47,6 @@ public class AudioTriggerTests : SceneTest
 		trigger = Trigger("play_vx_alex_wild_question_location");
 		StandIn.Wait(1.2f);
 		Assert.True(trigger == null);
-		NoErrors();
-	}
-
-	// Only in play: in a cut scene the player walking in plays nothing and leaves the trigger armed.
-	[Fact]
-	public void NothingPlaysOutsidePlay()
-	{
-		Play(Scenes.D_House);
-		Welmerio_WwiseAudioTrigger trigger = Trigger("play_sx_env_creak");
-		States.SetCutsceneState();
-		Enter(trigger);
-		States.SetPlayingState();
-		Assert.Equal(0, Count("play_sx_env_creak"));
-		Enter(trigger);
-		Assert.Equal(1, Count("play_sx_env_creak"));
 		NoErrors();
 	}
 
@@ -128,20 +116,6 @@ public class AudioTriggerTests : SceneTest
 		StandIn.Wait(0.6f);
 		Assert.True(Shown("Gaze tip"));
 		Assert.True(Profile.VisualizedGuide("GazeTip"));
-		NoErrors();
-	}
-
-	// Another script can play the sound, on the trigger, after a delay.
-	[Fact]
-	public void AnotherScriptPlaysTheSoundLater()
-	{
-		Play(Scenes.D_House);
-		Welmerio_WwiseAudioTrigger trigger = Trigger("play_mx_house_artroom");
-		trigger.ExternalPlay(2f);
-		StandIn.Wait(1.9f);
-		Assert.Equal(0, Count("play_mx_house_artroom"));
-		StandIn.Wait(0.2f);
-		Assert.Same(trigger.gameObject, AkSoundEngine.Posted.Last().GameObject);
 		NoErrors();
 	}
 

@@ -77,19 +77,16 @@ public class LooseScriptTests : SceneTest
 		Assert.Equal(loop ? 1f : 0f, glow._MaterialA.GetColor("_EmissionColor").r, 1);
 	}
 
-	// The eyes look about within their angles and blink, the first time after the blink rate, then every three to eight
-	// seconds.
+	// The eyes look about together within their angles and blink at once, then after the blink rate, then every three
+	// to eight seconds; inactive, they hold still.
 	[Fact]
 	public void TheEyesLookAboutAndBlink()
 	{
-		UnityEngine.Random.InitState(7);
 		Welmerio_CharEye eyes = Build<Welmerio_CharEye>("Eyes", e =>
 		{
 			e.MaxAngleHor = 20f;
 			e.MaxAngleVer = 10f;
-			e.RandomTime = 1f;
-			e.CenterTime = 1f;
-			e.BlinkEyeRate = 0.5f;
+			e.RandomTime = e.CenterTime = 1f;
 		});
 		Quaternion rest = eyes.LeftEye.localRotation;
 		StandIn.Step();
@@ -100,14 +97,12 @@ public class LooseScriptTests : SceneTest
 		{
 			Quaternion before = eyes.LeftEye.localRotation;
 			StandIn.Wait(0.5f);
-			if (eyes.LeftEye.localRotation != before)
-				moves++;
+			moves += eyes.LeftEye.localRotation != before ? 1 : 0;
 			Assert.Equal(eyes.LeftEye.localRotation, eyes.RightEye.localRotation);
 			Vector3 turn = (Quaternion.Inverse(rest) * eyes.LeftEye.localRotation).eulerAngles;
-			Assert.True(Mathf.DeltaAngle(0f, turn.x) <= 10.01f && Mathf.DeltaAngle(0f, turn.z) <= 20.01f);
+			Assert.True(Mathf.Abs(Mathf.DeltaAngle(0f, turn.x)) <= 10.01f && Mathf.Abs(Mathf.DeltaAngle(0f, turn.z)) <= 20.01f);
 		}
-		Assert.True(moves > 3);
-		Assert.True(eyes.BlinkAnimator.GetBool("Blink"));
+		Assert.True(moves > 3 && eyes.BlinkAnimator.GetBool("Blink"));
 		eyes.IsActive = false;
 		Quaternion held = eyes.LeftEye.localRotation;
 		StandIn.Wait(3f);

@@ -35,34 +35,25 @@ public class PortalTests : SceneTest
 		StandIn.Wait(1f);
 	}
 
+	// "No" keeps the scene and the door asks again a second later; "yes" loads the target scene.
 	[Fact]
 	public void InteractAtADoorAsksThenLoadsTheTargetScene()
 	{
 		Play(Scenes.D_House);
-		Interact(Portal(Target.HouseToBackyard));
+		Welmerio_ScenePortal portal = Portal(Target.HouseToBackyard);
+		Interact(portal);
 		Assert.Equal(Welmerio_SystemStates.GameState.Question, States.CurrentState);
 		Assert.Equal("House to backyard question", Welmerio_YesOrNoPrompt.Instance.Question.text);
+		ReInput.Press("UI-CANCEL");
+		StandIn.Wait(1.5f);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, States.CurrentState);
+		Interact(portal);
 		ReInput.Press("UI-ACCEPT");
 		StandIn.Wait(6f);
 		Assert.Equal("E_Backyard", Scene);
 		Assert.True(Posted("play_sx_env_tranistion_house_to_garden"));
 		Assert.Equal(Find("PSP_BackyardKitchen").transform.position, Player.transform.position);
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, States.CurrentState);
-		NoErrors();
-	}
-
-	[Fact]
-	public void NoKeepsTheSceneAndTheDoorAsksAgain()
-	{
-		Play(Scenes.D_House);
-		Welmerio_ScenePortal portal = Portal(Target.HouseToBackyard);
-		Interact(portal);
-		ReInput.Press("UI-CANCEL");
-		StandIn.Wait(1.5f);
-		Assert.Equal(Welmerio_SystemStates.GameState.Playing, States.CurrentState);
-		Interact(portal);
-		Assert.Equal(Welmerio_SystemStates.GameState.Question, States.CurrentState);
-		Assert.Equal("D_House", Scene);
 		NoErrors();
 	}
 

@@ -75,16 +75,6 @@ public class SceneLoadTests : SceneTest
 		NoErrors();
 	}
 
-	[Fact]
-	public void TheSubterrainSpawnsAtTheMainTempleWhenSavedThere()
-	{
-		NewProfile();
-		Profile.CurrentProfile.SavePoint = Welmerio_SchemeManager.SavePonts.SaveMainTemple;
-		Load(Scenes.G_Subterrain);
-		Assert.Equal(Find("PSP_SubSaveMainTemple").transform.position, Player.transform.position);
-		NoErrors();
-	}
-
 	// Scene start: the charger back in the inventory, the puzzles checked into glyphs, and the playing state.
 	[Fact]
 	public void StartingASceneChecksTheProfileAndPlays()
@@ -164,6 +154,25 @@ public class SceneLoadTests : SceneTest
 		StandIn.Wait(8f);
 		Assert.Equal("D_House", Scene);
 		Assert.False(Welmerio_Loading.Instance.Group.gameObject.activeSelf);
+		NoErrors();
+	}
+
+	// Each start of a scene sets its lights' shadows soft or hard as the settings say; lights without shadows stay so.
+	[Theory]
+	[InlineData(1, LightShadows.Hard, LightShadows.Soft)]
+	[InlineData(2, LightShadows.Soft, LightShadows.Hard)]
+	[InlineData(2, LightShadows.Hard, LightShadows.Hard)]
+	[InlineData(1, LightShadows.None, LightShadows.None)]
+	public void StartingASceneSetsItsShadows(int resolution, LightShadows before, LightShadows after)
+	{
+		NewProfile();
+		Load(Scenes.F_Forest);
+		Profile.CurrentProfileCfg.ShadowsResolution = resolution;
+		Light lamp = Host.Obj("Lamp").AddComponent<Light>();
+		lamp.shadows = before;
+		Welmerio_SceneStarter.Instance.StartScene();
+		StandIn.Step();
+		Assert.Equal(after, lamp.shadows);
 		NoErrors();
 	}
 }

@@ -77,8 +77,6 @@ public abstract class SceneTest : GameTest
 		return AkSoundEngine.Posted.Skip(mark).Any(p => p.EventName == eventName);
 	}
 
-	protected static void Dump() { System.IO.File.WriteAllLines("/tmp/scn-err.txt", StandIn.Errors.Concat(new[]{Host.State()})); }
-
 	// Whether some UI text in the scene shows this text.
 	protected static bool Shown(string text)
 	{
