@@ -57,7 +57,7 @@ public class SaveTests : SystemTest
 		Boot();
 		Welmerio_Profile slot = Profiles.ProfileSaveData.Data[1];
 		Assert.Equal(1, slot.TotalSaves);
-		Assert.Equal(Welmerio_SystemStates.Scenes.D_House, slot.LastScene);
+		Assert.Equal(Welmerio_SystemStates.Scenes.E_Backyard, slot.LastScene);
 		Assert.Equal(1, slot.SavePoint);
 		Assert.Equal(0, Profiles.ProfileSaveData.Data[0].TotalSaves);
 	}
