@@ -41,10 +41,9 @@ public abstract class AiTest : GameTest
 			played();
 		Welmerio_SceneLoader.Instance.LoadScene(scene);
 		StandIn.Wait(3f);
-		// The dissolve copy's script on the player itself would destroy him; gone once start/Player.cs stops adding it.
-		Welmerio_PlayerDissolve dissolve = Player.GetComponent<Welmerio_PlayerDissolve>();
-		if (dissolve != null)
-			Object.DestroyImmediate(dissolve);
+		// A scene opened by a shot (the final battle) plays once it ends.
+		for (int i = 0; i < 1000 && Welmerio_SystemStates.Instance.CurrentState != Welmerio_SystemStates.GameState.Playing; i++)
+			StandIn.Step(1);
 		Player.transform.position = at;
 		return Player;
 	}

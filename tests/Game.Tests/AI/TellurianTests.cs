@@ -87,11 +87,6 @@ public class TellurianTests : AiTest
 		Enter(Welmerio_SystemStates.Scenes.H_FinalBattle, new Vector3(0f, 0f, 11.5f));
 		AI tellurian = Tellurian(new Vector3(0f, 0f, 10f));
 		Welmerio_GlyphAura aura = Aura(tellurian);
-		// The battle opens with the start shot, at whose end the game plays.
-		Welmerio_SceneShotTellurianStart start = StandIn.Build(() => Host.Add<Welmerio_SceneShotTellurianStart>(Host.Obj("ShotTellurianStart")));
-		start.TellurianAI = tellurian;
-		start.Tellurian = tellurian.transform;
-		start.TellurianPos.position = tellurian.transform.position;
 		Welmerio_SceneShotTellurianDeath shot = StandIn.Build(() => Host.Add<Welmerio_SceneShotTellurianDeath>(Host.Obj("ShotTellurianDeath")));
 		shot.TellurianAI = tellurian;
 		shot.Tellurian = tellurian.transform;
@@ -146,10 +141,6 @@ public class TellurianTests : AiTest
 	{
 		Enter(Welmerio_SystemStates.Scenes.H_FinalBattle, new Vector3(0f, 0f, 40f));
 		AI tellurian = Tellurian(new Vector3(0f, 0f, 10f));
-		Welmerio_SceneShotTellurianStart start = StandIn.Build(() => Host.Add<Welmerio_SceneShotTellurianStart>(Host.Obj("ShotTellurianStart")));
-		start.TellurianAI = tellurian;
-		start.Tellurian = tellurian.transform;
-		start.TellurianPos.position = tellurian.transform.position;
 		StandIn.Wait(1.5f);
 
 		// Beyond the beam's reach it leaps; the leap's root motion carries it next to the player.
