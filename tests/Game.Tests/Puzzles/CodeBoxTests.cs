@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Welmerio.Interaction;
+using Welmerio.Puzzles;
+using Xunit;
+
+// The dial boxes: the roulette code box and the sphinx stashes, each a row of dials turned with the UI axes.
+public class CodeBoxTests : PuzzleTest
+{
+	static List<Welmerio_PuzzleRouletteItem> Dials(Transform ui, int count)
+	{
+		return Enumerable.Range(0, count).Select(i => Host.Add<Welmerio_PuzzleRouletteItem>(Host.Obj("Dial" + i, ui, true))).ToList();
+	}
+
+	static Welmerio_Puzzle_Roulette JewelryBox(GameObject go)
+	{
+		Welmerio_Puzzle_Roulette box = Host.Add<Welmerio_Puzzle_Roulette>(go);
+		box.Id = Welmerio_Puzzle.PuzzleId.JewelryBox;
+		box.Items = Dials(box.PuzzleUI.transform, 5);
+		box.RewardId = Welmerio_Object.Id.Diningroomkey;
+		return box;
+	}
+
+	static Welmerio_Puzzle_SphynxStaches Stash(GameObject go, Welmerio_Puzzle.PuzzleId id)
+	{
+		Welmerio_Puzzle_SphynxStaches stash = Host.Add<Welmerio_Puzzle_SphynxStaches>(go);
+		stash.Id = id;
+		stash.Items = Dials(stash.PuzzleUI.transform, 5);
+		stash.PageId = "7";
+		return stash;
+	}
+
+	// Each letter: the dial turned up from A to it, then the next dial.
+	static void Dial(string code)
+	{
+		foreach (char c in code)
+		{
+			for (int i = 0; i < c - 'A'; i++)
+				Axis("UI-VERTICAL", 1f, 0.3f);
+			Axis("UI-HORIZONTAL", 1f, 0.2f);
+		}
+	}
+
+	[Fact]
+	public void TheJewelryBoxOpensOnItsCodeAndGivesItsReward()
+	{
+		Welmerio_Puzzle_Roulette box = Start(JewelryBox);
+		Interact();
+		Assert.Equal(Welmerio_Puzzle.PuzzleStatus.Running, box.Status);
+		Assert.True(box.PuzzleUI.activeSelf);
+		Dial("ABCDE");
+		StandIn.Wait(2f);
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.JewelryBox));
+		Assert.True(Profile.IsObjectAtInventory(Welmerio_Object.Id.Diningroomkey));
+		Assert.Equal(1, Stat("JEWELLRY_BOX_PUZZLE"));
+		Assert.True(Welmerio.IGUI.Welmerio_Message.Instance.IsVisible);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheSeventhStashShowsItsPageAndUnlocksTheStashesAchievement()
+	{
+		Welmerio_Puzzle.PuzzleId[] others = { Welmerio_Puzzle.PuzzleId.SphynxStaches_Trovador, Welmerio_Puzzle.PuzzleId.SphynxStaches_Head, Welmerio_Puzzle.PuzzleId.SphynxStaches_LeftArm, Welmerio_Puzzle.PuzzleId.SphynxStaches_RightArm, Welmerio_Puzzle.PuzzleId.SphynxStaches_Coder, Welmerio_Puzzle.PuzzleId.SphynxStaches_Dreamer };
+		Welmerio_Puzzle_SphynxStaches stash = Start(go => Stash(go, Welmerio_Puzzle.PuzzleId.SphynxStaches_First), solved: others);
+		Interact();
+		Dial("BCDAE");
+		StandIn.Wait(3f);
+		Assert.True(stash == null);
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.SphynxStaches_First));
+		Assert.True(Achieved("SOLVE_STASHES"));
+		Assert.True(Profile.VisualizedGuide("AllTip"));
+		Assert.True(Welmerio.IGUI.Welmerio_Message.Instance.IsVisible);
+		NoErrors();
+	}
+}

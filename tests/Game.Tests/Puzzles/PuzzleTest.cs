@@ -1,0 +1,123 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Welmerio.Interaction;
+using Welmerio.Mistic;
+using Welmerio.Player;
+using Welmerio.Puzzles;
+using Welmerio.Scene;
+using Welmerio.System;
+using Xunit;
+
+// A new game in the house, a puzzle built as its scene holds it with its activator in front of the player, and the
+// player's hands: Interact at the puzzle, give a carried item through its inventory slot, press or hold an action.
+public abstract class PuzzleTest : GameTest
+{
+	protected static Welmerio_ProfileManager Profile
+	{
+		get { return Welmerio_ProfileManager.Instance; }
+	}
+
+	protected static Welmerio_PlayerControl Alex
+	{
+		get { return Welmerio_PlayerControl.Instance; }
+	}
+
+	protected static Welmerio_SystemStates.GameState State
+	{
+		get { return Welmerio_SystemStates.Instance.CurrentState; }
+	}
+
+	protected Welmerio_Puzzle_Activator Activator;
+
+	// Boots, starts a new game carrying the given items (and with the given puzzles solved), loads the scene and
+	// builds the puzzle; the activator's trigger stands one metre in front of the player.
+	protected T Start<T>(Func<GameObject, T> build, Welmerio_Object.Id[] carried = null, Welmerio_Puzzle.PuzzleId[] solved = null, Welmerio_SystemStates.Scenes scene = Welmerio_SystemStates.Scenes.D_House) where T : Welmerio_Puzzle
+	{
+		Boot();
+		Click("Brightness");
+		Profile.ClearProfile();
+		// A game saved once: the house no longer starts with Alex seated.
+		Profile.CurrentProfile.TotalSaves = 1;
+		foreach (Welmerio_Object.Id id in carried ?? new Welmerio_Object.Id[0])
+			Profile.CollectObject(id);
+		foreach (Welmerio_Puzzle.PuzzleId id in solved ?? new Welmerio_Puzzle.PuzzleId[0])
+			Profile.SolvePuzzle(id);
+		Welmerio_SceneLoader.Instance.LoadScene(scene);
+		// The start's player (start/Player.cs) holds the death's dissolve copy script, which removes him in 4 s: taken off.
+		for (int i = 0; i < 400 && Alex == null; i++)
+			StandIn.Step();
+		if (Alex.GetComponent<Welmerio_PlayerDissolve>() != null)
+			UnityEngine.Object.DestroyImmediate(Alex.GetComponent<Welmerio_PlayerDissolve>());
+		StandIn.Wait(8f);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		T puzzle = StandIn.Build(() =>
+		{
+			GameObject go = Host.Obj(typeof(T).Name);
+			go.transform.position = Alex.transform.position + Alex.transform.forward;
+			T p = build(go);
+			GameObject zone = Host.Obj("Activator", go.transform);
+			zone.AddComponent<BoxCollider>().isTrigger = true;
+			Activator = Host.Add<Welmerio_Puzzle_Activator>(zone);
+			Activator.Puzzle = p;
+			return p;
+		});
+		StandIn.Wait(1.2f);
+		return puzzle;
+	}
+
+	// The player in the zone (the engine's trigger message of this physics step) pressing Interact.
+	protected void Interact()
+	{
+		if (Activator != null)
+			Activator.SendMessage("OnTriggerStay", Alex.GetComponent<Collider>());
+		Rewired.ReInput.Press("Interact");
+		StandIn.Wait(0.5f);
+	}
+
+	// The inventory the puzzle opened: a click on the carried item's slot.
+	protected static void Give(Welmerio_Object.Id id, float wait = 0.5f)
+	{
+		Assert.True(EventSystem.current.Click(Find(id.ToString())), "slot " + id + " " + Host.State() + " " + string.Join("\n", StandIn.Logs.Reverse().Take(8)));
+		StandIn.Wait(wait);
+	}
+
+	protected static void Press(string action, float wait = 0.3f)
+	{
+		Rewired.ReInput.Press(action);
+		StandIn.Wait(wait);
+	}
+
+	protected static void Axis(string action, float value, float seconds)
+	{
+		Rewired.ReInput.SetAxis(action, value);
+		StandIn.Step(2);
+		Rewired.ReInput.SetAxis(action, 0f);
+		StandIn.Wait(seconds);
+	}
+
+	protected static int Stat(string name)
+	{
+		int value;
+		Steamworks.SteamUserStats.GetStat(name, out value);
+		return value;
+	}
+
+	protected static bool Achieved(string name)
+	{
+		bool value;
+		Steamworks.SteamUserStats.GetAchievement(name, out value);
+		return value;
+	}
+
+	// A glyph the solved puzzle presents, waiting until then.
+	protected static Welmerio_Glyph_Unlocker Glyph(Transform parent, Glyphs glyph)
+	{
+		Welmerio_Glyph_Unlocker unlocker = Host.Add<Welmerio_Glyph_Unlocker>(Host.Obj("Glyph" + glyph, parent));
+		unlocker.GlyphID = glyph;
+		// The glyph's renderer shows its substance.
+		unlocker.GlyphSSBRenderer.sharedMaterial = Host.Blank<ProceduralMaterial>("GlyphSSB");
+		return unlocker;
+	}
+}
