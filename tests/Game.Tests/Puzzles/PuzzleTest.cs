@@ -33,7 +33,7 @@ public abstract class PuzzleTest : GameTest
 
 	// Boots, starts a new game carrying the given items (and with the given puzzles solved), loads the scene and
 	// builds the puzzle; the activator's trigger stands one metre in front of the player.
-	protected T Start<T>(Func<GameObject, T> build, Welmerio_Object.Id[] carried = null, Welmerio_Puzzle.PuzzleId[] solved = null, Welmerio_SystemStates.Scenes scene = Welmerio_SystemStates.Scenes.D_House) where T : Welmerio_Puzzle
+	protected T Start<T>(Func<GameObject, T> build, Welmerio_Object.Id[] carried = null, Welmerio_Puzzle.PuzzleId[] solved = null, Welmerio_SystemStates.Scenes scene = Welmerio_SystemStates.Scenes.D_House, bool zone = true) where T : Welmerio_Puzzle
 	{
 		Boot();
 		Click("Brightness");
@@ -57,10 +57,13 @@ public abstract class PuzzleTest : GameTest
 			GameObject go = Host.Obj(typeof(T).Name);
 			go.transform.position = Alex.transform.position + Alex.transform.forward;
 			T p = build(go);
-			GameObject zone = Host.Obj("Activator", go.transform);
-			zone.AddComponent<BoxCollider>().isTrigger = true;
-			Activator = Host.Add<Welmerio_Puzzle_Activator>(zone);
-			Activator.Puzzle = p;
+			if (zone)
+			{
+				GameObject trigger = Host.Obj("Activator", go.transform);
+				trigger.AddComponent<BoxCollider>().isTrigger = true;
+				Activator = Host.Add<Welmerio_Puzzle_Activator>(trigger);
+				Activator.Puzzle = p;
+			}
 			return p;
 		});
 		StandIn.Wait(1.2f);
