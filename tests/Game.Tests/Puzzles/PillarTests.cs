@@ -1,0 +1,174 @@
+using System.Linq;
+using UnityEngine;
+using Welmerio.Interaction;
+using Welmerio.Puzzles;
+using Welmerio.System;
+using Xunit;
+
+// The four pillars of the temple, each turned with the crank until its blocks show their marks, and the sword door
+// the four of them open.
+public class PillarTests : PuzzleTest
+{
+	static readonly Welmerio_Object.Id[] Crank = { Welmerio_Object.Id.Crank };
+
+	// Three blocks authored at their marks (the puzzle scrambles them), the lock one metre from open.
+	static GameObject[] Blocks(GameObject go, float y)
+	{
+		return Enumerable.Range(0, 3).Select(i =>
+		{
+			GameObject block = Host.Obj("Block" + i, go.transform);
+			block.transform.localRotation = Quaternion.Euler(0f, y, 0f);
+			return block;
+		}).ToArray();
+	}
+
+	static Welmerio_Puzzle_SwordDoor SwordDoor(Transform parent)
+	{
+		Welmerio_Puzzle_SwordDoor door = Host.Add<Welmerio_Puzzle_SwordDoor>(Host.Obj("SwordDoor", parent));
+		door.MessageTrigger = Host.Add<Welmerio_ObjectInformation>(Host.Obj("SwordDoorInfo", parent));
+		door.OpenDoorPosition.localPosition = Vector3.down * 3f;
+		door.DoorSpeed = 3f;
+		return door;
+	}
+
+	static Welmerio_Puzzle_Pillars Pillar(GameObject go)
+	{
+		Welmerio_Puzzle_Pillars pillar = Host.Add<Welmerio_Puzzle_Pillars>(go);
+		pillar.Id = Welmerio_Puzzle.PuzzleId.TellurianPillar;
+		pillar.Blocks = Blocks(go, 90f).Select(b => new Welmerio_Puzzle_Pillars.PillarBlocksT { BlockGo = b, FinalLocalRotation = new Vector3(0f, 90f, 0f) }).ToArray();
+		pillar.ItemHeight = new[] { 40f, 0f, -40f };
+		pillar.CameraPositions = pillar.Blocks.Select(b => b.BlockGo.transform).ToArray();
+		pillar.OpenLockPosition.localPosition = Vector3.right;
+		pillar.LockSpeed = 2f;
+		pillar.rotSpeed = 45f;
+		SwordDoor(go.transform.parent);
+		return pillar;
+	}
+
+	static Welmerio_Puzzle_PillarTellurium Tellurium(GameObject go)
+	{
+		Welmerio_Puzzle_PillarTellurium pillar = Host.Add<Welmerio_Puzzle_PillarTellurium>(go);
+		pillar.Id = Welmerio_Puzzle.PuzzleId.TellurianPillar;
+		pillar.Blocks = Blocks(go, 90f).Select(b => new PillarBlocksT { BlockGo = b, FinalLocalRotation = new Vector3(0f, 90f, 0f) }).ToArray();
+		pillar.ItemHeight = new[] { 40f, 0f, -40f };
+		pillar.OpenLockPosition.localPosition = Vector3.right;
+		pillar.mainDoorLockDirection = 1;
+		pillar.LockSpeed = 2f;
+		pillar.rotSpeed = 60f;
+		SwordDoor(go.transform.parent);
+		return pillar;
+	}
+
+	static T Pillar20<T>(GameObject go, Welmerio_Puzzle.PuzzleId id, int lockDirection) where T : Welmerio_Puzzle
+	{
+		T pillar = Host.Add<T>(go);
+		pillar.Id = id;
+		GameObject[] blocks = Blocks(go, 100f);
+		dynamic p = pillar;
+		if (pillar is Welmerio_Puzzle_PillarGoldenWoomb)
+			p.Blocks = blocks.Select(b => new PillarBlocksG { BlockGo = b, FinalRotation = new Vector3(0f, 100f, 0f) }).ToArray();
+		else if (pillar is Welmerio_Puzzle_PillarMoonChild)
+			p.Blocks = blocks.Select(b => new PillarBlocksG { BlockGo = b, FinalRotation = new Vector3(0f, 100f, 0f) }).ToArray();
+		else
+			p.Blocks = blocks.Select(b => new PillarBlocksC { BlockGo = b, FinalRotation = new Vector3(0f, 100f, 0f) }).ToArray();
+		p.OpenLockPosition.localPosition = Vector3.right * lockDirection;
+		p.LockSpeed = 2f;
+		p.rotSpeed = 40f;
+		return pillar;
+	}
+
+	// Turns a block by the shorter way to its mark: the axis value that adds one step, and the time a step takes.
+	static void Turn(Transform block, float mark, float step, float addStep, float seconds)
+	{
+		int n = Mathf.RoundToInt(360f / step);
+		int k = ((Mathf.RoundToInt((block.localEulerAngles.y - mark) / step) % n) + n) % n;
+		for (int i = 0; i < (k <= n / 2 ? k : n - k); i++)
+			Axis("Move Horizontal", k <= n / 2 ? -addStep : addStep, seconds);
+		Assert.Equal(mark, block.localEulerAngles.y, 1);
+	}
+
+	static readonly Welmerio_Puzzle.PuzzleId[] OtherPillars = { Welmerio_Puzzle.PuzzleId.MoonchildPillar, Welmerio_Puzzle.PuzzleId.BurningCrinsomPillar, Welmerio_Puzzle.PuzzleId.GoldenWombPillar };
+
+	[Fact]
+	public void TheLastPillarSlidesItsLockAndOpensTheSwordDoor()
+	{
+		Welmerio_Puzzle_Pillars pillar = Start(Pillar, Crank, OtherPillars, Welmerio_SystemStates.Scenes.G_Subterrain);
+		Transform doorLock = pillar.MainDoorLock, open = pillar.OpenLockPosition;
+		Transform[] blocks = pillar.Blocks.Select(b => b.BlockGo.transform).ToArray();
+		Welmerio_Puzzle_SwordDoor door = Welmerio_Puzzle_SwordDoor.Instance;
+		Interact();
+		Give(Welmerio_Object.Id.Crank, 4f);
+		Assert.True(pillar.Crank.activeSelf);
+		foreach (Transform block in blocks)
+		{
+			Turn(block, 90f, 45f, -1f, 2.2f);
+			if (block != blocks.Last())
+				Axis("Move Vertical", -1f, 0.5f);
+		}
+		StandIn.Wait(2f);
+		Assert.Equal(open.position, doorLock.position);
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.TellurianPillar));
+		Assert.Equal(1, Stat("PILLAR_TELLURIAN"));
+		Assert.True(Posted("play_mx_subterrain_sti_puzzle_pillar_solve_final"));
+		Assert.Equal(door.OpenDoorPosition.position.y, door.Door.position.y, 0);
+		Assert.False(Profile.IsObjectAtInventory(Welmerio_Object.Id.Crank));
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheTelluriumPillarsBlocksTurnedToTheirMarksSlideItsLock()
+	{
+		Welmerio_Puzzle_PillarTellurium pillar = Start(Tellurium, Crank, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+		Transform doorLock = pillar.MainDoorLock, open = pillar.OpenLockPosition;
+		Transform[] blocks = pillar.Blocks.Select(b => b.BlockGo.transform).ToArray();
+		Interact();
+		Give(Welmerio_Object.Id.Crank, 1.5f);
+		foreach (Transform block in blocks)
+		{
+			Turn(block, 90f, 45f, 1f, 1f);
+			if (block != blocks.Last())
+				Axis("Move Vertical", -1f, 0.3f);
+		}
+		StandIn.Wait(4f);
+		Assert.Equal(open.position, doorLock.position);
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.TellurianPillar));
+		Assert.True(Profile.IsObjectAtInventory(Welmerio_Object.Id.Crank));
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		NoErrors();
+	}
+
+	public static TheoryData<string> TwentyDegreePillars = new TheoryData<string> { "GoldenWomb", "MoonChild", "Crimson" };
+
+	[Theory]
+	[MemberData(nameof(TwentyDegreePillars))]
+	public void APillarOfTwentyDegreeStepsTurnedToItsMarksSlidesItsLock(string which)
+	{
+		Welmerio_Puzzle pillar = Start<Welmerio_Puzzle>(go =>
+			which == "GoldenWomb" ? Pillar20<Welmerio_Puzzle_PillarGoldenWoomb>(go, Welmerio_Puzzle.PuzzleId.GoldenWombPillar, -1)
+			: which == "MoonChild" ? (Welmerio_Puzzle)Pillar20<Welmerio_Puzzle_PillarMoonChild>(go, Welmerio_Puzzle.PuzzleId.MoonchildPillar, -1)
+			: Pillar20<Welmerio_Puzzle_PillarCrimson>(go, Welmerio_Puzzle.PuzzleId.BurningCrinsomPillar, 1), Crank, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+		dynamic p = pillar;
+		Transform doorLock = p.MainDoorLock, open = p.OpenLockPosition;
+		GameObject crank = p.Crank;
+		Transform[] blocks = ((System.Collections.IEnumerable)p.Blocks).Cast<dynamic>().Select(b => (Transform)b.BlockGo.transform).ToArray();
+		// The crank goes in, then the puzzle starts.
+		Interact();
+		Give(Welmerio_Object.Id.Crank);
+		Assert.True(crank.activeSelf);
+		Interact();
+		Assert.Equal(Welmerio_Puzzle.PuzzleStatus.Running, pillar.Status);
+		foreach (Transform block in blocks)
+		{
+			Turn(block, 100f, 20f, 1f, 0.6f);
+			if (block != blocks.Last())
+				Press("UI-ACCEPT", 0.1f);
+		}
+		StandIn.Wait(4f);
+		Assert.Equal(open.position, doorLock.position);
+		Assert.True(Profile.IsPuzzleSolved(pillar.Id));
+		Assert.True(Profile.IsObjectAtInventory(Welmerio_Object.Id.Crank));
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		NoErrors();
+	}
+}
