@@ -559,9 +559,7 @@ namespace Welmerio.Puzzles
             }
             yield return new WaitForSeconds(1f);
             Welmerio_HelperMessage.Instance.KillSubtitle();
-            // This unloads vx_ingame_03, though this call loaded vx_ingame_02. The skip path
-            // unloads vx_ingame_02 instead.
-            Welmerio_WiseBankLoader.Instance.Unload(Welmerio_WiseBankLoader.Banks.vx_ingame_03);
+            Welmerio_WiseBankLoader.Instance.Unload(Welmerio_WiseBankLoader.Banks.vx_ingame_02);
             HangUpCall();
             CanInteract = true;
             Welmerio_VoiceOverManager.Instance.ClearCallback();
