@@ -4,33 +4,11 @@ using UnityEngine;
 using Welmerio.Interaction;
 using Welmerio.Puzzles;
 using Xunit;
+using static Scenery;
 
 // The dial boxes: the roulette code box and the sphinx stashes, each a row of dials turned with the UI axes.
 public class CodeBoxTests : PuzzleTest
 {
-	static List<Welmerio_PuzzleRouletteItem> Dials(Transform ui, int count)
-	{
-		return Enumerable.Range(0, count).Select(i => Host.Add<Welmerio_PuzzleRouletteItem>(Host.Obj("Dial" + i, ui, true))).ToList();
-	}
-
-	static Welmerio_Puzzle_Roulette JewelryBox(GameObject go)
-	{
-		Welmerio_Puzzle_Roulette box = Host.Add<Welmerio_Puzzle_Roulette>(go);
-		box.Id = Welmerio_Puzzle.PuzzleId.JewelryBox;
-		box.Items = Dials(box.PuzzleUI.transform, 5);
-		box.RewardId = Welmerio_Object.Id.Diningroomkey;
-		return box;
-	}
-
-	static Welmerio_Puzzle_SphynxStaches Stash(GameObject go, Welmerio_Puzzle.PuzzleId id)
-	{
-		Welmerio_Puzzle_SphynxStaches stash = Host.Add<Welmerio_Puzzle_SphynxStaches>(go);
-		stash.Id = id;
-		stash.Items = Dials(stash.PuzzleUI.transform, 5);
-		stash.PageId = "7";
-		return stash;
-	}
-
 	// Each letter: the dial turned up from A to it, then the next dial.
 	static void Dial(string code)
 	{

@@ -9,66 +9,11 @@ using Welmerio.Scene;
 using Welmerio.SceneShots;
 using Welmerio.System;
 using Xunit;
+using static Scenery;
 
 // The painting frames, the pointing dolls, the phone and the light loop.
 public class HouseTests : PuzzleTest
 {
-	static readonly Welmerio_Object.Id[] Paintings = { Welmerio_Object.Id.FlowerPainting1, Welmerio_Object.Id.FlowerPainting2, Welmerio_Object.Id.FlowerPainting3, Welmerio_Object.Id.FlowerPainting4 };
-
-	// Four frames on the wall in front of the player, each able to hang any of the four paintings.
-	static Welmerio_Puzzle_PaintingFrame Wall(GameObject go)
-	{
-		Welmerio_Puzzle_PaintingFrame wall = Host.Add<Welmerio_Puzzle_PaintingFrame>(go);
-		wall.Id = Welmerio_Puzzle.PuzzleId.PaintingsOnTheWall;
-		Welmerio_WallPaintingFrame[] frames = Enumerable.Range(0, 4).Select(i =>
-		{
-			GameObject slot = Host.Obj("Frame" + (i + 1), go.transform);
-			slot.AddComponent<BoxCollider>().isTrigger = true;
-			Welmerio_WallPaintingFrame frame = Host.Add<Welmerio_WallPaintingFrame>(slot);
-			frame.Position = (Welmerio_WallPaintingFrame.PaintingFramePosition)i;
-			frame.Frames = Enumerable.Range(1, 4).Select(p => new Welmerio_WallPaintingFrame.PaintingFrame { Id = p.ToString(), FrameId = Paintings[p - 1], FramePrefab = Host.Prefab(() => Host.Obj("Painting" + p)) }).ToArray();
-			return frame;
-		}).ToArray();
-		wall.POne = frames[0];
-		wall.PTwo = frames[1];
-		wall.PThree = frames[2];
-		wall.PFour = frames[3];
-		wall.Glyph = Glyph(go.transform, Glyphs.Life);
-		return wall;
-	}
-
-	static Welmerio_Puzzle_PointingDoll Dolls(GameObject go)
-	{
-		Welmerio_Puzzle_PointingDoll puzzle = Host.Add<Welmerio_Puzzle_PointingDoll>(go);
-		puzzle.Id = Welmerio_Puzzle.PuzzleId.LivingDolls;
-		GameObject[] dolls = Enumerable.Range(1, 4).Select(i =>
-		{
-			Welmerio_MisticDoll doll = Host.Add<Welmerio_MisticDoll>(Host.Obj("Doll" + i, go.transform));
-			doll.Type = Glyphs.Blood;
-			doll.GlyphId = i;
-			doll.Direction = i;
-			doll.PuzzleObj = puzzle;
-			return doll.gameObject;
-		}).ToArray();
-		puzzle.FirstDoll = dolls[0];
-		puzzle.SecondDoll = dolls[1];
-		puzzle.ThirdDoll = dolls[2];
-		puzzle.FourthDoll = dolls[3];
-		puzzle.ObjInfo = Host.Add<Welmerio_ObjectInformation>(Host.Obj("DollInfo", go.transform));
-		return puzzle;
-	}
-
-	// The keypad on its canvas: keys 1 to 9, 0, call and end; the shot the Xmas code plays.
-	static Welmerio_Puzzle_Phone Phone(GameObject go)
-	{
-		Welmerio_Puzzle_Phone phone = Host.Add<Welmerio_Puzzle_Phone>(go);
-		phone.PuzzleUI = Host.Canvas("PhoneUI", go.transform);
-		phone.Buttons = new[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0", "Call", "End" }.Select(k => Host.Button("Key" + k, phone.PuzzleUI.transform)).ToArray();
-		phone.Cutscene = Host.Add<Welmerio_SceneShot>(Host.Obj("XmasShot", go.transform));
-		phone.Cutscene.Id = Welmerio_SceneShot.Shots.XmasDinningRoom;
-		return phone;
-	}
-
 	static void Dial(string number)
 	{
 		foreach (char c in number)

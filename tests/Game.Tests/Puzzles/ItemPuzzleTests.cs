@@ -5,78 +5,11 @@ using Welmerio.Puzzles;
 using Welmerio.Scene;
 using Welmerio.System;
 using Xunit;
+using static Scenery;
 
 // The puzzles the player solves by giving carried items through the inventory the puzzle opens.
 public class ItemPuzzleTests : PuzzleTest
 {
-	static Welmerio_Puzzle_SwanBox SwanBox(GameObject go)
-	{
-		Welmerio_Puzzle_SwanBox box = Host.Add<Welmerio_Puzzle_SwanBox>(go);
-		box.Id = Welmerio_Puzzle.PuzzleId.SwanBox;
-		box.Part1Id = Welmerio_Object.Id.SwanAmuletPart1;
-		box.Part2Id = Welmerio_Object.Id.SwanAmuletPart2;
-		box.RewardId = Welmerio_Object.Id.SwanHeart;
-		return box;
-	}
-
-	static Welmerio_Puzzle_TempleEntrance Temple(GameObject go)
-	{
-		Welmerio_Puzzle_TempleEntrance temple = Host.Add<Welmerio_Puzzle_TempleEntrance>(go);
-		temple.Id = Welmerio_Puzzle.PuzzleId.TempleEntrance;
-		return temple;
-	}
-
-	static Welmerio_Puzzle_Darkness Darkness(GameObject go)
-	{
-		Welmerio_Puzzle_Darkness darkness = Host.Add<Welmerio_Puzzle_Darkness>(go);
-		darkness.Id = Welmerio_Puzzle.PuzzleId.DarknessAndLight;
-		darkness.Glyph = Glyph(go.transform, Glyphs.Darkness);
-		return darkness;
-	}
-
-	static Welmerio_Puzzle_Statue Statue(GameObject go)
-	{
-		Welmerio_Puzzle_Statue statue = Host.Add<Welmerio_Puzzle_Statue>(go);
-		statue.Id = Welmerio_Puzzle.PuzzleId.StatueOfTheSun;
-		statue.Glyph = Glyph(go.transform, Glyphs.Sun);
-		return statue;
-	}
-
-	static Welmerio_Puzzle_Sarcophagus Sarcophagus(GameObject go)
-	{
-		Welmerio_Puzzle_Sarcophagus sarcophagus = Host.Add<Welmerio_Puzzle_Sarcophagus>(go);
-		sarcophagus.Id = Welmerio_Puzzle.PuzzleId.MoonchildSarcophagus;
-		return sarcophagus;
-	}
-
-	static Welmerio_Puzzle_DissolveTeddy Teddy(GameObject go)
-	{
-		Welmerio_Puzzle_DissolveTeddy teddy = Host.Add<Welmerio_Puzzle_DissolveTeddy>(go);
-		teddy.Id = Welmerio_Puzzle.PuzzleId.XmasDissolveTeddyBear;
-		teddy.ObjInfo = Host.Add<Welmerio_ObjectInformation>(Host.Obj("XmasCardInfo", go.transform));
-		return teddy;
-	}
-
-	static Welmerio_PuzzleArch Arch(GameObject go)
-	{
-		Welmerio_PuzzleArch arch = Host.Add<Welmerio_PuzzleArch>(go);
-		arch.Id = Welmerio_Puzzle.PuzzleId.ArchGlyphs;
-		arch.Portal = Host.Add<Welmerio_ScenePortal>(Host.Obj("PortalToFinalBattle", go.transform));
-		arch.Portal.GoToScene = Welmerio_ScenePortal.Scenes.SubterrainToFinalBattle;
-		arch.ArchParts = new[] { new ArchPart { Glyph = Glyphs.Light, RenderOBj = Host.Obj("LightPart", go.transform).AddComponent<MeshRenderer>() }, new ArchPart { Glyph = Glyphs.Moon, RenderOBj = Host.Obj("MoonPart", go.transform).AddComponent<MeshRenderer>() } };
-		return arch;
-	}
-
-	static Welmerio_Puzzle_Generator Generator(GameObject go)
-	{
-		Welmerio_Puzzle_Generator generator = Host.Add<Welmerio_Puzzle_Generator>(go);
-		generator.Id = Welmerio_Puzzle.PuzzleId.GeneratorTwo;
-		generator.GeneratorOn = Host.Add<Welmerio_GeneratorOn>(Host.Obj("Engine", go.transform));
-		generator.GeneratorOn.PlayOnStart = false;
-		generator.GeneratorOn.Smoke.SetActive(false);
-		return generator;
-	}
-
 	[Fact]
 	public void BothSwanPartsOpenTheBoxAndGiveTheHeart()
 	{

@@ -6,62 +6,11 @@ using Welmerio.Mistic;
 using Welmerio.Puzzles;
 using Welmerio.System;
 using Xunit;
+using static Scenery;
 
 // The shelf of books, the projector's light disks and the magnetic doors: mechanisms worked with the pad once set up.
 public class MechanismTests : PuzzleTest
 {
-	// Twelve slots: Book1 to Book4 stand in slots 2 to 5 once inserted, the other slots hold fixed books.
-	static Welmerio_Puzzle_ShelfBooks Shelf(GameObject go)
-	{
-		Welmerio_Puzzle_ShelfBooks shelf = Host.Add<Welmerio_Puzzle_ShelfBooks>(go);
-		shelf.Id = Welmerio_Puzzle.PuzzleId.ShelfBooks;
-		shelf.Books = Enumerable.Range(0, 12).Select(i =>
-		{
-			bool valid = i >= 2 && i <= 5;
-			GameObject book = Host.Obj("Book" + i, go.transform);
-			book.transform.localPosition = new Vector3(i * 0.1f, 0f, 0f);
-			return new BookItem { Id = valid ? Welmerio_Object.Id.Book1 + (i - 2) : Welmerio_Object.Id.None, Index = i, OIndex = i, IsValidBook = valid, BookGO = book };
-		}).ToArray();
-		shelf.Arrows = Enumerable.Range(0, 12).Select(i => Host.Obj("Arrow" + i, shelf.ArrowsUI.transform, true).AddComponent<Image>()).ToArray();
-		shelf.Buttons = Enumerable.Range(0, 12).Select(i => Host.Obj("Button" + i, shelf.ArrowsUI.transform, true).AddComponent<Image>()).ToArray();
-		shelf.Glyph = Glyph(go.transform, Glyphs.Moon);
-		return shelf;
-	}
-
-	// Disk 3 stands in the projector; disks 1 and 2 come from the inventory. Each stands some turns from its mark.
-	static Welmerio_Puzzle_LightDisks Projector(GameObject go)
-	{
-		Welmerio_Puzzle_LightDisks projector = Host.Add<Welmerio_Puzzle_LightDisks>(go);
-		projector.Id = Welmerio_Puzzle.PuzzleId.ProjectorDisks;
-		projector.Disk1.rotation = Quaternion.Euler(projector.Disk1FinalRotation + 20f, 0f, 0f);
-		projector.Disk2.rotation = Quaternion.Euler(projector.Disk2FinalRotation - 20f, 0f, 0f);
-		projector.Disk3.rotation = Quaternion.Euler(projector.Disk3FinalRotation - 40f, 0f, 0f);
-		projector.Glyph = Glyph(go.transform, Glyphs.Light);
-		return projector;
-	}
-
-	// The puzzle sits on the lock's stake (its rigidbody without gravity), which rises two metres to free the door;
-	// three bars cross its way.
-	static Welmerio_Puzzle_SubDoors MagneticDoor(GameObject go)
-	{
-		GameObject stake = Host.Obj("Stake", go.transform);
-		stake.AddComponent<BoxCollider>();
-		Welmerio_Puzzle_SubDoors door = Host.Add<Welmerio_Puzzle_SubDoors>(stake);
-		door.Id = Welmerio_Puzzle.PuzzleId.MagneticDoorMain;
-		door.DoorStake = stake.transform;
-		door.DoorRb = stake.AddComponent<Rigidbody>();
-		door.DoorRb.useGravity = false;
-		foreach (Transform t in new[] { door.Door, door.InitDoorPositionTransf, door.FinalDoorStakePositionTransf, door.FinalDooorPosition })
-			t.SetParent(go.transform, false);
-		door.FinalDoorStakePositionTransf.localPosition = Vector3.up * 2f;
-		door.Door.localPosition = Vector3.forward;
-		door.FinalDooorPosition.localPosition = door.Door.localPosition + Vector3.up * 3f;
-		door.Bar = Enumerable.Range(0, 3).Select(i => new Bars { BarTransform = Host.Obj("Bar" + i, go.transform).transform, BarSpeed = 2f, InitPhase = i }).ToArray();
-		door.ItemHeight = new[] { 30f, 0f, -30f };
-		door.PowerUpGO.SetActive(false);
-		return door;
-	}
-
 	static readonly Welmerio_Puzzle.PuzzleId[] Generators = { Welmerio_Puzzle.PuzzleId.GeneratorOne, Welmerio_Puzzle.PuzzleId.GeneratorTwo };
 
 	[Fact]

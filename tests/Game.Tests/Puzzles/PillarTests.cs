@@ -4,78 +4,13 @@ using Welmerio.Interaction;
 using Welmerio.Puzzles;
 using Welmerio.System;
 using Xunit;
+using static Scenery;
 
 // The four pillars of the temple, each turned with the crank until its blocks show their marks, and the sword door
 // the four of them open.
 public class PillarTests : PuzzleTest
 {
 	static readonly Welmerio_Object.Id[] Crank = { Welmerio_Object.Id.Crank };
-
-	// Three blocks authored at their marks (the puzzle scrambles them), the lock one metre from open.
-	static GameObject[] Blocks(GameObject go, float y)
-	{
-		return Enumerable.Range(0, 3).Select(i =>
-		{
-			GameObject block = Host.Obj("Block" + i, go.transform);
-			block.transform.localRotation = Quaternion.Euler(0f, y, 0f);
-			return block;
-		}).ToArray();
-	}
-
-	static Welmerio_Puzzle_SwordDoor SwordDoor(Transform parent)
-	{
-		Welmerio_Puzzle_SwordDoor door = Host.Add<Welmerio_Puzzle_SwordDoor>(Host.Obj("SwordDoor", parent));
-		door.MessageTrigger = Host.Add<Welmerio_ObjectInformation>(Host.Obj("SwordDoorInfo", parent));
-		door.OpenDoorPosition.localPosition = Vector3.down * 3f;
-		door.DoorSpeed = 3f;
-		return door;
-	}
-
-	static Welmerio_Puzzle_Pillars Pillar(GameObject go)
-	{
-		Welmerio_Puzzle_Pillars pillar = Host.Add<Welmerio_Puzzle_Pillars>(go);
-		pillar.Id = Welmerio_Puzzle.PuzzleId.TellurianPillar;
-		pillar.Blocks = Blocks(go, 90f).Select(b => new Welmerio_Puzzle_Pillars.PillarBlocksT { BlockGo = b, FinalLocalRotation = new Vector3(0f, 90f, 0f) }).ToArray();
-		pillar.ItemHeight = new[] { 40f, 0f, -40f };
-		pillar.CameraPositions = pillar.Blocks.Select(b => b.BlockGo.transform).ToArray();
-		pillar.OpenLockPosition.localPosition = Vector3.right;
-		pillar.LockSpeed = 2f;
-		pillar.rotSpeed = 45f;
-		SwordDoor(go.transform.parent);
-		return pillar;
-	}
-
-	static Welmerio_Puzzle_PillarTellurium Tellurium(GameObject go)
-	{
-		Welmerio_Puzzle_PillarTellurium pillar = Host.Add<Welmerio_Puzzle_PillarTellurium>(go);
-		pillar.Id = Welmerio_Puzzle.PuzzleId.TellurianPillar;
-		pillar.Blocks = Blocks(go, 90f).Select(b => new PillarBlocksT { BlockGo = b, FinalLocalRotation = new Vector3(0f, 90f, 0f) }).ToArray();
-		pillar.ItemHeight = new[] { 40f, 0f, -40f };
-		pillar.OpenLockPosition.localPosition = Vector3.right;
-		pillar.mainDoorLockDirection = 1;
-		pillar.LockSpeed = 2f;
-		pillar.rotSpeed = 60f;
-		SwordDoor(go.transform.parent);
-		return pillar;
-	}
-
-	static T Pillar20<T>(GameObject go, Welmerio_Puzzle.PuzzleId id, int lockDirection) where T : Welmerio_Puzzle
-	{
-		T pillar = Host.Add<T>(go);
-		pillar.Id = id;
-		GameObject[] blocks = Blocks(go, 100f);
-		dynamic p = pillar;
-		if (pillar is Welmerio_Puzzle_PillarGoldenWoomb)
-			p.Blocks = blocks.Select(b => new PillarBlocksG { BlockGo = b, FinalRotation = new Vector3(0f, 100f, 0f) }).ToArray();
-		else if (pillar is Welmerio_Puzzle_PillarMoonChild)
-			p.Blocks = blocks.Select(b => new PillarBlocksG { BlockGo = b, FinalRotation = new Vector3(0f, 100f, 0f) }).ToArray();
-		else
-			p.Blocks = blocks.Select(b => new PillarBlocksC { BlockGo = b, FinalRotation = new Vector3(0f, 100f, 0f) }).ToArray();
-		p.OpenLockPosition.localPosition = Vector3.right * lockDirection;
-		p.LockSpeed = 2f;
-		p.rotSpeed = 40f;
-		return pillar;
-	}
 
 	// Turns a block by the shorter way to its mark: the axis value that adds one step, and the time a step takes.
 	static void Turn(Transform block, float mark, float step, float addStep, float seconds)

@@ -113,14 +113,4 @@ public abstract class PuzzleTest : GameTest
 		Steamworks.SteamUserStats.GetAchievement(name, out value);
 		return value;
 	}
-
-	// A glyph the solved puzzle presents, waiting until then.
-	protected static Welmerio_Glyph_Unlocker Glyph(Transform parent, Glyphs glyph)
-	{
-		Welmerio_Glyph_Unlocker unlocker = Host.Add<Welmerio_Glyph_Unlocker>(Host.Obj("Glyph" + glyph, parent));
-		unlocker.GlyphID = glyph;
-		// The glyph's renderer shows its substance.
-		unlocker.GlyphSSBRenderer.sharedMaterial = Host.Blank<ProceduralMaterial>("GlyphSSB");
-		return unlocker;
-	}
 }
