@@ -99,6 +99,7 @@ namespace Welmerio.Puzzles {
 				DoorInitPos = Door.position;
 				setFocus();
 				setConstraints();
+				StartCoroutine(checkIfPowerIsOn());
 			}		
 		}
 
