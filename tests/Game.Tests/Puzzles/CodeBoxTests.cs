@@ -47,8 +47,30 @@ public class CodeBoxTests : PuzzleTest
 		Assert.True(stash == null);
 		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.SphynxStaches_First));
 		Assert.True(Achieved("SOLVE_STASHES"));
+		Assert.False(Achieved("COLLECT_ALL_TEXT"));
 		Assert.True(Profile.VisualizedGuide("AllTip"));
 		Assert.True(Welmerio.IGUI.Welmerio_Message.Instance.IsVisible);
 		NoErrors();
+	}
+
+	// The stashes achievement waits for all seven; the all-text one also for 68 pages read.
+	[Theory]
+	[InlineData(5, false)]
+	[InlineData(6, true)]
+	public void TheStashAchievementsNeedAllSevenStashesAndAllTheTexts(int others, bool unlocked)
+	{
+		Welmerio_Puzzle.PuzzleId[] stashes = { Welmerio_Puzzle.PuzzleId.SphynxStaches_Trovador, Welmerio_Puzzle.PuzzleId.SphynxStaches_Head, Welmerio_Puzzle.PuzzleId.SphynxStaches_LeftArm, Welmerio_Puzzle.PuzzleId.SphynxStaches_RightArm, Welmerio_Puzzle.PuzzleId.SphynxStaches_Coder, Welmerio_Puzzle.PuzzleId.SphynxStaches_Dreamer };
+		Start(go =>
+		{
+			for (int page = 1; page <= 68; page++)
+				Profile.CollectPage(page);
+			return Stash(go, Welmerio_Puzzle.PuzzleId.SphynxStaches_First);
+		}, solved: stashes.Take(others).ToArray());
+		Interact();
+		Dial("ABCDE");
+		StandIn.Wait(0.5f);
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.SphynxStaches_First));
+		Assert.Equal(unlocked, Achieved("SOLVE_STASHES"));
+		Assert.Equal(unlocked, Achieved("COLLECT_ALL_TEXT"));
 	}
 }

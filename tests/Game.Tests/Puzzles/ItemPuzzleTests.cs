@@ -138,4 +138,23 @@ public class ItemPuzzleTests : PuzzleTest
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		NoErrors();
 	}
+
+	// A no keeps the fuel in and the generator off; the next Interact asks again.
+	[Fact]
+	public void AnsweringNoLeavesTheGeneratorFuelledAndAskedAgain()
+	{
+		Welmerio_Puzzle_Generator generator = Start(Generator, new[] { Welmerio_Object.Id.GasGallon }, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+		Interact();
+		Give(Welmerio_Object.Id.GasGallon, 1f);
+		Press("UI-CANCEL", 1f);
+		Assert.False(generator.Solved);
+		Assert.True(Profile.CurrentProfile.GeneratorTwoHasFuel);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		Interact();
+		StandIn.Wait(0.5f);
+		Assert.Equal(Welmerio_SystemStates.GameState.Question, State);
+		Press("UI-ACCEPT", 0.5f);
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.GeneratorTwo));
+		NoErrors();
+	}
 }

@@ -87,4 +87,44 @@ public class MechanismTests : PuzzleTest
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		NoErrors();
 	}
+
+	// Without both generators the door only tells it has no power; once they run, its power lights come on and it starts.
+	[Fact]
+	public void TheMagneticDoorWaitsForBothGeneratorsAndThenLightsItsPower()
+	{
+		Welmerio_Puzzle_SubDoors door = Start(MagneticDoor, solved: new[] { Welmerio_Puzzle.PuzzleId.GeneratorOne }, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+		Interact();
+		Assert.Equal(Welmerio_Puzzle.PuzzleStatus.Idle, door.Status);
+		Assert.True(Posted("play_vx_alex_wild_ponder"));
+		Assert.False(door.PowerUpGO.activeSelf);
+		// The second generator switched on.
+		Profile.SolvePuzzle(Welmerio_Puzzle.PuzzleId.GeneratorTwo);
+		StandIn.Wait(1f);
+		Assert.True(door.PowerUpGO.activeSelf);
+		Interact();
+		Assert.Equal(Welmerio_Puzzle.PuzzleStatus.Running, door.Status);
+		NoErrors();
+	}
+
+	// A bar in the stake's way (the engine's collision) sends it back down, and the bars back to their start.
+	[Fact]
+	public void TheStakeHittingABarFallsBackAndTheBarsReset()
+	{
+		Welmerio_Puzzle_SubDoors door = Start(MagneticDoor, solved: Generators, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+		Transform bar = door.Bar[0].BarTransform;
+		Interact();
+		Vector3 barAt = bar.position;
+		Press("Symbol", 0.5f);
+		Press("Symbol");
+		Press("UI-ACCEPT", 1f);
+		Assert.True(door.transform.position.y > door.InitDoorPositionTransf.position.y);
+		door.SendMessage("OnCollisionEnter", new Collision(bar.GetComponent<Collider>()));
+		StandIn.Wait(3f);
+		Assert.True(Posted("play_sx_env_puzzle_door_lock_slide_fail"));
+		Assert.Equal(door.InitDoorPositionTransf.position, door.transform.position);
+		Assert.Equal(barAt, bar.position);
+		Assert.False(door.Solved);
+		Assert.True(door.UIActivate.activeSelf);
+		NoErrors();
+	}
 }

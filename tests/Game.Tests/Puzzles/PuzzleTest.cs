@@ -100,6 +100,16 @@ public abstract class PuzzleTest : GameTest
 		StandIn.Wait(seconds);
 	}
 
+	protected static bool AlexShown
+	{
+		get { return Alex.PlayerMeshRenderer[0].enabled; }
+	}
+
+	protected static bool Carried(Welmerio_Object.Id id)
+	{
+		return Profile.IsObjectAtInventory(id);
+	}
+
 	protected static int Stat(string name)
 	{
 		int value;

@@ -161,7 +161,7 @@ public static class Scenery
 		door.FinalDoorStakePositionTransf.localPosition = Vector3.up * 2f;
 		door.Door.localPosition = Vector3.forward;
 		door.FinalDooorPosition.localPosition = door.Door.localPosition + Vector3.up * 3f;
-		door.Bar = Enumerable.Range(0, 3).Select(i => new Bars { BarTransform = Host.Obj("Bar" + i, go.transform).transform, BarSpeed = 2f, InitPhase = i }).ToArray();
+		door.Bar = Enumerable.Range(0, 3).Select(i => new Bars { BarTransform = Host.Obj("Bar" + i, go.transform).AddComponent<BoxCollider>().transform, BarSpeed = 2f, InitPhase = i }).ToArray();
 		door.ItemHeight = new[] { 30f, 0f, -30f };
 		door.PowerUpGO.SetActive(false);
 		return door;
