@@ -14,6 +14,8 @@ public static partial class Host
 	static GameObject Options()
 	{
 		GameObject go = Canvas("_GameOptions");
+		// Hidden until shown: its input is read only at full alpha.
+		go.GetComponent<CanvasGroup>().alpha = 0f;
 		Welmerio_GameOptions options = Add<Welmerio_GameOptions>(go);
 		options.ResolutionBtn = Prefab(() =>
 		{
@@ -99,6 +101,8 @@ public static partial class Host
 	{
 		GameObject go = Canvas("UI_MenuIngame");
 		Welmerio_InGameMenu menu = Add<Welmerio_InGameMenu>(go);
+		// The Continue button takes the place of the blank one of the same name.
+		UnityEngine.Object.DestroyImmediate(menu.ContinueButton.gameObject);
 		menu.ContinueButton = Button("ContinueButton", go.transform, menu, "HideMenu");
 		Button("OptionsButton", go.transform, menu, "Options");
 		Button("QuitButton", go.transform, menu, "QuitGame");
