@@ -1,9 +1,7 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Welmerio.Interaction;
-using Welmerio.Mistic;
 using Welmerio.Player;
 using Welmerio.Puzzles;
 using Welmerio.Scene;
@@ -45,12 +43,8 @@ public abstract class PuzzleTest : GameTest
 		foreach (Welmerio_Puzzle.PuzzleId id in solved ?? new Welmerio_Puzzle.PuzzleId[0])
 			Profile.SolvePuzzle(id);
 		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		// The start's player (start/Player.cs) holds the death's dissolve copy script, which removes him in 4 s: taken off.
-		for (int i = 0; i < 400 && Alex == null; i++)
+		for (int i = 0; i < 500 && (Alex == null || State != Welmerio_SystemStates.GameState.Playing); i++)
 			StandIn.Step();
-		if (Alex.GetComponent<Welmerio_PlayerDissolve>() != null)
-			UnityEngine.Object.DestroyImmediate(Alex.GetComponent<Welmerio_PlayerDissolve>());
-		StandIn.Wait(8f);
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		T puzzle = StandIn.Build(() =>
 		{
@@ -82,7 +76,7 @@ public abstract class PuzzleTest : GameTest
 	// The inventory the puzzle opened: a click on the carried item's slot.
 	protected static void Give(Welmerio_Object.Id id, float wait = 0.5f)
 	{
-		Assert.True(EventSystem.current.Click(Find(id.ToString())), "slot " + id + " " + Host.State() + " " + string.Join("\n", StandIn.Logs.Reverse().Take(8)));
+		Assert.True(EventSystem.current.Click(Find(id.ToString())), "slot " + id + ": " + Host.State());
 		StandIn.Wait(wait);
 	}
 
