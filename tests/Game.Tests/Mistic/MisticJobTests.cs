@@ -12,6 +12,8 @@ using Scenes = Welmerio.System.Welmerio_SystemStates.Scenes;
 // Each object the amulet unlocks, set up as its scene holds it and unlocked by the amulet's beam.
 public class MisticJobTests : MisticTest
 {
+	static string Hit() { var f = P.PFlashLight.FLightTransform; RaycastHit h; bool hit = Physics.Raycast(new Ray(f.position, f.forward), out h, 100f, P.PAmulet.ValidLayers); return hit ? h.collider.name + "/" + h.collider.GetType().Name + " " + h.collider.gameObject.activeInHierarchy + " " + h.collider.bounds.center + " " + h.collider.bounds.size : "none"; }
+
 	[Fact]
 	public void IceBreaksAndFreesTheItemInside()
 	{
@@ -220,6 +222,183 @@ public class MisticJobTests : MisticTest
 		Assert.True(Profile.MistcElementLocked("0Life"));
 		StandIn.Wait(0.5f);
 		Assert.True(plant == null);
+		NoErrors();
+	}
+
+	// Each doll pointed advances the puzzle and brings out the next one (nearer on the beam's line); the fourth
+	// solves it and the puzzle presents its glyph.
+	[Fact]
+	public void PointingDollsAdvanceThePuzzleUntilItPresentsTheGlyph()
+	{
+		Play(Scenes.D_House, new Glyphs[] { Glyphs.Life }, pm => pm.LockGlyph(Glyphs.Blood));
+		LightOn();
+		Welmerio_Glyph_Unlocker glyph = Glyph(Glyphs.Blood, new Vector3(0f, 0f, 30f));
+		Welmerio_MisticDoll[] dolls = Enumerable.Range(0, 4).Select(i => Place<Welmerio_MisticDoll>("Doll" + (i + 1), Ahead(6f - i), m =>
+		{
+			m.Type = Glyphs.Life;
+			m.GlyphId = i;
+			m.Direction = i + 1;
+		})).ToArray();
+		Welmerio_Puzzle_PointingDoll puzzle = Place<Welmerio_Puzzle_PointingDoll>("PointingDolls", new Vector3(0f, 0f, 40f), z =>
+		{
+			z.Id = Welmerio_Puzzle.PuzzleId.LivingDolls;
+			z.FirstDoll = dolls[0].gameObject;
+			z.SecondDoll = dolls[1].gameObject;
+			z.ThirdDoll = dolls[2].gameObject;
+			z.FourthDoll = dolls[3].gameObject;
+			z.Glyph = glyph;
+		});
+		foreach (Welmerio_MisticDoll d in dolls)
+			d.PuzzleObj = puzzle;
+		StandIn.Wait(1.5f);
+		Assert.Equal(new[] { true, false, false, false }, dolls.Select(d => d.gameObject.activeSelf));
+
+		for (int i = 0; i < 4; i++)
+		{
+			Animator doll = dolls[i].DollAnimator;
+			Beam(Glyphs.Life);
+			Assert.Equal(i + 1, doll.GetInteger("PointDirection"));
+			Assert.True(doll.GetBool("Point"));
+			StandIn.Wait(1.2f);
+			Assert.Equal(i + 1, Profile.CurrentProfile.PointingDollState);
+			Assert.True(dolls.Take(i + 2).All(d => d.gameObject.activeSelf));
+		}
+		Assert.True(Posted("play_mx_universal_mannequin_activate_final_04"));
+		Assert.True(Profile.IsPuzzleSolved(Welmerio_Puzzle.PuzzleId.LivingDolls));
+		StandIn.Wait(1f);
+		Assert.Equal(Welmerio_Glyph_Unlocker.UGlyphStatus.Visible, glyph.UGStatus);
+		Assert.True(Profile.VisualizedGuide("CombatTip1"));
+		NoErrors();
+	}
+
+	// The first chest of the pair only takes the glyph; the second then opens its lid on the player's close-up and
+	// gives the swan heart, and the portals open.
+	[Fact]
+	public void ChestPairOpensOnTheSecondAndGivesTheSwanHeart()
+	{
+		Play(Scenes.D_House, new Glyphs[] { Glyphs.Gate });
+		LightOn();
+		// The amulet up, the player turns from one chest to the other.
+		Raise(Glyphs.Gate, 50);
+		Vector3 second = Ahead();
+		Turn(5f, at => Vector3.Distance(at, second) > 2f);
+		Welmerio_ScenePortal portal = Portal();
+		GameObject after = Host.Obj("AtticLight");
+		after.SetActive(false);
+		Welmerio_MisticChest a = Place<Welmerio_MisticChest>("ChestA", Ahead(), m => { m.Type = Glyphs.Gate; m.GlyphId = 0; });
+		Welmerio_MisticChest b = Place<Welmerio_MisticChest>("ChestB", second, m =>
+		{
+			m.Type = Glyphs.Gate;
+			m.GlyphId = 1;
+			m.LidOpeningSpeed = 90f;
+			m.OpenLidTransform.localRotation = Quaternion.Euler(-80f, 0f, 0f);
+			m.Portals = new[] { portal };
+			m.EnableAfter = new[] { after };
+		});
+		a.Other = b;
+		b.Other = a;
+		StandIn.Wait(0.5f);
+		Assert.False(portal.CanLoadScene);
+		Spend();
+		Assert.True(a.IsUnlocked);
+		Assert.True(Profile.MistcElementLocked("0Gate"));
+		Turn(-5f, at => Vector3.Distance(at, second) < 0.2f);
+		Spend();
+		Lower();
+		Assert.Equal(Welmerio_SystemStates.GameState.Puzzle, Welmerio_SystemStates.Instance.CurrentState);
+		Assert.True(Posted("play_sx_env_wooden_crate_open"));
+		StandIn.Wait(1.5f);
+		Assert.True(b.IsUnlocked);
+		Assert.True(after.activeSelf);
+		StandIn.Wait(0.7f);
+		Assert.True(Profile.CollectedObject(Welmerio_Object.Id.SwanHeart));
+		Assert.Equal(Welmerio_SystemStates.GameState.ShowItem, Welmerio_SystemStates.Instance.CurrentState);
+		Assert.True(portal.CanLoadScene);
+		Assert.True(Posted("play_mx_attic_sti_collect_swanheart"));
+		NoErrors();
+	}
+
+	// Powered, the dream catcher keeps a safe zone up for its time, then rests for its cooldown before it answers the
+	// beam again.
+	[Fact]
+	public void DreamCatcherKeepsASafeZoneUpForItsTimeThenCoolsDown()
+	{
+		Play(Scenes.F_Forest, new Glyphs[] { Glyphs.Light });
+		LightOn();
+		Welmerio_MisticDreamCatcher catcher = Target<Welmerio_MisticDreamCatcher>(m =>
+		{
+			m.Type = Glyphs.Light;
+			m.GlyphId = 0;
+			// Its collider is its own, where the beam meets it.
+			Object.DestroyImmediate(m.DreamCatcherColl.gameObject);
+			m.DreamCatcherColl = m.GetComponent<Collider>();
+			// The zone is the trigger held under the effect the catcher shows while it works.
+			GameObject zone = Host.Obj("SafeZone", m.Effect2.transform);
+			zone.AddComponent<SphereCollider>().isTrigger = true;
+			m.SafeZone = Host.Add<Welmerio_SafeDreamCatcherZone>(zone);
+		});
+		GameObject zoneGO = catcher.SafeZone.gameObject;
+		Assert.True(catcher.Effect1.activeSelf);
+		Assert.False(zoneGO.activeInHierarchy);
+
+		Raise(Glyphs.Light);
+		Spend(); Lower();
+		Assert.True(zoneGO.activeInHierarchy);
+		Assert.True(catcher.Effect3.activeSelf);
+		Assert.False(catcher.DreamCatcherColl.enabled);
+		zoneGO.SendMessage("OnTriggerEnter", P.PComponents.Collider);
+		Assert.True(P.PStates.IsInsideDreamCatcher);
+
+		StandIn.Wait(20f);
+		Assert.False(P.PStates.IsInsideDreamCatcher);
+		Assert.False(zoneGO.activeInHierarchy);
+		Assert.False(catcher.Effect1.activeSelf);
+		// In its cooldown the beam passes through it.
+		Beam(Glyphs.Light);
+		Assert.False(zoneGO.activeInHierarchy);
+
+		StandIn.Wait(8f);
+		Assert.True(catcher.Effect1.activeSelf);
+		Assert.True(catcher.DreamCatcherColl.enabled);
+		Beam(Glyphs.Light);
+		Assert.True(zoneGO.activeInHierarchy);
+		NoErrors();
+	}
+
+	// The hidden code shows under the amulet's light; once unlocked, the Moon glyph shows the decoded text.
+	[Fact]
+	public void CodeTextShowsItsDecodedTextUnderTheMoonOnceUnlocked()
+	{
+		Play(Scenes.G_Subterrain, new Glyphs[] { Glyphs.Moon, Glyphs.Sun });
+		LightOn();
+		Welmerio_MisticCode code = Target<Welmerio_MisticCode>(m =>
+		{
+			m.Type = Glyphs.Moon;
+			m.GlyphId = 90;
+			m.EncodedTag = "TEMPLE3";
+			m.DecodedTag = "TEMPLE4";
+			m.gameObject.AddComponent<MeshRenderer>();
+			m.gameObject.AddComponent<TextMesh>();
+		});
+		Welmerio_Text[] texts = Welmerio_SystemManager.Instance.LanguageDefinition.Game_HiddenMessages.Messages;
+		string encoded = texts.First(t => t.Id == "TEMPLE3").Text;
+		string decoded = texts.First(t => t.Id == "TEMPLE4").Text;
+		TextMesh text = code.GetComponent<TextMesh>();
+		Renderer shown = code.GetComponent<Renderer>();
+		Assert.False(shown.enabled);
+
+		Raise(Glyphs.Moon);
+		Assert.True(shown.enabled);
+		Assert.Equal(encoded, text.text);
+		Spend();
+		StandIn.Step();
+		Assert.True(code.IsUnlocked);
+		Assert.Equal(decoded, text.text);
+		Lower();
+		Assert.False(shown.enabled);
+		Raise(Glyphs.Sun);
+		Assert.Equal(encoded, text.text);
+		Lower();
 		NoErrors();
 	}
 }

@@ -38,10 +38,12 @@ public abstract class MisticTest : GameTest
 			setup(pm);
 		Welmerio_SceneLoader.Instance.LoadScene(scene);
 		StandIn.Wait(1.5f);
-		// The player's prefab holds the dissolve copy apart from the player, and its beam looks for the Default layer.
+		// As the player's prefab holds them (until start/Player.cs does): the dissolve copy apart from the player, the
+		// camera following the player, and the beam looking for the Default layer.
 		Welmerio_PlayerDissolve dissolve = P.GetComponent<Welmerio_PlayerDissolve>();
 		if (dissolve != null)
 			UnityEngine.Object.DestroyImmediate(dissolve);
+		P.PComponents.Camera.Settings.Target = P.transform;
 		if (P.PAmulet.ValidLayers == 0)
 			P.PAmulet.ValidLayers = 1;
 		StandIn.Wait(2.5f);
@@ -99,11 +101,24 @@ public abstract class MisticTest : GameTest
 		StandIn.Step(frames);
 	}
 
-	// The beam stays on until the glyph's power is spent (on a target of its kind) or the drain never starts.
+	// The beam stays on (while the glyph recharges, then) until the glyph's power is spent on a target of its kind,
+	// or the drain never starts.
 	protected static void Spend()
 	{
+		for (int i = 0; i < 200 && Power.PowerState == Welmerio_PlayerAmulet.PowerStates.Restoring; i++)
+			StandIn.Step();
 		for (int i = 0; i < 150 && Power.PowerState != Welmerio_PlayerAmulet.PowerStates.Restoring; i++)
 			StandIn.Step();
+	}
+
+	// The player turns the camera (the flashlight aims where it looks) until the beam's end is where it should be.
+	protected static void Turn(float axis, Func<Vector3, bool> done)
+	{
+		Rewired.ReInput.SetAxis("Camera Horizontal", axis);
+		for (int i = 0; i < 500 && !done(Ahead()); i++)
+			StandIn.Step();
+		Rewired.ReInput.SetAxis("Camera Horizontal", 0f);
+		StandIn.Wait(0.5f);
 	}
 
 	protected static void Lower()
@@ -137,6 +152,18 @@ public abstract class MisticTest : GameTest
 	protected static Welmerio_ScenePortal Portal(string name = "Portal")
 	{
 		return Place<Welmerio_ScenePortal>(name, new Vector3(0f, 0f, 20f));
+	}
+
+	// A glyph's sign as its scene holds it: its renderer shows the glyphs' substance.
+	protected static Welmerio_Glyph_Unlocker Glyph(Glyphs glyph, Vector3 at, Action<Welmerio_Glyph_Unlocker> setup = null)
+	{
+		return Place<Welmerio_Glyph_Unlocker>(glyph + "Glyph", at, g =>
+		{
+			g.GlyphID = glyph;
+			g.GlyphSSBRenderer.sharedMaterial = Host.Blank<ProceduralMaterial>("GlyphSubstance");
+			if (setup != null)
+				setup(g);
+		});
 	}
 
 	// A mesh asset with a few vertices, as a blood bowl's surface.
