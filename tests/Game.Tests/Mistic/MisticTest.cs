@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
+using Welmerio.IGUI;
 using Welmerio.Interaction;
 using Welmerio.Mistic;
 using Welmerio.Player;
@@ -10,7 +12,7 @@ using Xunit;
 // The mistic objects' tests start from the real boot: a new game's profile that holds the flashlight, the amulet and
 // the glyphs the test needs, then a game scene loaded as a save loads it, with the player it holds. The objects are
 // built into that scene as it would hold them, and the amulet's beam unlocks them as the player does it.
-public abstract class MisticTest : GameTest
+public abstract partial class MisticTest : GameTest
 {
 	protected static Welmerio_PlayerControl P
 	{
@@ -164,6 +166,31 @@ public abstract class MisticTest : GameTest
 			if (setup != null)
 				setup(g);
 		});
+	}
+
+	// A glyph the player collects: presented as its puzzle presents it, the player steps into its trigger facing it
+	// and presses "Interact"; the unlocking clip sends its events; then the glyph's message comes.
+	protected static void Collect(Welmerio_Glyph_Unlocker glyph)
+	{
+		glyph.PresentGlyph();
+		glyph.gameObject.SendMessage("OnTriggerEnter", P.PComponents.Collider);
+		StandIn.Step();
+		Rewired.ReInput.Press("Interact");
+		StandIn.Step(2);
+		Assert.Equal(9, P.PComponents.Animator.GetInteger("ActionId"));
+		for (int stage = 0; stage < 6; stage++)
+		{
+			P.SendMessage("_eventUnlockGlyph", stage);
+			StandIn.Wait(0.1f);
+		}
+		StandIn.Wait(5f);
+	}
+
+	// The text of the tip on screen (the tip canvas's second child, as the helper message reads it).
+	protected static string Tip()
+	{
+		CanvasGroup tips = Welmerio_HelperMessage.Instance.TipHelperCanvas;
+		return tips.alpha > 0f ? tips.transform.GetChild(1).GetComponent<Text>().text : null;
 	}
 
 	// A mesh asset with a few vertices, as a blood bowl's surface.

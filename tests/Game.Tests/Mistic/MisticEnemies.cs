@@ -1,0 +1,113 @@
+using System.Linq;
+using GARVALIX.Scheme;
+using GARVALIX.Scheme.Base.Brain;
+using GARVALIX.Scheme.Base.Movement;
+using GARVALIX.Scheme.Base.Sensor;
+using GARVALIX.Scheme.States;
+using GARVALIX.Scheme.Variable;
+using UnityEngine;
+using UnityEngine.AI;
+using AI = GARVALIX.GARVALIX;
+
+// The enemies whose hit boxes the amulet strikes, as their prefabs and scheme assets hold them: the real brain with its
+// states and variables, a presence sensor and a nav mesh movement, the body, and the sight trigger (on the layer the
+// beam ignores, out of the player's reach here).
+public abstract partial class MisticTest
+{
+	// The enemy stands on the floor below the point given.
+	protected static AI Enemy(string name, GARVALIX_Brain brain, string[] states, Vector3 at, params GARVALIX_Variable[] variables)
+	{
+		AI ai = StandIn.Build(() => Body(name, Scheme(brain, states, variables), new Vector3(at.x, 0f, at.z)));
+		StandIn.Step();
+		OnFloor(ai);
+		return ai;
+	}
+
+	// The stand-in solves no contacts: the floor holds the body at its height.
+	protected static void OnFloor(AI ai)
+	{
+		Vector3 at = ai.transform.position;
+		ai.transform.position = new Vector3(at.x, 0f, at.z);
+		ai.AiRigidBody.velocity = Vector3.zero;
+		ai.AiRigidBody.constraints |= RigidbodyConstraints.FreezePositionY;
+	}
+
+	protected static GARVALIX_Scheme Scheme(GARVALIX_Brain brain, string[] states, params GARVALIX_Variable[] variables)
+	{
+		GARVALIX_Scheme scheme = ScriptableObject.CreateInstance<GARVALIX_Scheme>();
+		scheme.Brain = brain;
+		GARVALIX_SensorPresence sensor = ScriptableObject.CreateInstance<GARVALIX_SensorPresence>();
+		sensor.HeadTransformName = "Head";
+		sensor.ChestTransformName = "Chest";
+		sensor.PelvisTransformName = "Pelvis";
+		sensor.TargetTag = "Player";
+		scheme.Sensor = sensor;
+		GARVALIX_MoveAnimator move = ScriptableObject.CreateInstance<GARVALIX_MoveAnimator>();
+		move.NavigationSystem = GARVALIX_Move.NavigationType.UnityNavmesh;
+		scheme.Movement = move;
+		scheme.States = states.Select(s => new GARVALIX_State(s)).ToList();
+		scheme.Variables = variables.ToList();
+		return scheme;
+	}
+
+	protected static AI Body(string name, GARVALIX_Scheme scheme, Vector3 at)
+	{
+		GameObject go = Host.Obj(name);
+		go.transform.position = at;
+		go.AddComponent<Animator>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<CapsuleCollider>();
+		go.AddComponent<NavMeshAgent>();
+		foreach (string bone in new[] { "Head", "Chest", "Pelvis", "BeamVFX", "ChargingVFX", "AttackVFX" })
+			Host.Obj(bone, go.transform).transform.localPosition = Vector3.up;
+		Host.Obj("Mesh", go.transform).AddComponent<MeshRenderer>();
+		AI ai = Host.Add<AI>(go);
+		ai.AIScheme = scheme;
+		ai.RespawnPoint = Host.Obj(name + "Respawn").transform;
+		ai.RespawnPoint.position = at;
+		GameObject sight = Host.Obj("Sight", go.transform);
+		sight.layer = 2;
+		sight.AddComponent<SphereCollider>().isTrigger = true;
+		Host.Add<GARVALIX.GARVALIX_Trigger>(sight).AIComponent = ai;
+		return ai;
+	}
+
+	// The hit box the beam meets, around the body.
+	protected static T HitBox<T>(AI ai, System.Action<T> setup) where T : Component
+	{
+		return StandIn.Build(() =>
+		{
+			GameObject box = Host.Obj("HitBox", ai.transform);
+			box.transform.localPosition = Vector3.up;
+			box.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2.5f, 1.5f);
+			T t = Host.Add<T>(box);
+			setup(t);
+			return t;
+		});
+	}
+
+	protected static GARVALIX_Variable Var(string name, float value)
+	{
+		return new GARVALIX_Variable(GARVALIX_VarType.Of.Float) { Name = name, ValueFloat = value };
+	}
+
+	protected static GARVALIX_BrainBlueFairy BlueFairyBrain()
+	{
+		GARVALIX_BrainBlueFairy brain = ScriptableObject.CreateInstance<GARVALIX_BrainBlueFairy>();
+		brain.RespawnMode = GARVALIX_BrainBlueFairy.Respawns.Normal;
+		brain.InitialStateId = 0;
+		brain.PatrollingStateId = 1;
+		brain.ChasingStateId = 2;
+		brain.AttackingStateId = 3;
+		brain.CooldownStateId = 4;
+		brain.SearchingStateId = 5;
+		brain.StunStateId = 6;
+		brain.FinalStateId = 7;
+		brain.HealthVariable = 0;
+		brain.DeathCollider = new GARVALIX_BrainBlueFairy.BFCollider { Radius = 0.4f, Height = 0.8f };
+		brain.Damage = new[] { new Damages { Id = GARVALIX_BrainBlueFairy.GlyphsIds.Death, Animation = 2, StunAnimation = 1 } };
+		return brain;
+	}
+
+	protected static readonly string[] BlueFairyStates = { "Respawn", "Patrolling", "Chasing", "Attacking", "Cooldown", "Searching", "Stun", "Dead" };
+}
