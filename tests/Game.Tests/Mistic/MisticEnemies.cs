@@ -110,4 +110,19 @@ public abstract partial class MisticTest
 	}
 
 	protected static readonly string[] BlueFairyStates = { "Respawn", "Patrolling", "Chasing", "Attacking", "Cooldown", "Searching", "Stun", "Dead" };
+
+	// The Tellurian of the final battle, behind the player.
+	protected static AI Tellurian()
+	{
+		GARVALIX_BrainTellurian brain = ScriptableObject.CreateInstance<GARVALIX_BrainTellurian>();
+		brain.BeamVFXName = "BeamVFX";
+		brain.ChargingVFXName = "ChargingVFX";
+		brain.PatrollingStateId = 0;
+		brain.ChasingStateId = 1;
+		brain.AttackingStateId = 2;
+		brain.FinalStateId = 3;
+		brain.Attacks = new GARVALIX_BrainTellurian.ThebesAttacks[3];
+		Transform beam = Welmerio.Player.Welmerio_PlayerControl.Instance.PFlashLight.FLightTransform;
+		return Enemy("Tellurian", brain, new[] { "Patrolling", "Chasing", "Attacking", "Dead" }, beam.position - beam.forward * 30f);
+	}
 }

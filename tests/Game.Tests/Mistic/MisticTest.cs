@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Welmerio.IGUI;
@@ -199,6 +200,12 @@ public abstract partial class MisticTest : GameTest
 		Mesh m = new Mesh();
 		m.vertices = new[] { new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) };
 		return m;
+	}
+
+	// The errors logged, but for the ones named (a neighbouring area's, known and reported).
+	protected static void NoErrorsBut(string known)
+	{
+		Assert.Equal(new string[0], StandIn.Errors.Where(e => !e.StartsWith(known)).ToArray());
 	}
 
 	protected static string Key(Welmerio_MisticObject m)
