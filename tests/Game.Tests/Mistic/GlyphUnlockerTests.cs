@@ -39,4 +39,106 @@ public class GlyphUnlockerTests : MisticTest
 		Assert.True(glyph == null);
 		NoErrors();
 	}
+
+	static void CloseMessage()
+	{
+		Rewired.ReInput.Press("UI-ACCEPT");
+		StandIn.Wait(1.5f);
+	}
+
+	// With every glyph owned the Moon's message leads to the Christmas house, with the charger and the battery back in
+	// the backpack; otherwise the glyph just goes.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void TheMoonGlyphLeadsToTheChristmasHouseOnceEveryGlyphIsOwned(bool all)
+	{
+		Play(Scenes.D_House, new Glyphs[0], pm =>
+		{
+			foreach (Glyphs g in System.Enum.GetValues(typeof(Glyphs)))
+			{
+				if (all && g != Glyphs.Moon)
+					pm.UnlockGlyph(g);
+			}
+			pm.CollectObject(Welmerio_Object.Id.BatteryCharger);
+			pm.CollectObject(Welmerio_Object.Id.Battery);
+			pm.SetObjectInventory(Welmerio_Object.Id.BatteryCharger, false);
+			pm.SetObjectInventory(Welmerio_Object.Id.Battery, false);
+		});
+		Welmerio_Glyph_Unlocker glyph = Before(Glyphs.Moon);
+		Collect(glyph);
+		CloseMessage();
+		Assert.True(glyph == null);
+		Assert.Equal(all, Profile.IsObjectAtInventory(Welmerio_Object.Id.Battery));
+		StandIn.Wait(8f);
+		Assert.Equal(all ? "D_House_Xmas" : "D_House", Scene);
+		NoErrors();
+	}
+
+	// A glyph that wakes the King of Thebes: its message brings him out, shuts the portals and hides the vines.
+	[Fact]
+	public void AGlyphWithThebesWakesHimAndShutsThePortals()
+	{
+		Play(Scenes.E_Backyard, new Glyphs[0]);
+		GameObject thebes = Host.Obj("Thebes");
+		thebes.SetActive(false);
+		Welmerio.Scene.Welmerio_ScenePortal portal = Portal();
+		Welmerio_MisticDeathPlant vines = Place<Welmerio_MisticDeathPlant>("Vines", new Vector3(0f, 0f, 25f), m => { m.Type = Glyphs.Death; m.GlyphId = 0; });
+		Welmerio_Glyph_Unlocker glyph = Before(Glyphs.Death, g =>
+		{
+			g.ThebesGO = thebes;
+			g.Portals = new[] { portal };
+			g.DeathPlant = vines;
+		});
+		Collect(glyph);
+		Assert.False(thebes.activeSelf);
+		CloseMessage();
+		Assert.True(thebes.activeSelf);
+		Assert.False(portal.CanLoadScene);
+		Assert.False(vines.gameObject.activeSelf);
+		Assert.True(Posted("play_mx_backyard_amb_thebes_fight"));
+		Assert.True(glyph == null);
+		NoErrors();
+	}
+
+	// Rebirth, the last glyph: the amulet takes it up at once, the achievement for all glyphs, and the glyphs' tip the
+	// first time.
+	[Fact]
+	public void TheRebirthGlyphIsSelectedAndGivesTheAchievementForAllGlyphs()
+	{
+		Play(Scenes.F_Forest, new Glyphs[0]);
+		Welmerio_Glyph_Unlocker glyph = Before(Glyphs.Rebirth);
+		Collect(glyph);
+		Assert.Equal(Glyphs.Rebirth, P.PAmulet.GetSelectedGlyphId());
+		bool all;
+		Steamworks.SteamUserStats.GetAchievement(Welmerio_Achievements.Achievement.ALL_GLYPHS.ToString(), out all);
+		Assert.True(all);
+		Assert.Equal(Welmerio_SystemManager.Instance.LanguageDefinition.Game_Tips.GlyphsTip, Tip());
+		Assert.True(Profile.VisualizedGuide("GlyphsTip"));
+		CloseMessage();
+		Assert.True(glyph == null);
+		NoErrors();
+	}
+
+	// Life, while the player holds Light and no fairy is out: the first Blue Fairy comes at its first respawn point.
+	[Fact]
+	public void TheLifeGlyphBringsTheFirstBlueFairy()
+	{
+		Play(Scenes.D_House, new[] { Glyphs.Light });
+		Welmerio.AI.Welmerio_BlueFairyInstantiator fairies = Place<Welmerio.AI.Welmerio_BlueFairyInstantiator>("BlueFairyInstantiator", new Vector3(0f, 0f, -20f), f =>
+		{
+			f.TimeOuts = new[] { 600f };
+			f.BlueFairyPrefab = Host.Prefab(() => Body("BlueFairy", Scheme(BlueFairyBrain(), BlueFairyStates, Var("Health", 100f)), Vector3.zero).gameObject);
+			f.FirstRespawnPoint = new Welmerio.AI.Welmerio_BlueFairyInstantiator.DollRespawPoint { Position = Host.Obj("FirstRespawn").transform };
+			f.FirstRespawnPoint.Position.position = new Vector3(10f, 0f, 10f);
+		});
+		Welmerio_Glyph_Unlocker glyph = Before(Glyphs.Life);
+		Collect(glyph);
+		Assert.Equal(Welmerio.AI.Welmerio_BlueFairyInstantiator.RespawnState.InGame, fairies.CurrentState);
+		Assert.Equal("BlueFairy_0", fairies.BlueFairyAI.name);
+		Assert.Equal(1, Profile.CurrentProfile.BlueFairyRespawns);
+		StandIn.Wait(3f);
+		Assert.True(Posted("play_vx_alex_wild_someone_there"));
+		NoErrors();
+	}
 }
