@@ -84,7 +84,6 @@ namespace Welmerio.Mistic
 					// came from elsewhere.
 					if (!Welmerio_PlayerControl.Instance.PStates.IsUsingAmulet)
 					{
-						IsReceivingPower = false;
 						StopReceivingPower();
 					}
 				}
