@@ -141,4 +141,39 @@ public class GlyphUnlockerTests : MisticTest
 		Assert.True(Posted("play_vx_alex_wild_someone_there"));
 		NoErrors();
 	}
+
+	// A glyph the saved game owns goes at once with its information, and no puzzle presents it again.
+	[Fact]
+	public void AGlyphAlreadyOwnedGoesWithItsInformation()
+	{
+		Play(Scenes.D_House, new[] { Glyphs.Moon });
+		Welmerio_ObjectInformation info = Place<Welmerio_ObjectInformation>("ShelfInfo", new Vector3(3f, 0f, 0f));
+		Welmerio_Glyph_Unlocker glyph = Glyph(Glyphs.Moon, new Vector3(0f, 0f, 3f), g => g.ObjInfo = info);
+		glyph.PresentGlyph();
+		Assert.Equal(Welmerio_Glyph_Unlocker.UGlyphStatus.Waiting, glyph.UGStatus);
+		StandIn.Wait(1.2f);
+		Assert.True(glyph == null);
+		Assert.True(info == null);
+		NoErrors();
+	}
+
+	// Only a glyph presented, and faced, can be collected: otherwise "Interact" does nothing.
+	[Theory]
+	[InlineData(false, 1f)]
+	[InlineData(true, -1f)]
+	public void AGlyphIsCollectedOnlyOncePresentedAndFaced(bool presented, float side)
+	{
+		Play(Scenes.E_Backyard, new Glyphs[0]);
+		Welmerio_Glyph_Unlocker glyph = Glyph(Glyphs.Sun, P.transform.position + P.transform.forward * side);
+		StandIn.Wait(1.2f);
+		if (presented)
+			glyph.PresentGlyph();
+		glyph.gameObject.SendMessage("OnTriggerStay", P.PComponents.Collider);
+		Assert.False(P.PStates.CanUnlockGlyph);
+		Rewired.ReInput.Press("Interact");
+		StandIn.Step(2);
+		Assert.NotEqual(9, P.PComponents.Animator.GetInteger("ActionId"));
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, Welmerio_SystemStates.Instance.CurrentState);
+		NoErrors();
+	}
 }

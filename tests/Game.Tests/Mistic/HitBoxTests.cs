@@ -51,4 +51,24 @@ public class HitBoxTests : MisticTest
 		Assert.True(Posted("play_sx_npc_enemy_burningcrimson_laugh"));
 		NoErrors();
 	}
+
+	// The hit box takes the glyph the amulet held as it woke, then holds to Death: another glyph's beam spends nothing.
+	[Fact]
+	public void AHitBoxTakesOnlyTheDeathGlyph()
+	{
+		Play(Scenes.D_House, new[] { Glyphs.Death, Glyphs.Light }, pm => pm.CurrentProfile.SelectedGlyph = 0);
+		LightOn();
+		AI fairy = Enemy("BlueFairy", BlueFairyBrain(), BlueFairyStates, Ahead(5f), Var("Health", 100f));
+		Welmerio_MisitcBlueFairy box = HitBox<Welmerio_MisitcBlueFairy>(fairy, m => { m.BlueFairyAI = fairy; m.Type = Glyphs.Sun; });
+		for (int i = 0; i < 30 && box.Type == Glyphs.Sun; i++)
+			StandIn.Step();
+		Assert.Equal(Glyphs.Light, box.Type);
+		StandIn.Step(2);
+		Assert.Equal(Glyphs.Death, box.Type);
+
+		Beam(Glyphs.Light);
+		Assert.Equal(Welmerio.Player.Welmerio_PlayerAmulet.PowerStates.Idle, Power.PowerState);
+		Assert.Equal(100f, fairy.GetFloatVariable(0));
+		NoErrors();
+	}
 }

@@ -12,8 +12,6 @@ using Scenes = Welmerio.System.Welmerio_SystemStates.Scenes;
 // Each object the amulet unlocks, set up as its scene holds it and unlocked by the amulet's beam.
 public class MisticJobTests : MisticTest
 {
-	static string Hit() { var f = P.PFlashLight.FLightTransform; RaycastHit h; bool hit = Physics.Raycast(new Ray(f.position, f.forward), out h, 100f, P.PAmulet.ValidLayers); return hit ? h.collider.name + "/" + h.collider.GetType().Name + " " + h.collider.gameObject.activeInHierarchy + " " + h.collider.bounds.center + " " + h.collider.bounds.size : "none"; }
-
 	[Fact]
 	public void IceBreaksAndFreesTheItemInside()
 	{
@@ -341,13 +339,15 @@ public class MisticJobTests : MisticTest
 		Assert.True(catcher.Effect1.activeSelf);
 		Assert.False(zoneGO.activeInHierarchy);
 
-		Raise(Glyphs.Light);
-		Spend(); Lower();
+		Beam(Glyphs.Light);
 		Assert.True(zoneGO.activeInHierarchy);
 		Assert.True(catcher.Effect3.activeSelf);
 		Assert.False(catcher.DreamCatcherColl.enabled);
 		zoneGO.SendMessage("OnTriggerEnter", P.PComponents.Collider);
 		Assert.True(P.PStates.IsInsideDreamCatcher);
+		zoneGO.SendMessage("OnTriggerExit", P.PComponents.Collider);
+		Assert.False(P.PStates.IsInsideDreamCatcher);
+		zoneGO.SendMessage("OnTriggerEnter", P.PComponents.Collider);
 
 		StandIn.Wait(20f);
 		Assert.False(P.PStates.IsInsideDreamCatcher);
