@@ -40,16 +40,7 @@ public abstract partial class MisticTest : GameTest
 		if (setup != null)
 			setup(pm);
 		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		StandIn.Wait(1.5f);
-		// As the player's prefab holds them (until start/Player.cs does): the dissolve copy apart from the player, the
-		// camera following the player, and the beam looking for the Default layer.
-		Welmerio_PlayerDissolve dissolve = P.GetComponent<Welmerio_PlayerDissolve>();
-		if (dissolve != null)
-			UnityEngine.Object.DestroyImmediate(dissolve);
-		P.PComponents.Camera.Settings.Target = P.transform;
-		if (P.PAmulet.ValidLayers == 0)
-			P.PAmulet.ValidLayers = 1;
-		StandIn.Wait(2.5f);
+		StandIn.Wait(4f);
 		return P;
 	}
 
@@ -206,10 +197,5 @@ public abstract partial class MisticTest : GameTest
 	protected static void NoErrorsBut(string known)
 	{
 		Assert.Equal(new string[0], StandIn.Errors.Where(e => !e.StartsWith(known)).ToArray());
-	}
-
-	protected static string Key(Welmerio_MisticObject m)
-	{
-		return m.GlyphId.ToString() + m.Type.ToString();
 	}
 }

@@ -18,18 +18,12 @@ public class MoonTests : MisticTest
 	// area's, mended there).
 	const string ScreamInvoke = "Trying to Invoke method: GARVALIX.ReleaseScream";
 
-	// The battle: the Tellurian with its opening shot (which hands the control to the player), the aura presenting the glyphs in turn (the player stands in it), the moon above with
-	// the Tellurian's death shot.
+	// The battle, once the Tellurian's arrival (the scene's opening shot) hands over to play: the Tellurian, the aura
+	// presenting the glyphs in turn (the player stands in it), the moon above with the Tellurian's death shot.
 	static Welmerio_MisticMoon Battle(params Glyphs[] presented)
 	{
 		Play(Scenes.H_FinalBattle, new[] { Glyphs.Death, Glyphs.Rebirth }, pm => pm.LockGlyph(Glyphs.Blood));
 		tellurian = Tellurian();
-		Place<Welmerio_SceneShotTellurianStart>("TellurianStartShot", new Vector3(40f, 0f, 10f), s =>
-		{
-			s.Id = Welmerio_SceneShot.Shots.TellurianStart;
-			s.TellurianAI = tellurian;
-			s.Tellurian = tellurian.transform;
-		});
 		Welmerio_GlyphAura aura = Place<Welmerio_GlyphAura>("GlyphAura", new Vector3(30f, 0f, 0f), a =>
 		{
 			a.Tellurian = tellurian;
@@ -46,7 +40,9 @@ public class MoonTests : MisticTest
 			s.Tellurian = tellurian.transform;
 			s.ShotDirector.duration = 6.0;
 		});
-		StandIn.Wait(2f);
+		for (int i = 0; i < 500 && Welmerio_SystemStates.Instance.CurrentState != Welmerio_SystemStates.GameState.Playing; i++)
+			StandIn.Step();
+		StandIn.Wait(1f);
 		Assert.True(aura.AuraRoot.gameObject.activeSelf);
 		aura.AuraRoot.gameObject.SendMessage("OnTriggerStay", P.PComponents.Collider);
 		LightOn();
