@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Welmerio.Player;
+using Welmerio.Scene;
+using Welmerio.System;
 using Xunit;
 
 // The game keeps its singletons in statics: one test at a time.
@@ -28,6 +31,20 @@ public abstract class GameTest : IDisposable
 	{
 		Host.Start();
 		StandIn.Wait(12f);
+	}
+
+	// A new game's profile (as the test sets it up) played in a game scene, reached from the main menu through the
+	// scene loader as the game reaches it.
+	protected static Welmerio_PlayerControl Play(Welmerio_SystemStates.Scenes scene, Action<Welmerio_ProfileManager> setup = null, float wait = 4f)
+	{
+		Boot();
+		Click("Brightness");
+		Welmerio_ProfileManager.Instance.ClearProfile();
+		if (setup != null)
+			setup(Welmerio_ProfileManager.Instance);
+		Welmerio_SceneLoader.Instance.LoadScene(scene);
+		StandIn.Wait(wait);
+		return Welmerio_PlayerControl.Instance;
 	}
 
 	protected static void NoErrors()

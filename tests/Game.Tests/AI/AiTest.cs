@@ -35,12 +35,11 @@ public abstract class AiTest : GameTest
 	// a place (a zero position means "no target" to the sensors, so never the origin).
 	protected static Welmerio_PlayerControl Enter(Welmerio_SystemStates.Scenes scene, Vector3 at, System.Action played = null)
 	{
-		Boot();
-		Welmerio_ProfileManager.Instance.ClearProfile();
-		if (played != null)
-			played();
-		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		StandIn.Wait(3f);
+		Play(scene, pm =>
+		{
+			if (played != null)
+				played();
+		}, 3f);
 		// A scene opened by a shot (the final battle) plays once it ends.
 		for (int i = 0; i < 1000 && Welmerio_SystemStates.Instance.CurrentState != Welmerio_SystemStates.GameState.Playing; i++)
 			StandIn.Step(1);

@@ -26,17 +26,7 @@ public abstract class ItemsTest : GameTest
 
 	protected void Play(Welmerio_SystemStates.Scenes scene = Welmerio_SystemStates.Scenes.E_Backyard)
 	{
-		Boot();
-		Profile.ClearProfile();
-		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		while (Welmerio_PlayerControl.Instance == null)
-			StandIn.Step();
-		// The death's dissolve copy is its own prefab: its script on the player would end him after 200 frames.
-		Welmerio_PlayerDissolve dissolve = Welmerio_PlayerControl.Instance.GetComponent<Welmerio_PlayerDissolve>();
-		if (dissolve != null)
-			UnityEngine.Object.DestroyImmediate(dissolve);
-		StandIn.Wait(8f);
-		Alex = Welmerio_PlayerControl.Instance;
+		Alex = Play(scene, null, 9f);
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 	}
 

@@ -34,17 +34,7 @@ public abstract class MenuTest : GameTest
 	// spawned in and left in control).
 	protected static void Play()
 	{
-		Boot();
-		Click("Brightness");
-		Welmerio_ProfileManager.Instance.ClearProfile();
-		Welmerio_SceneLoader.Instance.LoadScene(Welmerio_SystemStates.Scenes.E_Backyard);
-		while (Welmerio_PlayerControl.Instance == null)
-			StandIn.Step();
-		// start/Player.cs puts the dissolve copy's script on Alex himself, which destroys him 4 s after he starts; the
-		// player area moves it to the dissolve prefab (drop this once that is merged).
-		foreach (Welmerio_PlayerDissolve d in Object.FindObjectsOfType<Welmerio_PlayerDissolve>().Where(d => d.GetComponent<Welmerio_PlayerControl>() != null))
-			Object.DestroyImmediate(d);
-		StandIn.Wait(6f);
+		Play(Welmerio_SystemStates.Scenes.E_Backyard, null, 7f);
 	}
 
 	// The options opened from the main menu, on the given page (0 General, 1 Video, 2 Graphics, 3 Controls).

@@ -27,21 +27,17 @@ public abstract partial class MisticTest : GameTest
 
 	protected static Welmerio_PlayerControl Play(Welmerio_SystemStates.Scenes scene, Glyphs[] glyphs, Action<Welmerio_ProfileManager> setup = null)
 	{
-		Boot();
-		Click("Brightness");
-		Welmerio_ProfileManager pm = Welmerio_ProfileManager.Instance;
-		pm.ClearProfile();
-		pm.CurrentProfile.TotalSaves = 1;
-		pm.CurrentProfile.FlahsLightCurrentEnergy = 1f;
-		pm.CollectObject(Welmerio_Object.Id.Flashlight);
-		pm.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
-		foreach (Glyphs g in glyphs)
-			pm.UnlockGlyph(g);
-		if (setup != null)
-			setup(pm);
-		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		StandIn.Wait(4f);
-		return P;
+		return Play(scene, pm =>
+		{
+			pm.CurrentProfile.TotalSaves = 1;
+			pm.CurrentProfile.FlahsLightCurrentEnergy = 1f;
+			pm.CollectObject(Welmerio_Object.Id.Flashlight);
+			pm.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			foreach (Glyphs g in glyphs)
+				pm.UnlockGlyph(g);
+			if (setup != null)
+				setup(pm);
+		});
 	}
 
 	// A point straight ahead of the flashlight, where the beam reaches.
@@ -191,11 +187,5 @@ public abstract partial class MisticTest : GameTest
 		Mesh m = new Mesh();
 		m.vertices = new[] { new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) };
 		return m;
-	}
-
-	// The errors logged, but for the ones named (a neighbouring area's, known and reported).
-	protected static void NoErrorsBut(string known)
-	{
-		Assert.Equal(new string[0], StandIn.Errors.Where(e => !e.StartsWith(known)).ToArray());
 	}
 }

@@ -14,10 +14,6 @@ public class MoonTests : MisticTest
 {
 	static AI tellurian;
 
-	// The Tellurian screams as the player leaves the aura, and its brain invokes a method its GARVALIX lacks (the AI
-	// area's, mended there).
-	const string ScreamInvoke = "Trying to Invoke method: GARVALIX.ReleaseScream";
-
 	// The battle, once the Tellurian's arrival (the scene's opening shot) hands over to play: the Tellurian, the aura
 	// presenting the glyphs in turn (the player stands in it), the moon above with the Tellurian's death shot.
 	static Welmerio_MisticMoon Battle(params Glyphs[] presented)
@@ -69,7 +65,7 @@ public class MoonTests : MisticTest
 		StandIn.Wait(7f);
 		Assert.Equal(Glyphs.Rebirth, moon.Type);
 		Assert.False(moon.IsUnlocked);
-		NoErrorsBut(ScreamInvoke);
+		NoErrors();
 	}
 
 	[Fact]
@@ -86,6 +82,6 @@ public class MoonTests : MisticTest
 		Assert.True(son);
 		StandIn.Wait(8f);
 		Assert.Equal("I_FinalCutscene", Scene);
-		NoErrorsBut(ScreamInvoke);
+		NoErrors();
 	}
 }

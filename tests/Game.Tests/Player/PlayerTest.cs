@@ -34,18 +34,6 @@ public abstract class PlayerTest : GameTest
 		get { return P.PComponents.Animator; }
 	}
 
-	protected static Welmerio_PlayerControl Play(Welmerio_SystemStates.Scenes scene, Action<Welmerio_ProfileManager> setup = null)
-	{
-		Boot();
-		Click("Brightness");
-		Welmerio_ProfileManager.Instance.ClearProfile();
-		if (setup != null)
-			setup(Welmerio_ProfileManager.Instance);
-		Welmerio_SceneLoader.Instance.LoadScene(scene);
-		StandIn.Wait(4f);
-		return P;
-	}
-
 	// A game already saved once in the backyard, with the flashlight (charged to energy) and the amulet.
 	protected static Welmerio_PlayerControl PlayWithTools(float energy = 1f, Welmerio_SystemStates.Scenes scene = Welmerio_SystemStates.Scenes.E_Backyard)
 	{

@@ -33,16 +33,15 @@ public abstract class PuzzleTest : GameTest
 	// builds the puzzle; the activator's trigger stands one metre in front of the player.
 	protected T Start<T>(Func<GameObject, T> build, Welmerio_Object.Id[] carried = null, Welmerio_Puzzle.PuzzleId[] solved = null, Welmerio_SystemStates.Scenes scene = Welmerio_SystemStates.Scenes.D_House, bool zone = true) where T : Welmerio_Puzzle
 	{
-		Boot();
-		Click("Brightness");
-		Profile.ClearProfile();
-		// A game saved once: the house no longer starts with Alex seated.
-		Profile.CurrentProfile.TotalSaves = 1;
-		foreach (Welmerio_Object.Id id in carried ?? new Welmerio_Object.Id[0])
-			Profile.CollectObject(id);
-		foreach (Welmerio_Puzzle.PuzzleId id in solved ?? new Welmerio_Puzzle.PuzzleId[0])
-			Profile.SolvePuzzle(id);
-		Welmerio_SceneLoader.Instance.LoadScene(scene);
+		Play(scene, pm =>
+		{
+			// A game saved once: the house no longer starts with Alex seated.
+			pm.CurrentProfile.TotalSaves = 1;
+			foreach (Welmerio_Object.Id id in carried ?? new Welmerio_Object.Id[0])
+				pm.CollectObject(id);
+			foreach (Welmerio_Puzzle.PuzzleId id in solved ?? new Welmerio_Puzzle.PuzzleId[0])
+				pm.SolvePuzzle(id);
+		}, 0f);
 		for (int i = 0; i < 500 && (Alex == null || State != Welmerio_SystemStates.GameState.Playing); i++)
 			StandIn.Step();
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
