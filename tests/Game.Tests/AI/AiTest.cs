@@ -13,14 +13,12 @@ using Welmerio.Player;
 using Welmerio.Scene;
 using Welmerio.System;
 using AI = GARVALIX.GARVALIX;
+using static Enemies;
 
 // The enemies' jobs start in a game scene with a new game's profile; each test builds the enemy as its prefab and
 // scheme asset hold it, and sends the trigger messages and animation events the engine would.
 public abstract class AiTest : GameTest
 {
-	// The layer of the walls that hide the player from the sensors' line checks.
-	protected const int WallLayer = 9;
-
 	protected static Welmerio_PlayerControl Player
 	{
 		get { return Welmerio_PlayerControl.Instance; }
@@ -54,37 +52,6 @@ public abstract class AiTest : GameTest
 		StandIn.Step(4);
 	}
 
-	protected static GARVALIX_Scheme Scheme(GARVALIX_Brain brain, GARVALIX_Sensor sensor, GARVALIX_Move move, string[] states, params GARVALIX_Variable[] variables)
-	{
-		GARVALIX_Scheme scheme = ScriptableObject.CreateInstance<GARVALIX_Scheme>();
-		scheme.Brain = brain;
-		scheme.Sensor = sensor;
-		scheme.Movement = move;
-		scheme.States = states.Select(s => new GARVALIX_State(s)).ToList();
-		scheme.Variables = variables.ToList();
-		return scheme;
-	}
-
-	protected static GARVALIX_Variable Var(string name, float value)
-	{
-		return new GARVALIX_Variable(GARVALIX_VarType.Of.Float) { Name = name, ValueFloat = value };
-	}
-
-	protected static GARVALIX_Variable Var(string name, int value)
-	{
-		return new GARVALIX_Variable(GARVALIX_VarType.Of.Int) { Name = name, ValueInteger = value };
-	}
-
-	protected static GARVALIX_Variable Var(string name, bool value)
-	{
-		return new GARVALIX_Variable(GARVALIX_VarType.Of.Bool) { Name = name, ValueBool = value };
-	}
-
-	protected static GARVALIX_Variable Var(string name, Vector3 value)
-	{
-		return new GARVALIX_Variable(GARVALIX_VarType.Of.Vector3) { Name = name, ValueVector3 = value };
-	}
-
 	// The enter (or leave) actions of a state, as the scheme asset lists them.
 	protected static void Actions(GARVALIX_Scheme scheme, bool enter, int state, params GARVALIX_Action[] actions)
 	{
@@ -110,35 +77,6 @@ public abstract class AiTest : GameTest
 		return brain;
 	}
 
-	protected static GARVALIX_SensorPresence Presence()
-	{
-		GARVALIX_SensorPresence sensor = ScriptableObject.CreateInstance<GARVALIX_SensorPresence>();
-		sensor.HeadTransformName = "Head";
-		sensor.ChestTransformName = "Chest";
-		sensor.PelvisTransformName = "Pelvis";
-		sensor.TargetTag = "Player";
-		sensor.ObstacleLayers = 1 << WallLayer;
-		return sensor;
-	}
-
-	protected static GARVALIX_SensorPresenceGroup PresenceGroup()
-	{
-		GARVALIX_SensorPresenceGroup sensor = ScriptableObject.CreateInstance<GARVALIX_SensorPresenceGroup>();
-		sensor.HeadTransformName = "Head";
-		sensor.ChestTransformName = "Chest";
-		sensor.PelvisTransformName = "Pelvis";
-		sensor.TargetTag = "Player";
-		sensor.ObstacleLayers = 1 << WallLayer;
-		return sensor;
-	}
-
-	protected static GARVALIX_MoveAnimator NavMove()
-	{
-		GARVALIX_MoveAnimator move = ScriptableObject.CreateInstance<GARVALIX_MoveAnimator>();
-		move.NavigationSystem = GARVALIX_Move.NavigationType.UnityNavmesh;
-		return move;
-	}
-
 	// The enemy as its prefab holds it: animator, rigidbody, collider, nav mesh agent, the sensor's bones, the sight
 	// trigger that hands the player's entry to GARVALIX, and the named children its brain looks up.
 	protected static AI Enemy(string name, GARVALIX_Scheme scheme, Vector3 at, params string[] children)
@@ -146,38 +84,6 @@ public abstract class AiTest : GameTest
 		AI ai = StandIn.Build(() => Body(name, scheme, at, children));
 		StandIn.Step(1);
 		OnFloor(ai);
-		return ai;
-	}
-
-	// The floor holds the body up: the stand-in solves no contacts, so the body is kept on it as the floor would keep it.
-	protected static void OnFloor(AI ai)
-	{
-		Vector3 at = ai.transform.position;
-		ai.transform.position = new Vector3(at.x, 0f, at.z);
-		ai.AiRigidBody.velocity = Vector3.zero;
-		ai.AiRigidBody.constraints |= RigidbodyConstraints.FreezePositionY;
-	}
-
-	protected static AI Body(string name, GARVALIX_Scheme scheme, Vector3 at, params string[] children)
-	{
-		GameObject go = Host.Obj(name);
-		go.transform.position = at;
-		go.AddComponent<Animator>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<CapsuleCollider>();
-		go.AddComponent<NavMeshAgent>();
-		foreach (string bone in new[] { "Head", "Chest", "Pelvis" })
-			Host.Obj(bone, go.transform).transform.localPosition = Vector3.up;
-		Host.Obj("Mesh", go.transform).AddComponent<MeshRenderer>();
-		foreach (string child in children)
-			Host.Obj(child, go.transform);
-		AI ai = Host.Add<AI>(go);
-		ai.AIScheme = scheme;
-		GameObject sight = Host.Obj("Sight", go.transform);
-		SphereCollider range = sight.AddComponent<SphereCollider>();
-		range.isTrigger = true;
-		range.radius = 15f;
-		Host.Add<GARVALIX_Trigger>(sight).AIComponent = ai;
 		return ai;
 	}
 

@@ -8,6 +8,7 @@ using Welmerio.Puzzles;
 using Welmerio.System;
 using Xunit;
 using AI = GARVALIX.GARVALIX;
+using static Enemies;
 
 public class BlueFairyTests : AiTest
 {

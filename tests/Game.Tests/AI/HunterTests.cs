@@ -6,6 +6,7 @@ using UnityEngine;
 using Welmerio.System;
 using Xunit;
 using AI = GARVALIX.GARVALIX;
+using static Enemies;
 
 public class HunterTests : AiTest
 {

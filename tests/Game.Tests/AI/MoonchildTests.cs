@@ -7,6 +7,7 @@ using Welmerio.Interaction;
 using Welmerio.System;
 using Xunit;
 using AI = GARVALIX.GARVALIX;
+using static Enemies;
 
 public class MoonchildTests : AiTest
 {

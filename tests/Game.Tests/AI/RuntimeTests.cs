@@ -9,6 +9,7 @@ using UnityEngine;
 using Welmerio.System;
 using Xunit;
 using AI = GARVALIX.GARVALIX;
+using static Enemies;
 using Op = GARVALIX.Scheme.Conditions.GARVALIX_Operator.Type;
 using Of = GARVALIX.Scheme.Variable.GARVALIX_VarType.Of;
 using Math = GARVALIX.Scheme.Actions.GARVALIX_ActionMath;

@@ -7,6 +7,7 @@ using Welmerio.SceneShots;
 using Welmerio.System;
 using Xunit;
 using AI = GARVALIX.GARVALIX;
+using static Enemies;
 
 public class TellurianTests : AiTest
 {

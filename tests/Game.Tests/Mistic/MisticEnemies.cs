@@ -19,56 +19,22 @@ public abstract partial class MisticTest
 	{
 		AI ai = StandIn.Build(() => Body(name, Scheme(brain, states, variables), new Vector3(at.x, 0f, at.z)));
 		StandIn.Step();
-		OnFloor(ai);
+		Enemies.OnFloor(ai);
 		return ai;
-	}
-
-	// The stand-in solves no contacts: the floor holds the body at its height.
-	protected static void OnFloor(AI ai)
-	{
-		Vector3 at = ai.transform.position;
-		ai.transform.position = new Vector3(at.x, 0f, at.z);
-		ai.AiRigidBody.velocity = Vector3.zero;
-		ai.AiRigidBody.constraints |= RigidbodyConstraints.FreezePositionY;
 	}
 
 	protected static GARVALIX_Scheme Scheme(GARVALIX_Brain brain, string[] states, params GARVALIX_Variable[] variables)
 	{
-		GARVALIX_Scheme scheme = ScriptableObject.CreateInstance<GARVALIX_Scheme>();
-		scheme.Brain = brain;
-		GARVALIX_SensorPresence sensor = ScriptableObject.CreateInstance<GARVALIX_SensorPresence>();
-		sensor.HeadTransformName = "Head";
-		sensor.ChestTransformName = "Chest";
-		sensor.PelvisTransformName = "Pelvis";
-		sensor.TargetTag = "Player";
-		scheme.Sensor = sensor;
-		GARVALIX_MoveAnimator move = ScriptableObject.CreateInstance<GARVALIX_MoveAnimator>();
-		move.NavigationSystem = GARVALIX_Move.NavigationType.UnityNavmesh;
-		scheme.Movement = move;
-		scheme.States = states.Select(s => new GARVALIX_State(s)).ToList();
-		scheme.Variables = variables.ToList();
-		return scheme;
+		return Enemies.Scheme(brain, Enemies.Presence(), Enemies.NavMove(), states, variables);
 	}
 
+	// The body with the effects the brains look up, its respawn point, and its sight trigger on the layer the beam ignores.
 	protected static AI Body(string name, GARVALIX_Scheme scheme, Vector3 at)
 	{
-		GameObject go = Host.Obj(name);
-		go.transform.position = at;
-		go.AddComponent<Animator>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<CapsuleCollider>();
-		go.AddComponent<NavMeshAgent>();
-		foreach (string bone in new[] { "Head", "Chest", "Pelvis", "BeamVFX", "ChargingVFX", "AttackVFX" })
-			Host.Obj(bone, go.transform).transform.localPosition = Vector3.up;
-		Host.Obj("Mesh", go.transform).AddComponent<MeshRenderer>();
-		AI ai = Host.Add<AI>(go);
-		ai.AIScheme = scheme;
+		AI ai = Enemies.Body(name, scheme, at, "BeamVFX", "ChargingVFX", "AttackVFX");
 		ai.RespawnPoint = Host.Obj(name + "Respawn").transform;
 		ai.RespawnPoint.position = at;
-		GameObject sight = Host.Obj("Sight", go.transform);
-		sight.layer = 2;
-		sight.AddComponent<SphereCollider>().isTrigger = true;
-		Host.Add<GARVALIX.GARVALIX_Trigger>(sight).AIComponent = ai;
+		ai.transform.Find("Sight").gameObject.layer = 2;
 		return ai;
 	}
 
@@ -88,7 +54,7 @@ public abstract partial class MisticTest
 
 	protected static GARVALIX_Variable Var(string name, float value)
 	{
-		return new GARVALIX_Variable(GARVALIX_VarType.Of.Float) { Name = name, ValueFloat = value };
+		return Enemies.Var(name, value);
 	}
 
 	protected static GARVALIX_BrainBlueFairy BlueFairyBrain()
