@@ -315,11 +315,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsStarted(Behaviour b)
-		{
-			return s_Started.Contains(b);
-		}
-
 		// ---------- coroutines ----------
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)

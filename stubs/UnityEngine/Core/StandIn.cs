@@ -49,11 +49,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void ClearLogs()
-		{
-			s_Logs.Clear();
-		}
-
 		// Everything destroyed, time back at zero, logs and the other stand-ins' state cleared; registered scenes stay.
 		public static void Reset()
 		{
@@ -116,11 +111,6 @@ namespace UnityEngine
 			{
 				Runtime.s_BuildingAsset = was;
 			}
-		}
-
-		public static bool IsPrefab(GameObject go)
-		{
-			return go.m_Asset;
 		}
 
 		// The application messages the operating system brings (focus and pause).
