@@ -36,7 +36,7 @@ public static class Program
 		return 0;
 	}
 
-	static bool Run(string line)
+	public static bool Run(string line)
 	{
 		string[] words = line.Split(new[] { ' ' }, 2);
 		string rest = words.Length > 1 ? words[1] : "";
@@ -74,6 +74,10 @@ public static class Program
 			case "send":
 				string[] message = rest.Split(new[] { ' ' }, 3);
 				Find(message[0]).SendMessage(message[1], message.Length > 2 ? Argument(message[2]) : null, SendMessageOptions.DontRequireReceiver);
+				break;
+			case "anim":
+				string[] anim = rest.Split(' ');
+				Find(anim[0]).GetComponent<Animator>().SetState(0, anim[1], anim.Length > 2 ? anim[2] : null);
 				break;
 			case "wait":
 				StandIn.Wait(float.Parse(rest, CultureInfo.InvariantCulture));

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Welmerio.System;
 using Xunit;
 
-// The jobs the start reaches: boot, new game, continue, options, credits and quit.
+// The jobs the start reaches: boot, new game (into play in the house), continue, options, credits and quit.
 public class StartTests : GameTest
 {
 	static Welmerio_SystemStates.GameState State
@@ -48,6 +48,32 @@ public class StartTests : GameTest
 		Assert.Equal(0, Welmerio_ProfileManager.Instance.CurrentProfile.TotalDeath);
 		Assert.Equal(Welmerio_SystemStates.Scenes.D_House, Welmerio_ProfileManager.Instance.CurrentProfile.LastScene);
 		NoErrors();
+	}
+
+	// The README's session: the typed lines stand in for the strand's timeline, the bed clips and the controller.
+	[Fact]
+	public void ANewGameTypedFromTheMenuGetsUpInTheHouseAndPausesAndPlaysOn()
+	{
+		Boot();
+		Type("click Brightness", "click NewGame", "wait 6", "send SystemManager LoadHouse", "wait 8", "send Alex _eventBedWaitInput", "wait 3",
+			"axis Move Vertical 1", "wait 1", "send Alex _eventGetUpFromBed", "anim Alex Locomotion.Idle", "axis Move Vertical 0");
+		Assert.Equal("D_House", Scene);
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		Type("press Pause", "wait 1");
+		Assert.Equal(Welmerio_SystemStates.GameState.PauseMenu, State);
+		Type("press UI-CANCEL", "wait 1");
+		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
+		NoErrors();
+	}
+
+	// Each line as the start reads it: run, then a frame.
+	static void Type(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			Assert.True(Program.Run(line));
+			StandIn.Step();
+		}
 	}
 
 	[Fact]
