@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider and CapsuleCollider (Unity engine, not available here):
-// shapes kept as data, whose world bounds the stand-in's Physics casts against. No contacts are found: trigger and
-// collision messages are the host's to send.
+// shapes kept as data, whose world bounds the stand-in's Physics casts against and a Rigidbody stops at. No contact
+// messages are found: trigger and collision messages are the host's to send.
 using System;
 using System.Collections.Generic;
 

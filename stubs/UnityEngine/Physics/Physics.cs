@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics and UnityEngine.RaycastHit (Unity engine, not available here): gravity, the fixed
-// step of the rigidbodies, and ray, line and sphere casts answered from the enabled colliders' world bounds.
+// step of the rigidbodies, and ray, line, sphere and (for the rigidbodies) box casts answered from the enabled
+// colliders' world bounds.
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -78,12 +79,12 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return Cast(origin, direction, 0f, maxDistance, layerMask, out hitInfo);
+			return Cast(origin, direction, Vector3.zero, maxDistance, layerMask, false, out hitInfo);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return Cast(ray.origin, ray.direction, 0f, maxDistance, layerMask, out hitInfo);
+			return Cast(ray.origin, ray.direction, Vector3.zero, maxDistance, layerMask, false, out hitInfo);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
@@ -95,19 +96,20 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
 		{
 			Vector3 segment = end - start;
-			return Cast(start, segment, 0f, segment.magnitude, layerMask, out hitInfo);
+			return Cast(start, segment, Vector3.zero, segment.magnitude, layerMask, false, out hitInfo);
 		}
 
 		// The sphere swept along the ray hits a collider where the ray meets its bounds grown by the radius; the point is on
 		// the collider, one radius from the sphere's center against the normal.
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return Cast(origin, direction, radius, maxDistance, layerMask, out hitInfo);
+			return Cast(origin, direction, Vector3.one * radius, maxDistance, layerMask, false, out hitInfo);
 		}
 
-		// The nearest collider on the layers of layerMask whose bounds (grown by radius) the ray enters within maxDistance.
-		// As in Unity, a collider that already holds the origin (or overlaps the sphere at its start) is not hit.
-		static bool Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, out RaycastHit hitInfo)
+		// The nearest collider on the layers of layerMask (only a non-trigger one when solid) whose bounds, grown by extents
+		// (the half size of the box swept along the ray), the ray enters within maxDistance. As in Unity, a collider that
+		// already holds the origin (or overlaps the box at its start) is not hit.
+		internal static bool Cast(Vector3 origin, Vector3 direction, Vector3 extents, float maxDistance, int layerMask, bool solid, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
 			if (direction.sqrMagnitude == 0f)
@@ -117,10 +119,10 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in Collider.Live())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers))
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && (solid || !queriesHitTriggers)))
 					continue;
 				Bounds b = c.bounds;
-				b.extents += Vector3.one * radius;
+				b.extents += extents;
 				float distance;
 				if (b.Contains(origin) || !b.IntersectRay(ray, out distance) || distance > maxDistance || distance >= best)
 					continue;
@@ -128,7 +130,7 @@ namespace UnityEngine
 				Vector3 normal = FaceNormal(b, center);
 				best = distance;
 				found = true;
-				hitInfo = new RaycastHit(center - normal * radius, normal, distance, c);
+				hitInfo = new RaycastHit(center - Vector3.Scale(normal, extents), normal, distance, c);
 			}
 			return found;
 		}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Rigidbody and its enums (Unity engine, not available here): a body integrated plainly each fixed
-// step (gravity, forces, drag, frozen axes) with no collision solving: the host or a test places what must rest on something.
+// step (gravity, forces, drag, frozen axes), whose collider's box stops against the non-trigger colliders it moves into.
 using System;
 using System.Collections.Generic;
 
@@ -40,6 +40,8 @@ namespace UnityEngine
 		// Unity's defaults: a body at rest for this long with less kinetic energy per unit mass than the threshold sleeps.
 		const float SleepThreshold = 0.005f;
 		const float TimeToSleep = 0.4f;
+		// Unity's default contact offset: the sweep starts this far back, so a body resting on a surface still meets it.
+		const float ContactOffset = 0.01f;
 
 		static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
 
@@ -162,11 +164,33 @@ namespace UnityEngine
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
 				m_Velocity.z = 0f;
 			if (m_Velocity != Vector3.zero)
-				transform.position += m_Velocity * dt;
+				Move(m_Velocity * dt);
 			bool still = 0.5f * m_Velocity.sqrMagnitude < SleepThreshold && !pushed;
 			m_StillTime = still ? m_StillTime + dt : 0f;
 			if (m_StillTime >= TimeToSleep)
 				m_Velocity = Vector3.zero;
+		}
+
+		// The body's own non-trigger collider, swept as its box, stops at the first non-trigger collider in the way: the
+		// velocity into that face is removed and the rest of the move slides along it (at most once an axis).
+		void Move(Vector3 move)
+		{
+			Collider own = GetComponent<Collider>();
+			for (int axis = 0; axis < 3 && move != Vector3.zero; axis++)
+			{
+				RaycastHit hit;
+				Vector3 direction = move.normalized;
+				if (own == null || !own.enabled || own.isTrigger || !Physics.Cast(own.bounds.center - direction * ContactOffset, move, own.bounds.extents, move.magnitude + ContactOffset, ~0, true, out hit))
+				{
+					transform.position += move;
+					return;
+				}
+				float travel = Mathf.Max(0f, hit.distance - ContactOffset);
+				transform.position += direction * travel;
+				move -= direction * travel;
+				move -= hit.normal * Vector3.Dot(move, hit.normal);
+				m_Velocity -= hit.normal * Vector3.Dot(m_Velocity, hit.normal);
+			}
 		}
 	}
 }
