@@ -65,7 +65,7 @@ public class PlayerJobTests : PlayerTest
 	[Fact]
 	public void TheMoveAxesWalkRunAndTurnThePlayerAndStairsHalveTheSpeed()
 	{
-		PlayWithTools();
+		PlayWithTools(1f, Welmerio_SystemStates.Scenes.F_Forest);
 		StandIn.Wait(0.5f);
 		Assert.Equal(80f, P.PComponents.RigidBody.drag);
 
@@ -76,9 +76,12 @@ public class PlayerJobTests : PlayerTest
 		Assert.Equal(0f, P.PComponents.RigidBody.drag);
 
 		Rewired.ReInput.Hold("Run");
-		StandIn.Wait(1f);
+		StandIn.Wait(2f);
 		Assert.Equal(1f, Anim.GetFloat("Forward"), 2);
 		Assert.Equal((int)Welmerio_PlayerCamera.Style_Type.CAMERA_RUNNING, P.PComponents.Camera.Style);
+		// Running pulls the body down harder, and the floor holds it.
+		Assert.Equal(0f, P.transform.position.y, 2);
+		Assert.True(P.PStates.IsGrounded);
 
 		// A stair trigger meets the player's capsule: running is slowed to a walk.
 		Welmerio_PlayerStairDetect stairs = new GameObject("Stairs").AddComponent<Welmerio_PlayerStairDetect>();

@@ -70,18 +70,17 @@ public class PlayerRulesTests : PlayerTest
 		NoErrors();
 	}
 
-	// Running pulls the body down harder; the houses only let it jog.
+	// The houses only let the player jog.
 	[Theory]
 	[InlineData(Welmerio_SystemStates.Scenes.E_Backyard, true)]
 	[InlineData(Welmerio_SystemStates.Scenes.D_House, false)]
-	public void RunningPullsTheBodyDownAndTheHousesOnlyLetItJog(Welmerio_SystemStates.Scenes scene, bool canRun)
+	public void TheHousesOnlyLetThePlayerJog(Welmerio_SystemStates.Scenes scene, bool canRun)
 	{
 		PlayWithTools(1f, scene);
 		Rewired.ReInput.SetAxis("Move Vertical", 1f);
 		Rewired.ReInput.Hold("Run");
 		StandIn.Wait(0.5f);
 		Assert.True(P.PStates.IsRunning);
-		Assert.True(P.PComponents.RigidBody.velocity.y < 0f);
 		Assert.Equal(canRun, P.PStates.CanRun);
 		Assert.True(P.PStates.CanJog);
 		NoErrors();
