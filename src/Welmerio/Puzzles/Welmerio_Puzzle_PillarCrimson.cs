@@ -270,6 +270,7 @@ namespace Welmerio.Puzzles
         void finishPillarPUzzle()
         {
             solvePuzzle();
+            Welmerio_Puzzle_SwordDoor.Instance.TryOpenningDoor();
             beforeLeavePuzzle();
             CanInteract = false;
         }

@@ -282,6 +282,7 @@ namespace Welmerio.Puzzles{
     #region Finish Puzzle
     void finishPillarPUzzle() {
         solvePuzzle();
+        Welmerio_Puzzle_SwordDoor.Instance.TryOpenningDoor();
         beforeLeavePuzzle();
         CanInteract = false;
     }

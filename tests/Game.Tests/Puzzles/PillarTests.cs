@@ -73,16 +73,17 @@ public class PillarTests : PuzzleTest
 		NoErrors();
 	}
 
-	public static TheoryData<string> TwentyDegreePillars = new TheoryData<string> { "GoldenWomb", "MoonChild", "Crimson" };
+	public static TheoryData<Welmerio_Puzzle.PuzzleId> TwentyDegreePillars = new TheoryData<Welmerio_Puzzle.PuzzleId> { Welmerio_Puzzle.PuzzleId.GoldenWombPillar, Welmerio_Puzzle.PuzzleId.MoonchildPillar, Welmerio_Puzzle.PuzzleId.BurningCrinsomPillar };
 
 	[Theory]
 	[MemberData(nameof(TwentyDegreePillars))]
-	public void APillarOfTwentyDegreeStepsTurnedToItsMarksSlidesItsLock(string which)
+	public void APillarOfTwentyDegreeStepsSolvedLastSlidesItsLockAndOpensTheSwordDoor(Welmerio_Puzzle.PuzzleId id)
 	{
 		Welmerio_Puzzle pillar = Start<Welmerio_Puzzle>(go =>
-			which == "GoldenWomb" ? Pillar20<Welmerio_Puzzle_PillarGoldenWoomb>(go, Welmerio_Puzzle.PuzzleId.GoldenWombPillar, -1)
-			: which == "MoonChild" ? (Welmerio_Puzzle)Pillar20<Welmerio_Puzzle_PillarMoonChild>(go, Welmerio_Puzzle.PuzzleId.MoonchildPillar, -1)
-			: Pillar20<Welmerio_Puzzle_PillarCrimson>(go, Welmerio_Puzzle.PuzzleId.BurningCrinsomPillar, 1), Crank, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+			id == Welmerio_Puzzle.PuzzleId.GoldenWombPillar ? Pillar20<Welmerio_Puzzle_PillarGoldenWoomb>(go, id, -1)
+			: id == Welmerio_Puzzle.PuzzleId.MoonchildPillar ? (Welmerio_Puzzle)Pillar20<Welmerio_Puzzle_PillarMoonChild>(go, id, -1)
+			: Pillar20<Welmerio_Puzzle_PillarCrimson>(go, id, 1), Crank, OtherPillars.Where(o => o != id).Append(Welmerio_Puzzle.PuzzleId.TellurianPillar).ToArray(), Welmerio_SystemStates.Scenes.G_Subterrain);
+		Welmerio_Puzzle_SwordDoor door = Welmerio_Puzzle_SwordDoor.Instance;
 		dynamic p = pillar;
 		Transform doorLock = p.MainDoorLock, open = p.OpenLockPosition;
 		GameObject crank = p.Crank;
@@ -99,10 +100,10 @@ public class PillarTests : PuzzleTest
 			if (block != blocks.Last())
 				Press("UI-ACCEPT", 0.1f);
 		}
-		StandIn.Wait(4f);
+		StandIn.Wait(6f);
 		Assert.Equal(open.position, doorLock.position);
 		Assert.True(Profile.IsPuzzleSolved(pillar.Id));
-		Assert.True(Profile.IsObjectAtInventory(Welmerio_Object.Id.Crank));
+		Assert.Equal(door.OpenDoorPosition.position.y, door.Door.position.y, 0);
 		Assert.Equal(Welmerio_SystemStates.GameState.Playing, State);
 		NoErrors();
 	}

@@ -230,6 +230,7 @@ public static class Scenery
 		p.OpenLockPosition.localPosition = Vector3.right * lockDirection;
 		p.LockSpeed = 2f;
 		p.rotSpeed = 40f;
+		SwordDoor(go.transform.parent);
 		return pillar;
 	}
 
