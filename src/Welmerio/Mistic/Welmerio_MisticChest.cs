@@ -42,7 +42,7 @@ namespace Welmerio.Mistic
 		public override void Init()
 		{
 			setEmission(InactiveColor, 2f);
-			enablePortals(false);
+			enablePortals(IsUnlocked && Other.IsUnlocked);
 		}
 
 		public override void UnlockElement()

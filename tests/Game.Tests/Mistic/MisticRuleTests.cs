@@ -21,11 +21,11 @@ public class MisticRuleTests : MisticTest
 	{
 		Play(Scenes.E_Backyard, new Glyphs[0], pm =>
 		{
-			foreach (string key in new[] { "0Blood", "1Blood", "0Light", "0Death", "2Life", "7Sun", "3Sun" })
+			foreach (string key in new[] { "0Blood", "1Blood", "0Light", "0Death", "2Life", "7Sun", "3Sun", "0Gate", "1Gate" })
 				pm.UnlockMisticElement(key);
 		});
 		Welmerio_PickableObject[] items = new[] { Welmerio_Object.Id.Shackkey, Welmerio_Object.Id.Carkey, Welmerio_Object.Id.Diningroomkey, Welmerio_Object.Id.KitchenKey }.Select(Pickable).ToArray();
-		Welmerio_ScenePortal[] portals = { Portal("Well"), Portal("Gate") };
+		Welmerio_ScenePortal[] portals = { Portal("Well"), Portal("Gate"), Portal("Attic") };
 		Welmerio_MisticIce ice = Place<Welmerio_MisticIce>("Ice", Vector3.right, m => { m.Type = Glyphs.Blood; m.GlyphId = 0; m.Object = items[0]; });
 		GameObject block = ice.Ice;
 		Welmerio_MisticBlood blood = Place<Welmerio_MisticBlood>("Blood", Vector3.left, m => { m.Type = Glyphs.Blood; m.GlyphId = 1; m.PickableObj = items[1]; m.Portal = portals[0]; });
@@ -33,6 +33,8 @@ public class MisticRuleTests : MisticTest
 		Welmerio_MisticChain chain = Place<Welmerio_MisticChain>("Chain", Vector3.up, m => { m.Type = Glyphs.Light; m.GlyphId = 0; m.Pickable = items[2]; });
 		Welmerio_MisticDeathPlant vines = Place<Welmerio_MisticDeathPlant>("Vines", Vector3.down, m => { m.Type = Glyphs.Death; m.GlyphId = 0; m.ScenePortal = portals[1]; m.Pickable = items[3]; m.DestroyIfUnlocked = false; });
 		portals[1].CanLoadScene = false;
+		Welmerio_MisticChest chest = Place<Welmerio_MisticChest>("ChestA", Vector3.back, m => { m.Type = Glyphs.Gate; m.GlyphId = 0; });
+		chest.Other = Place<Welmerio_MisticChest>("ChestB", new Vector3(0f, 0f, -2f), m => { m.Type = Glyphs.Gate; m.GlyphId = 1; m.Other = chest; m.Portals = new[] { portals[2] }; });
 		Welmerio_MisticDoll doll = Place<Welmerio_MisticDoll>("Doll", Vector3.forward, m => { m.Type = Glyphs.Life; m.GlyphId = 2; m.Direction = 3; });
 		Welmerio_MisticIce otherGlyph = Place<Welmerio_MisticIce>("SunIce", new Vector3(2f, 0f, 0f), m => { m.Type = Glyphs.Blood; m.GlyphId = 7; });
 		Welmerio_MisticIce notLooking = Place<Welmerio_MisticIce>("UnsavedIce", new Vector3(-2f, 0f, 0f), m => { m.Type = Glyphs.Sun; m.GlyphId = 3; m.CheckProfileAtStart = false; });
@@ -44,6 +46,7 @@ public class MisticRuleTests : MisticTest
 		Assert.True(portals[0].CanLoadScene);
 		Assert.False(items[2].IsLocked);
 		Assert.True(portals[1].CanLoadScene);
+		Assert.True(portals[2].CanLoadScene);
 		Assert.Equal(3, doll.DollAnimator.GetInteger("PointDirection"));
 		Assert.False(Posted("play_sx_int_glyph_doll_points"));
 		Assert.False(otherGlyph.IsUnlocked);
