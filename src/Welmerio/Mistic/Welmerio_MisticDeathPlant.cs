@@ -32,11 +32,13 @@ namespace Welmerio.Mistic
 
 		public override void Init()
 		{
-			// An already unlocked plant goes straight to its dissolve without playing the barrier
-			// sound.
+			// An already unlocked plant frees its pickable and goes straight to its dissolve without
+			// playing the barrier sound.
 			if(IsUnlocked)
 			{
 				running = false;
+				if(Pickable != null)
+					Pickable.IsLocked = false;
 				diePlant();
 				return;
 			}

@@ -31,7 +31,7 @@ public class MisticRuleTests : MisticTest
 		Welmerio_MisticBlood blood = Place<Welmerio_MisticBlood>("Blood", Vector3.left, m => { m.Type = Glyphs.Blood; m.GlyphId = 1; m.PickableObj = items[1]; m.Portal = portals[0]; });
 		portals[0].CanLoadScene = false;
 		Welmerio_MisticChain chain = Place<Welmerio_MisticChain>("Chain", Vector3.up, m => { m.Type = Glyphs.Light; m.GlyphId = 0; m.Pickable = items[2]; });
-		Welmerio_MisticDeathPlant vines = Place<Welmerio_MisticDeathPlant>("Vines", Vector3.down, m => { m.Type = Glyphs.Death; m.GlyphId = 0; m.ScenePortal = portals[1]; m.Pickable = items[3]; m.DestroyIfUnlocked = false; });
+		Welmerio_MisticDeathPlant vines = Place<Welmerio_MisticDeathPlant>("Vines", Vector3.down, m => { m.Type = Glyphs.Death; m.GlyphId = 0; m.ScenePortal = portals[1]; m.Pickable = items[3]; });
 		portals[1].CanLoadScene = false;
 		Welmerio_MisticChest chest = Place<Welmerio_MisticChest>("ChestA", Vector3.back, m => { m.Type = Glyphs.Gate; m.GlyphId = 0; });
 		chest.Other = Place<Welmerio_MisticChest>("ChestB", new Vector3(0f, 0f, -2f), m => { m.Type = Glyphs.Gate; m.GlyphId = 1; m.Other = chest; m.Portals = new[] { portals[2] }; });
@@ -46,6 +46,7 @@ public class MisticRuleTests : MisticTest
 		Assert.True(portals[0].CanLoadScene);
 		Assert.False(items[2].IsLocked);
 		Assert.True(portals[1].CanLoadScene);
+		Assert.False(items[3].IsLocked);
 		Assert.True(portals[2].CanLoadScene);
 		Assert.Equal(3, doll.DollAnimator.GetInteger("PointDirection"));
 		Assert.False(Posted("play_sx_int_glyph_doll_points"));
@@ -54,7 +55,6 @@ public class MisticRuleTests : MisticTest
 		Assert.False(notLooking.IsUnlocked);
 		StandIn.Wait(2.5f);
 		Assert.True(ice == null && blood == null && chain == null && vines == null);
-		Assert.False(items[3].IsLocked);
 		Assert.Equal(0, Profile.CurrentProfile.PointingDollState);
 		NoErrors();
 	}
