@@ -14,10 +14,10 @@ namespace UnityEngine.AI
 		[NonSerialized]
 		bool m_HasPath;
 
-		public float speed { get; set; } = 3.5f;
+		// Unity's default turning speed for an agent, in degrees a second.
+		const float AngularSpeed = 120f;
 
-		// Degrees a second.
-		public float angularSpeed { get; set; } = 120f;
+		public float speed { get; set; } = 3.5f;
 
 		public float stoppingDistance { get; set; }
 
@@ -31,11 +31,6 @@ namespace UnityEngine.AI
 		public bool isOnNavMesh
 		{
 			get { return isActiveAndEnabled; }
-		}
-
-		public bool hasPath
-		{
-			get { return m_HasPath; }
 		}
 
 		public Vector3 destination
@@ -131,7 +126,7 @@ namespace UnityEngine.AI
 				transform.position = m_Position;
 			Vector3 flat = new Vector3(way.x, 0f, way.z);
 			if (updateRotation && flat.sqrMagnitude > 1e-8f)
-				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
+				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), AngularSpeed * dt);
 		}
 	}
 }

@@ -33,16 +33,8 @@ namespace UnityEngine
 		[NonSerialized]
 		Dictionary<int, float> m_DampVelocities = new Dictionary<int, float>();
 		Dictionary<int, LayerState> m_Layers = new Dictionary<int, LayerState>();
-		Dictionary<int, string> m_LayerNames = new Dictionary<int, string>();
-		Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
 		List<Registered> m_Behaviours = new List<Registered>();
 		Dictionary<HumanBodyBones, Transform> m_Bones = new Dictionary<HumanBodyBones, Transform>();
-		Dictionary<AvatarIKGoal, Vector3> m_IKPositions = new Dictionary<AvatarIKGoal, Vector3>();
-		Dictionary<AvatarIKGoal, float> m_IKPositionWeights = new Dictionary<AvatarIKGoal, float>();
-		Dictionary<AvatarIKGoal, Quaternion> m_IKRotations = new Dictionary<AvatarIKGoal, Quaternion>();
-		Dictionary<AvatarIKGoal, float> m_IKRotationWeights = new Dictionary<AvatarIKGoal, float>();
-		Vector3 m_LookAtPosition;
-		float m_LookAtWeight;
 
 		public float speed { get; set; } = 1f;
 
@@ -174,16 +166,9 @@ namespace UnityEngine
 
 		// ---------- layers and states ----------
 
+		// Nothing is blended here, so a layer's weight is not kept.
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
-			m_LayerWeights[layerIndex] = weight;
-		}
-
-		// Layer 0 weighs 1 until set; other layers 0 (their weight in the controller is not known here).
-		public float GetLayerWeight(int layerIndex)
-		{
-			float weight;
-			return m_LayerWeights.TryGetValue(layerIndex, out weight) ? weight : layerIndex == 0 ? 1f : 0f;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -207,13 +192,6 @@ namespace UnityEngine
 		{
 			LayerState s;
 			return m_Layers.TryGetValue(layerIndex, out s) && s.InTransition;
-		}
-
-		// stand-in's own: names a layer, for the full paths of its states ("Base.Locomotion.Idle"). Layer 0 is "Base", as the
-		// game's controllers name it; other layers are "Layer N" until named.
-		public void SetLayerName(int layerIndex, string name)
-		{
-			m_LayerNames[layerIndex] = name;
 		}
 
 		// stand-in's own: puts a layer in a state, as the controller would. name is the state's path inside the layer
@@ -283,11 +261,10 @@ namespace UnityEngine
 			return s;
 		}
 
+		// The first part of a state's full path ("Base.Locomotion.Idle"): layer 0 is "Base", as the game's controllers name
+		// it, the others "Layer N".
 		string LayerName(int layer)
 		{
-			string name;
-			if (m_LayerNames.TryGetValue(layer, out name))
-				return name;
 			return layer == 0 ? "Base" : "Layer " + layer;
 		}
 
@@ -346,71 +323,29 @@ namespace UnityEngine
 			m_Bones[humanBoneId] = bone;
 		}
 
+		// Nothing is posed here, so the IK goals and the look-at target are not kept.
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)
 		{
-			m_IKPositions[goal] = goalPosition;
-		}
-
-		public Vector3 GetIKPosition(AvatarIKGoal goal)
-		{
-			Vector3 value;
-			return m_IKPositions.TryGetValue(goal, out value) ? value : Vector3.zero;
 		}
 
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value)
 		{
-			m_IKPositionWeights[goal] = value;
-		}
-
-		public float GetIKPositionWeight(AvatarIKGoal goal)
-		{
-			float value;
-			return m_IKPositionWeights.TryGetValue(goal, out value) ? value : 0f;
 		}
 
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation)
 		{
-			m_IKRotations[goal] = goalRotation;
-		}
-
-		public Quaternion GetIKRotation(AvatarIKGoal goal)
-		{
-			Quaternion value;
-			return m_IKRotations.TryGetValue(goal, out value) ? value : Quaternion.identity;
 		}
 
 		public void SetIKRotationWeight(AvatarIKGoal goal, float value)
 		{
-			m_IKRotationWeights[goal] = value;
-		}
-
-		public float GetIKRotationWeight(AvatarIKGoal goal)
-		{
-			float value;
-			return m_IKRotationWeights.TryGetValue(goal, out value) ? value : 0f;
 		}
 
 		public void SetLookAtPosition(Vector3 lookAtPosition)
 		{
-			m_LookAtPosition = lookAtPosition;
 		}
 
-		// Unity's defaults for the weights not given; only the overall weight is kept.
 		public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f)
 		{
-			m_LookAtWeight = Mathf.Clamp01(weight);
-		}
-
-		// stand-in's own: what SetLookAtPosition and SetLookAtWeight stored (Unity has no getters for them).
-		public Vector3 lookAtPosition
-		{
-			get { return m_LookAtPosition; }
-		}
-
-		// stand-in's own: see lookAtPosition.
-		public float lookAtWeight
-		{
-			get { return m_LookAtWeight; }
 		}
 
 		// ---------- the frame ----------

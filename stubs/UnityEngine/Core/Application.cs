@@ -21,11 +21,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
-		}
-
 		public static bool isEditor
 		{
 			get { return StandIn.IsEditor; }

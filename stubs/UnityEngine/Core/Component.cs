@@ -65,11 +65,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return m_GameObject.GetComponentInParent<T>();
-		}
-
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)
 		{
 			return m_GameObject.GetComponentsInParent<T>(includeInactive);
@@ -88,11 +83,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			m_GameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 

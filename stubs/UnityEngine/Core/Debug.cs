@@ -8,11 +8,6 @@ namespace UnityEngine
 
 	public class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return false; }
-		}
-
 		public static void Log(object message)
 		{
 			StandIn.AddLog(LogType.Log, message);
@@ -21,11 +16,6 @@ namespace UnityEngine
 		public static void Log(object message, Object context)
 		{
 			StandIn.AddLog(LogType.Log, message);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			StandIn.AddLog(LogType.Log, string.Format(format, args));
 		}
 
 		public static void LogWarning(object message)
@@ -46,11 +36,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context)
 		{
 			StandIn.AddLog(LogType.Error, message);
-		}
-
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			StandIn.AddLog(LogType.Error, string.Format(format, args));
 		}
 
 		public static void LogException(Exception exception)

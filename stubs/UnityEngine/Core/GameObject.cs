@@ -60,8 +60,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool isStatic { get; set; }
-
 		public Scene scene
 		{
 			get { return new Scene(m_DontDestroy ? -1 : m_Scene); }
@@ -197,24 +195,6 @@ namespace UnityEngine
 				CollectInChildren(child.gameObject, type, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.parent)
-			{
-				if (!t.gameObject.activeInHierarchy)
-					continue;
-				Component c = t.gameObject.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
-		}
-
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)
 		{
 			List<T> found = new List<T>();
@@ -247,24 +227,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.parent)
-				received |= Runtime.SendMessage(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (Transform t in m_Transform.GetComponentsInChildren<Transform>())
-				received |= Runtime.SendMessage(t.gameObject, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
@@ -283,19 +245,9 @@ namespace UnityEngine
 			return Runtime.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return Runtime.AllGameObjects().FirstOrDefault(g => g.m_Tag == tag && g.activeInHierarchy);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Runtime.AllGameObjects().Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray();
 		}
 	}
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Runtime.StartCoroutine(this, routine);
@@ -71,11 +69,6 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName)
 		{
 			return Runtime.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

@@ -27,21 +27,6 @@ namespace UnityEngine.SceneManagement
 		{
 			get { return m_Handle < 0 ? "DontDestroyOnLoad" : SceneManager.NameOf(m_Handle); }
 		}
-
-		public int buildIndex
-		{
-			get { return m_Handle < 0 ? -1 : SceneManager.s_Names.IndexOf(name); }
-		}
-
-		public bool isLoaded
-		{
-			get { return m_Handle >= 0 && m_Handle == SceneManager.s_ActiveHandle; }
-		}
-
-		public bool IsValid()
-		{
-			return m_Handle >= 0;
-		}
 	}
 
 	public class SceneManager
@@ -51,7 +36,6 @@ namespace UnityEngine.SceneManagement
 		static readonly Dictionary<int, string> s_Handles = new Dictionary<int, string>();
 		internal static int s_ActiveHandle;
 		static int s_NextHandle;
-		internal static double s_LoadTime;
 		static readonly List<KeyValuePair<AsyncOperation, string>> s_Pending = new List<KeyValuePair<AsyncOperation, string>>();
 		static readonly Dictionary<AsyncOperation, LoadSceneMode> s_Modes = new Dictionary<AsyncOperation, LoadSceneMode>();
 
@@ -75,12 +59,6 @@ namespace UnityEngine.SceneManagement
 			s_Handles.Clear();
 			s_ActiveHandle = 0;
 			Runtime.s_CurrentScene = 0;
-			s_LoadTime = 0f;
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return s_Names.Count; }
 		}
 
 		public static Scene GetActiveScene()
@@ -163,7 +141,6 @@ namespace UnityEngine.SceneManagement
 			s_Handles[handle] = sceneName;
 			if (mode == LoadSceneMode.Single)
 				s_ActiveHandle = handle;
-			s_LoadTime = Time.s_Time;
 			int previous = Runtime.s_CurrentScene;
 			Runtime.s_CurrentScene = handle;
 			Runtime.BeginBuild();

@@ -113,6 +113,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Restarts Random's sequence from seed, so that a test knows the draws to come.
+		public static void SeedRandom(int seed)
+		{
+			Random.generator = new System.Random(seed);
+		}
+
 		// The application messages the operating system brings (focus and pause).
 		public static void SendApplicationMessage(string message, bool value)
 		{

@@ -21,37 +21,12 @@ namespace UnityEngine
 			get { return (float)s_UnscaledTime; }
 		}
 
-		public static float realtimeSinceStartup
-		{
-			get { return (float)s_UnscaledTime; }
-		}
-
-		public static float timeSinceLevelLoad
-		{
-			get { return (float)(s_Time - SceneManagement.SceneManager.s_LoadTime); }
-		}
-
 		public static float deltaTime
 		{
 			get { return Runtime.s_InFixedUpdate ? fixedDeltaTime : Runtime.FrameTime * timeScale; }
 		}
 
-		public static float unscaledDeltaTime
-		{
-			get { return Runtime.FrameTime; }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
 		public static float fixedDeltaTime { get; set; } = Runtime.FrameTime;
-
-		public static float fixedTime
-		{
-			get { return (float)s_FixedTime; }
-		}
 
 		public static int frameCount
 		{

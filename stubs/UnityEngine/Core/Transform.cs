@@ -20,24 +20,22 @@ namespace UnityEngine
 		{
 		}
 
-		public bool hasChanged { get; set; }
-
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; hasChanged = true; }
+			set { m_LocalPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; hasChanged = true; }
+			set { m_LocalRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; hasChanged = true; }
+			set { m_LocalScale = value; }
 		}
 
 		public Vector3 position
@@ -150,12 +148,6 @@ namespace UnityEngine
 			return b == 0f ? a : a / b;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_Children.ToArray())
-				child.SetParent(null, true);
-		}
-
 		public bool IsChildOf(Transform p)
 		{
 			for (Transform t = this; t != null; t = t.m_Parent)
@@ -164,29 +156,6 @@ namespace UnityEngine
 					return true;
 			}
 			return false;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent == null)
-				return;
-			m_Parent.m_Children.Remove(this);
-			m_Parent.m_Children.Insert(global::System.Math.Max(0, global::System.Math.Min(index, m_Parent.m_Children.Count)), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
 		}
 
 		public Transform Find(string n)
@@ -199,11 +168,6 @@ namespace UnityEngine
 					return null;
 			}
 			return t;
-		}
-
-		public Transform FindChild(string n)
-		{
-			return Find(n);
 		}
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -237,11 +201,6 @@ namespace UnityEngine
 		public Vector3 TransformVector(Vector3 v)
 		{
 			return TransformPoint(v) - TransformPoint(Vector3.zero);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 		}
 
 		public void Translate(Vector3 translation)
@@ -306,13 +265,6 @@ namespace UnityEngine
 				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		public void LookAt(Transform target)
 		{
 			LookAt(target.position, Vector3.up);
@@ -367,17 +319,6 @@ namespace UnityEngine
 				Vector2 offset = value - offsetMin;
 				sizeDelta -= offset;
 				anchoredPosition += new Vector2(offset.x * (1f - pivot.x), offset.y * (1f - pivot.y));
-			}
-		}
-
-		public Vector2 offsetMax
-		{
-			get { return new Vector2(anchoredPosition.x + sizeDelta.x * (1f - pivot.x), anchoredPosition.y + sizeDelta.y * (1f - pivot.y)); }
-			set
-			{
-				Vector2 offset = value - offsetMax;
-				sizeDelta += offset;
-				anchoredPosition += new Vector2(offset.x * pivot.x, offset.y * pivot.y);
 			}
 		}
 

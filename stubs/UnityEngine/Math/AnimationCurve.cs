@@ -38,39 +38,6 @@ namespace UnityEngine
 			get { return m_Keys[index]; }
 		}
 
-		/// <summary>Adds a key with smooth tangents (the slope through its neighbours). Returns its index, or -1
-		/// if a key already sits at that time.</summary>
-		public int AddKey(float time, float value)
-		{
-			int index = AddKey(new Keyframe(time, value));
-			if (index >= 0)
-			{
-				Keyframe key = m_Keys[index];
-				float slope = SmoothSlope(index);
-				key.inTangent = slope;
-				key.outTangent = slope;
-				m_Keys[index] = key;
-			}
-			return index;
-		}
-
-		/// <summary>Adds the key as given, in time order. Returns its index, or -1 if a key already sits at that
-		/// time.</summary>
-		public int AddKey(Keyframe key)
-		{
-			int index = 0;
-			while (index < m_Keys.Count && m_Keys[index].time < key.time)
-			{
-				index++;
-			}
-			if (index < m_Keys.Count && m_Keys[index].time == key.time)
-			{
-				return -1;
-			}
-			m_Keys.Insert(index, key);
-			return index;
-		}
-
 		/// <summary>The curve's value at time: 0 with no keys, the first or last key's value outside their
 		/// range, and between two keys the cubic Hermite of their values and tangents (held at the earlier
 		/// value when a tangent is infinite, as for a stepped key).</summary>
@@ -135,32 +102,6 @@ namespace UnityEngine
 			}
 			// OrderBy is stable, so keys sharing a time keep their given order.
 			m_Keys.AddRange(keys.OrderBy(key => key.time));
-		}
-
-		// The slope at a key from its neighbours: the chord from the previous key to the next, the one-sided
-		// slope at an end key, 0 for a lone key.
-		private float SmoothSlope(int index)
-		{
-			bool hasPrev = index > 0;
-			bool hasNext = index < m_Keys.Count - 1;
-			Keyframe key = m_Keys[index];
-			if (hasPrev && hasNext)
-			{
-				Keyframe prev = m_Keys[index - 1];
-				Keyframe next = m_Keys[index + 1];
-				return (next.value - prev.value) / (next.time - prev.time);
-			}
-			if (hasPrev)
-			{
-				Keyframe prev = m_Keys[index - 1];
-				return (key.value - prev.value) / (key.time - prev.time);
-			}
-			if (hasNext)
-			{
-				Keyframe next = m_Keys[index + 1];
-				return (next.value - key.value) / (next.time - key.time);
-			}
-			return 0f;
 		}
 	}
 }

@@ -72,18 +72,6 @@ namespace UnityEngine
 			SetMinMax(ComponentMin(min, bounds.min), ComponentMax(max, bounds.max));
 		}
 
-		/// <summary>True if the boxes overlap or touch.</summary>
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 low = min;
-			Vector3 high = max;
-			Vector3 otherLow = bounds.min;
-			Vector3 otherHigh = bounds.max;
-			return low.x <= otherHigh.x && high.x >= otherLow.x
-				&& low.y <= otherHigh.y && high.y >= otherLow.y
-				&& low.z <= otherHigh.z && high.z >= otherLow.z;
-		}
-
 		public bool IntersectRay(Ray ray)
 		{
 			float distance;
@@ -136,17 +124,6 @@ namespace UnityEngine
 			}
 			distance = double.IsNegativeInfinity(enter) ? 0f : (float)enter;
 			return true;
-		}
-
-		/// <summary>The point of the box nearest to point; point itself if it is inside.</summary>
-		public Vector3 ClosestPoint(Vector3 point)
-		{
-			Vector3 low = min;
-			Vector3 high = max;
-			return new Vector3(
-				Mathf.Clamp(point.x, low.x, high.x),
-				Mathf.Clamp(point.y, low.y, high.y),
-				Mathf.Clamp(point.z, low.z, high.z));
 		}
 
 		private void SetMinMax(Vector3 low, Vector3 high)

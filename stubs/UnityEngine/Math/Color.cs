@@ -71,11 +71,6 @@ namespace UnityEngine
 			get { return new Color(1f, 0f, 1f, 1f); }
 		}
 
-		public static Color gray
-		{
-			get { return new Color(0.5f, 0.5f, 0.5f, 1f); }
-		}
-
 		public static Color grey
 		{
 			get { return new Color(0.5f, 0.5f, 0.5f, 1f); }

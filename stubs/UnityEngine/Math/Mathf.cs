@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-	/// <summary>Float maths as Unity offers it: degrees and radians constants, clamped lerps, angle helpers,
-	/// damping, and 2D Perlin noise.</summary>
+	/// <summary>Float maths as Unity offers it: degrees and radians constants, clamped lerps, damping,
+	/// and 2D Perlin noise.</summary>
 	public struct Mathf
 	{
 		public const float PI = 3.14159274f;
@@ -92,20 +92,9 @@ namespace UnityEngine
 			return (int)Math.Round(f);
 		}
 
-		public static int FloorToInt(float f)
-		{
-			return (int)Math.Floor(f);
-		}
-
 		public static int CeilToInt(float f)
 		{
 			return (int)Math.Ceiling(f);
-		}
-
-		/// <summary>1 for zero and positive values, -1 for negative ones.</summary>
-		public static float Sign(float f)
-		{
-			return f >= 0f ? 1f : -1f;
 		}
 
 		public static float Clamp(float value, float min, float max)
@@ -135,44 +124,6 @@ namespace UnityEngine
 		public static float LerpUnclamped(float a, float b, float t)
 		{
 			return a + (b - a) * t;
-		}
-
-		/// <summary>Lerp between two angles in degrees, going the short way round (wraps at 360).</summary>
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float delta = Repeat(b - a, 360f);
-			if (delta > 180f)
-			{
-				delta -= 360f;
-			}
-			return a + delta * Clamp01(t);
-		}
-
-		/// <summary>Where value lies between a and b, clamped to [0, 1]; 0 when a equals b.</summary>
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a == b)
-			{
-				return 0f;
-			}
-			return Clamp01((value - a) / (b - a));
-		}
-
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Math.Abs(target - current) <= maxDelta)
-			{
-				return target;
-			}
-			return current + Sign(target - current) * maxDelta;
-		}
-
-		/// <summary>Hermite ease between from and to, t clamped to [0, 1].</summary>
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = t * t * (3f - 2f * t);
-			return from + (to - from) * t;
 		}
 
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
@@ -212,36 +163,6 @@ namespace UnityEngine
 				currentVelocity = 0f;
 			}
 			return result;
-		}
-
-		/// <summary>t wrapped into [0, length].</summary>
-		public static float Repeat(float t, float length)
-		{
-			return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-		}
-
-		/// <summary>t bounced back and forth between 0 and length.</summary>
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
-		}
-
-		/// <summary>Shortest signed difference from current to target, in degrees within (-180, 180].</summary>
-		public static float DeltaAngle(float current, float target)
-		{
-			float delta = Repeat(target - current, 360f);
-			if (delta > 180f)
-			{
-				delta -= 360f;
-			}
-			return delta;
-		}
-
-		/// <summary>Equal within a relative tolerance of one millionth (or eight Epsilons near zero).</summary>
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Max(0.000001f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 		}
 
 		/// <summary>The sRGB transfer curve, from linear to gamma (display) space.</summary>

@@ -4,19 +4,13 @@ using System;
 namespace UnityEngine
 {
 	/// <summary>Unity's random numbers, from one seeded generator: it starts from seed 0, so runs repeat
-	/// exactly, and InitState reseeds it.</summary>
+	/// exactly, and StandIn.SeedRandom reseeds it.</summary>
 	public static class Random
 	{
 		// value is one of 2^24 + 1 evenly spaced steps from 0 to 1, so both ends can come up, as in Unity.
 		private const int ValueSteps = 1 << 24;
 
-		private static System.Random generator = new System.Random(0);
-
-		/// <summary>Restarts the sequence from seed.</summary>
-		public static void InitState(int seed)
-		{
-			generator = new System.Random(seed);
-		}
+		internal static System.Random generator = new System.Random(0);
 
 		/// <summary>A float in [0, 1], both ends included.</summary>
 		public static float value
@@ -73,22 +67,6 @@ namespace UnityEngine
 					if (sqr <= 1f && sqr > 1E-6f)
 					{
 						return p / (float)Math.Sqrt(sqr);
-					}
-				}
-			}
-		}
-
-		/// <summary>A point inside (or on) the circle of radius 1, evenly spread.</summary>
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 p = new Vector2(Signed(), Signed());
-					if (p.x * p.x + p.y * p.y <= 1f)
-					{
-						return p;
 					}
 				}
 			}

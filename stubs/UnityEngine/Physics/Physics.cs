@@ -55,17 +55,10 @@ namespace UnityEngine
 
 		static Physics()
 		{
-			StandIn.Resetting += () =>
-			{
-				gravity = s_DefaultGravity;
-				queriesHitTriggers = true;
-			};
+			StandIn.Resetting += () => gravity = s_DefaultGravity;
 		}
 
 		public static Vector3 gravity { get; set; } = s_DefaultGravity;
-
-		// Whether casts hit trigger colliders: Unity's project setting, on by default.
-		public static bool queriesHitTriggers { get; set; } = true;
 
 		// The physics step that follows FixedUpdate: for the engine's loop to call once each fixed step. It covers the game
 		// time that step advanced (the loop takes one fixed step a frame), so nothing moves while timeScale is 0.
@@ -106,7 +99,8 @@ namespace UnityEngine
 		}
 
 		// The nearest collider on the layers of layerMask whose bounds (grown by radius) the ray enters within maxDistance.
-		// As in Unity, a collider that already holds the origin (or overlaps the sphere at its start) is not hit.
+		// As in Unity, a collider that already holds the origin (or overlaps the sphere at its start) is not hit; triggers are
+		// hit too, as by Unity's default project setting.
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
@@ -117,7 +111,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in Collider.Live())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers))
+				if ((layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				Bounds b = c.bounds;
 				b.extents += Vector3.one * radius;

@@ -100,18 +100,15 @@ namespace UnityEngine
 		}
 	}
 
-	// A Substance material: its procedural inputs are kept; rebuilding the textures draws nothing.
+	// A Substance material: rebuilding the textures draws nothing, so its procedural inputs are not kept.
 	public class ProceduralMaterial : Material
 	{
-		Dictionary<string, float> m_ProceduralFloats = new Dictionary<string, float>();
-
 		internal ProceduralMaterial()
 		{
 		}
 
 		ProceduralMaterial(ProceduralMaterial source) : base(source)
 		{
-			m_ProceduralFloats = new Dictionary<string, float>(source.m_ProceduralFloats);
 		}
 
 		internal override Material Copy()
@@ -121,13 +118,6 @@ namespace UnityEngine
 
 		public void SetProceduralFloat(string inputName, float value)
 		{
-			m_ProceduralFloats[inputName] = value;
-		}
-
-		public float GetProceduralFloat(string inputName)
-		{
-			float value;
-			return m_ProceduralFloats.TryGetValue(inputName, out value) ? value : 0f;
 		}
 
 		public void RebuildTextures()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mesh and MeshFilter (Unity engine, not available here): vertex data kept and copied as Unity copies it, normals and bounds recalculated for real.
+// Stand-in for UnityEngine.Mesh and MeshFilter (Unity engine, not available here): vertex data kept and copied as Unity copies it, bounds recalculated for real; nothing is lit, so no normals are kept.
 using System;
 
 namespace UnityEngine
@@ -6,7 +6,6 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		Vector3[] m_Vertices = new Vector3[0];
-		Vector3[] m_Normals = new Vector3[0];
 		int[] m_Triangles = new int[0];
 		Bounds m_Bounds;
 
@@ -19,7 +18,6 @@ namespace UnityEngine
 			Mesh copy = new Mesh();
 			copy.name = name + " Instance";
 			copy.m_Vertices = (Vector3[])m_Vertices.Clone();
-			copy.m_Normals = (Vector3[])m_Normals.Clone();
 			copy.m_Triangles = (int[])m_Triangles.Clone();
 			copy.m_Bounds = m_Bounds;
 			return copy;
@@ -29,12 +27,7 @@ namespace UnityEngine
 		public Vector3[] vertices
 		{
 			get { return (Vector3[])m_Vertices.Clone(); }
-			set
-			{
-				m_Vertices = (Vector3[])value.Clone();
-				if (m_Normals.Length != m_Vertices.Length)
-					m_Normals = new Vector3[0];
-			}
+			set { m_Vertices = (Vector3[])value.Clone(); }
 		}
 
 		public int[] triangles
@@ -43,31 +36,13 @@ namespace UnityEngine
 			set { m_Triangles = (int[])value.Clone(); }
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_Normals.Clone(); }
-		}
-
 		public Bounds bounds
 		{
 			get { return m_Bounds; }
 		}
 
-		// Each vertex gets the normalized sum of the faces it belongs to, weighted by their area; front faces wind clockwise.
 		public void RecalculateNormals()
 		{
-			Vector3[] sums = new Vector3[m_Vertices.Length];
-			for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-			{
-				int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-				sums[a] += face;
-				sums[b] += face;
-				sums[c] += face;
-			}
-			for (int i = 0; i < sums.Length; i++)
-				sums[i] = sums[i].normalized;
-			m_Normals = sums;
 		}
 
 		public void RecalculateBounds()

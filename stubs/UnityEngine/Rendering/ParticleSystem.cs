@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem (Unity engine, not available here): settings kept, modules as handles that write through to their system, and the particles set on it kept; nothing is simulated.
+// Stand-in for UnityEngine.ParticleSystem (Unity engine, not available here): settings kept and modules as handles that write through to their system; nothing is simulated, so particles set on it are not kept.
 using System;
 
 namespace UnityEngine
@@ -8,31 +8,14 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
-		// Live particles are not part of the asset: a copy of the object starts with none.
-		[NonSerialized] Particle[] m_Particles;
 
 		public MainModule main
 		{
 			get { return new MainModule(this); }
 		}
 
-		public int particleCount
-		{
-			get { return m_Particles == null ? 0 : m_Particles.Length; }
-		}
-
 		public void SetParticles(Particle[] particles, int size)
 		{
-			m_Particles = new Particle[Math.Max(0, Math.Min(size, particles.Length))];
-			Array.Copy(particles, m_Particles, m_Particles.Length);
-		}
-
-		public int GetParticles(Particle[] particles)
-		{
-			int count = Math.Min(particleCount, particles.Length);
-			if (count > 0)
-				Array.Copy(m_Particles, particles, count);
-			return count;
 		}
 
 		// A handle on its system, as in Unity: a copy of it still writes to the system.

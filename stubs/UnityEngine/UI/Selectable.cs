@@ -75,8 +75,6 @@ namespace UnityEngine.UI
 		Color m_DisabledColor;
 		[SerializeField]
 		float m_ColorMultiplier;
-		[SerializeField]
-		float m_FadeDuration;
 
 		public Color normalColor
 		{
@@ -108,12 +106,6 @@ namespace UnityEngine.UI
 			set { m_ColorMultiplier = value; }
 		}
 
-		public float fadeDuration
-		{
-			get { return m_FadeDuration; }
-			set { m_FadeDuration = value; }
-		}
-
 		// Unity's defaults for a new control.
 		public static ColorBlock defaultColorBlock
 		{
@@ -125,7 +117,6 @@ namespace UnityEngine.UI
 				c.m_PressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f);
 				c.m_DisabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f);
 				c.m_ColorMultiplier = 1f;
-				c.m_FadeDuration = 0.1f;
 				return c;
 			}
 		}

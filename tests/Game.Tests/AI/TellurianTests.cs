@@ -175,7 +175,7 @@ public class TellurianTests : AiTest
 		// After the leap's cooldown it chooses again (seeded so that its next random choice is the beam).
 		while (tellurian.Brain.CurrentState != Chasing)
 			StandIn.Step(1);
-		Random.InitState(0);
+		StandIn.SeedRandom(0);
 		StandIn.Step(2);
 		Assert.Equal(Attacking, tellurian.Brain.CurrentState);
 		Assert.True(tellurian.transform.Find("ChargingVFX").gameObject.activeSelf);

@@ -92,7 +92,7 @@ public class MenuHelperTests : MenuTest
 		StandIn.Step();
 		float start = logo.eulerAngles.z;
 		StandIn.Wait(1f);
-		Assert.Equal(130f, Mathf.DeltaAngle(start, logo.eulerAngles.z), 1);
+		Assert.Equal(130f, (logo.eulerAngles.z - start + 360f) % 360f, 1);
 	}
 
 	// The movie plays on a loop; the keys nudge, turn and scale it, within limits, and S puts it back.

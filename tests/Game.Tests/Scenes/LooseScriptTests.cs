@@ -100,7 +100,7 @@ public class LooseScriptTests : SceneTest
 			moves += eyes.LeftEye.localRotation != before ? 1 : 0;
 			Assert.Equal(eyes.LeftEye.localRotation, eyes.RightEye.localRotation);
 			Vector3 turn = (Quaternion.Inverse(rest) * eyes.LeftEye.localRotation).eulerAngles;
-			Assert.True(Mathf.Abs(Mathf.DeltaAngle(0f, turn.x)) <= 10.01f && Mathf.Abs(Mathf.DeltaAngle(0f, turn.z)) <= 20.01f);
+			Assert.True(Mathf.Min(turn.x, 360f - turn.x) <= 10.01f && Mathf.Min(turn.z, 360f - turn.z) <= 20.01f);
 		}
 		Assert.True(moves > 3 && eyes.BlinkAnimator.GetBool("Blink"));
 		eyes.IsActive = false;
