@@ -110,8 +110,9 @@ namespace Steamworks
 
 	public static class SteamUtils
 	{
-		// The app id Steam reports for the running game (no steam_appid of the game's own is known here).
-		internal const uint AppId = 480;
+		// The app id Steam reports for the running game: no steam_appid of the game's own is known here, so this is a number
+		// of the stand-in's own, far above the ids Steam has given out.
+		internal const uint AppId = 15000001;
 
 		public static AppId_t GetAppID()
 		{

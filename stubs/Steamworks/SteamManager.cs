@@ -36,7 +36,7 @@ public class SteamManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 		m_Initialized = SteamAPI.Init();
 		if (!m_Initialized)
-			Debug.LogError("[Steamworks.NET] SteamAPI_Init() failed.");
+			Debug.LogError("Steam did not start: no stats or achievements this run.");
 	}
 
 	void OnDestroy()

@@ -11,8 +11,9 @@ namespace UnityEngine.EventSystems
 
 		[NonSerialized]
 		GameObject m_CurrentSelected;
+		// True while a selection change sends its events; a Selectable's Select asks for none then.
 		[NonSerialized]
-		bool m_SelectionGuard;
+		internal bool m_Changing;
 		[NonSerialized]
 		GameObject m_PointerOver;
 
@@ -30,11 +31,6 @@ namespace UnityEngine.EventSystems
 		public GameObject currentSelectedGameObject
 		{
 			get { return m_CurrentSelected; }
-		}
-
-		public bool alreadySelecting
-		{
-			get { return m_SelectionGuard; }
 		}
 
 		protected override void OnEnable()
@@ -58,14 +54,14 @@ namespace UnityEngine.EventSystems
 		// sends nothing.
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
 		{
-			if (m_SelectionGuard)
+			if (m_Changing)
 			{
-				Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+				Debug.LogError("Cannot select " + selected + " from a select or deselect handler: the selection is still changing.");
 				return;
 			}
 			if (selected == m_CurrentSelected)
 				return;
-			m_SelectionGuard = true;
+			m_Changing = true;
 			try
 			{
 				ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
@@ -74,7 +70,7 @@ namespace UnityEngine.EventSystems
 			}
 			finally
 			{
-				m_SelectionGuard = false;
+				m_Changing = false;
 			}
 		}
 

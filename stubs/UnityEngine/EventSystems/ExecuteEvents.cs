@@ -13,7 +13,7 @@ namespace UnityEngine.EventSystems
 		{
 			T valid = data as T;
 			if (valid == null)
-				throw new ArgumentException("Invalid type: " + (data == null ? "null" : data.GetType().Name) + " passed to event expecting " + typeof(T).Name);
+				throw new ArgumentException("The handler wants " + typeof(T).Name + " event data but was given " + (data == null ? "null" : data.GetType().Name) + ".");
 			return valid;
 		}
 

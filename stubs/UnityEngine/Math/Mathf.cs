@@ -8,7 +8,6 @@ namespace UnityEngine
 	public struct Mathf
 	{
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI * 2f / 360f;
 		public const float Rad2Deg = 1f / Deg2Rad;
 
@@ -126,61 +125,31 @@ namespace UnityEngine
 			return a + (b - a) * t;
 		}
 
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-
-		/// <summary>Critically damped spring towards target, reaching it in about smoothTime seconds, its speed
-		/// capped at maxSpeed; never overshoots.</summary>
+		/// <summary>Moves current toward target as a spring, critically damped so that it settles in about smoothTime
+		/// seconds without swinging about, stepped exactly over deltaTime. The spring pulls from no further away than
+		/// maxSpeed * smoothTime, and a step that would carry it past the target stops on it.</summary>
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
 		{
-			smoothTime = Max(0.0001f, smoothTime);
-			// The spring's stiffness, and the exponential decay e^(-omega*dt) by its cubic approximation.
-			float omega = 2f / smoothTime;
-			float od = omega * deltaTime;
-			float decay = 1f / (1f + od + 0.48f * od * od + 0.235f * od * od * od);
-
-			float goal = target;
-			float maxOffset = maxSpeed * smoothTime;
-			float offset = Clamp(current - target, -maxOffset, maxOffset);
-			float cappedTarget = current - offset;
-
-			float push = (currentVelocity + omega * offset) * deltaTime;
-			currentVelocity = (currentVelocity - omega * push) * decay;
-			float result = cappedTarget + (offset + push) * decay;
-
-			// Arriving past the goal means stopping on it.
-			bool movingUp = goal - current > 0f;
-			if (movingUp == (result > goal))
+			// For the offset x from the target, x'' = -w*w*x - 2*w*x' with w = 2 / smoothTime. From x0 and v0, after t:
+			// x = (x0 + k*t) * e^(-w*t) and v = (v0 - w*k*t) * e^(-w*t), where k = v0 + w*x0.
+			double w = 2.0 / smoothTime;
+			double x0 = Math.Clamp(current - target, -maxSpeed * smoothTime, maxSpeed * smoothTime);
+			double k = currentVelocity + w * x0;
+			double fade = Math.Exp(-w * deltaTime);
+			double next = current - x0 + (x0 + k * deltaTime) * fade;
+			currentVelocity = (float)((currentVelocity - w * k * deltaTime) * fade);
+			if ((current - target) * (next - target) < 0.0)
 			{
-				result = goal;
 				currentVelocity = 0f;
+				return target;
 			}
-			return result;
+			return (float)next;
 		}
 
-		/// <summary>The sRGB transfer curve, from linear to gamma (display) space.</summary>
+		/// <summary>From linear to gamma (display) space: the power 1/2.2 of the value, 0 for none or less.</summary>
 		public static float LinearToGammaSpace(float value)
 		{
-			if (value <= 0f)
-			{
-				return 0f;
-			}
-			if (value <= 0.0031308f)
-			{
-				return value * 12.92f;
-			}
-			if (value < 1f)
-			{
-				return 1.055f * (float)Math.Pow(value, 1.0 / 2.4) - 0.055f;
-			}
-			return (float)Math.Pow(value, 1.0 / 2.2);
+			return value > 0f ? (float)Math.Pow(value, 1.0 / 2.2) : 0f;
 		}
 
 		/// <summary>2D gradient (Perlin) noise in [0, 1]: smooth, repeats every 256 units, 0.5 at whole

@@ -21,9 +21,9 @@ namespace UnityEngine.UI
 		SubmitEvent m_OnEndEdit = new SubmitEvent();
 
 		[NonSerialized]
-		bool m_AllowInput;
+		bool m_Focused;
 		[NonSerialized]
-		bool m_ShouldActivateNextUpdate;
+		bool m_FocusNextFrame;
 		[NonSerialized]
 		StringBuilder m_Typed = new StringBuilder();
 
@@ -41,7 +41,7 @@ namespace UnityEngine.UI
 
 		public bool isFocused
 		{
-			get { return m_AllowInput; }
+			get { return m_Focused; }
 		}
 
 		// The focus comes at the end of the next frame (LateUpdate), as in Unity.
@@ -49,15 +49,15 @@ namespace UnityEngine.UI
 		{
 			if (!IsActive() || !IsInteractable())
 				return;
-			m_ShouldActivateNextUpdate = true;
+			m_FocusNextFrame = true;
 		}
 
 		// Ends the edit: onEndEdit gets the text (when the field is still interactable).
 		public void DeactivateInputField()
 		{
-			if (!m_AllowInput)
+			if (!m_Focused)
 				return;
-			m_AllowInput = false;
+			m_Focused = false;
 			if (IsInteractable())
 				m_OnEndEdit.Invoke(m_Text);
 		}
@@ -73,14 +73,14 @@ namespace UnityEngine.UI
 
 		void LateUpdate()
 		{
-			if (m_ShouldActivateNextUpdate)
+			if (m_FocusNextFrame)
 			{
-				m_ShouldActivateNextUpdate = false;
-				if (!m_AllowInput)
+				m_FocusNextFrame = false;
+				if (!m_Focused)
 				{
 					if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != gameObject)
 						EventSystem.current.SetSelectedGameObject(gameObject);
-					m_AllowInput = true;
+					m_Focused = true;
 				}
 			}
 			if (m_Typed.Length == 0)
@@ -89,7 +89,7 @@ namespace UnityEngine.UI
 			m_Typed.Clear();
 			for (int i = 0; i < keys.Length; i++)
 			{
-				if (!m_AllowInput)
+				if (!m_Focused)
 				{
 					Debug.LogWarning("Typed \"" + keys.Substring(i) + "\" into " + name + " without the focus; dropped.");
 					return;
@@ -131,13 +131,13 @@ namespace UnityEngine.UI
 			if (!IsActive() || !IsInteractable())
 				return;
 			if (!isFocused)
-				m_ShouldActivateNextUpdate = true;
+				m_FocusNextFrame = true;
 		}
 
 		protected override void OnDisable()
 		{
 			m_Typed.Clear();
-			m_ShouldActivateNextUpdate = false;
+			m_FocusNextFrame = false;
 			DeactivateInputField();
 			base.OnDisable();
 		}

@@ -175,7 +175,7 @@ namespace UnityEngine.UI
 
 		public virtual void Select()
 		{
-			if (EventSystem.current == null || EventSystem.current.alreadySelecting)
+			if (EventSystem.current == null || EventSystem.current.m_Changing)
 				return;
 			EventSystem.current.SetSelectedGameObject(gameObject);
 		}
