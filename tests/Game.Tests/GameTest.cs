@@ -71,4 +71,35 @@ public abstract class GameTest : IDisposable
 	{
 		Assert.True(UnityEngine.EventSystems.EventSystem.current.Click(Find(name)), "click " + name);
 	}
+
+	// An action pressed for one frame, then the given wait.
+	protected static void Press(string action, float wait = 0.5f)
+	{
+		Rewired.ReInput.Press(action);
+		StandIn.Wait(wait);
+	}
+
+	// Whether some UI text in the scene shows this text.
+	protected static bool Shown(string text)
+	{
+		return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text);
+	}
+
+	// Whether Steam holds the achievement as unlocked (it must know the achievement).
+	protected static bool Achieved(string name)
+	{
+		bool achieved;
+		Assert.True(Steamworks.SteamUserStats.GetAchievement(name, out achieved), name + " is not on Steam");
+		return achieved;
+	}
+
+	// The flashlight taken out as its animation does it: the button, then the clip's events.
+	protected static void LightOn()
+	{
+		Rewired.ReInput.Press("FlashLight");
+		StandIn.Step(2);
+		Welmerio_PlayerControl.Instance.SendMessage("_eventGetFlashLight", 1);
+		Welmerio_PlayerControl.Instance.SendMessage("_eventGetFlashLight", 2);
+		StandIn.Step();
+	}
 }

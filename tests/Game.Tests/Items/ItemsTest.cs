@@ -77,12 +77,6 @@ public abstract class ItemsTest : GameTest
 		StandIn.Wait(0.5f);
 	}
 
-	protected static void Press(string action, float wait = 0.5f)
-	{
-		ReInput.Press(action);
-		StandIn.Wait(wait);
-	}
-
 	// An animation event of the player's clip, with its stage.
 	protected void Event(string name, params int[] stages)
 	{

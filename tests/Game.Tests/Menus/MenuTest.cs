@@ -24,12 +24,6 @@ public abstract class MenuTest : GameTest
 		get { return Welmerio_GameOptions.Instance; }
 	}
 
-	protected static void Press(string action, float wait = 0.5f)
-	{
-		Rewired.ReInput.Press(action);
-		StandIn.Wait(wait);
-	}
-
 	// Boot, the first brightness answered, then a new game's profile playing in the backyard (a scene the player is
 	// spawned in and left in control).
 	protected static void Play()

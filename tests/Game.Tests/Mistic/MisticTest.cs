@@ -70,16 +70,6 @@ public abstract partial class MisticTest : GameTest
 		});
 	}
 
-	// The player takes out the flashlight (the button, then the clip's events) and aims it where the camera looks.
-	protected static void LightOn()
-	{
-		Rewired.ReInput.Press("FlashLight");
-		StandIn.Step(2);
-		P.SendMessage("_eventGetFlashLight", 1);
-		P.SendMessage("_eventGetFlashLight", 2);
-		StandIn.Wait(0.5f);
-	}
-
 	// The player chooses the glyph on the wheel (once it has its power back) and raises the amulet, its beam on what
 	// the flashlight points at.
 	protected static void Raise(Glyphs glyph, int frames = 10)

@@ -46,20 +46,4 @@ public abstract class PlayerTest : GameTest
 		});
 	}
 
-	// The flashlight taken out as its animation does it: the button, then the clip's events.
-	protected static void LightOn()
-	{
-		Rewired.ReInput.Press("FlashLight");
-		StandIn.Step(2);
-		P.SendMessage("_eventGetFlashLight", 1);
-		P.SendMessage("_eventGetFlashLight", 2);
-		StandIn.Step();
-	}
-
-	protected static bool Achieved(string name)
-	{
-		bool achieved;
-		Steamworks.SteamUserStats.GetAchievement(name, out achieved);
-		return achieved;
-	}
 }

@@ -11,11 +11,6 @@ using Xunit;
 // The rules the flashlight, the amulet and the glyph wheel rest on.
 public class ToolRulesTests : PlayerTest
 {
-	static bool Shown(string text)
-	{
-		return Object.FindObjectsOfType<Text>().Any(t => t.text == text);
-	}
-
 	static Welmerio_MisticBlood Mistic(Glyphs type, Vector3 position)
 	{
 		return StandIn.Build(() =>

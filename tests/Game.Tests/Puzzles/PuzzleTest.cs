@@ -79,12 +79,6 @@ public abstract class PuzzleTest : GameTest
 		StandIn.Wait(wait);
 	}
 
-	protected static void Press(string action, float wait = 0.3f)
-	{
-		Rewired.ReInput.Press(action);
-		StandIn.Wait(wait);
-	}
-
 	protected static void Axis(string action, float value, float seconds)
 	{
 		Rewired.ReInput.SetAxis(action, value);
@@ -107,13 +101,6 @@ public abstract class PuzzleTest : GameTest
 	{
 		int value;
 		Steamworks.SteamUserStats.GetStat(name, out value);
-		return value;
-	}
-
-	protected static bool Achieved(string name)
-	{
-		bool value;
-		Steamworks.SteamUserStats.GetAchievement(name, out value);
 		return value;
 	}
 }

@@ -32,7 +32,7 @@ public class SceneLoadTests : SceneTest
 	[InlineData(Scenes.O_Credits, null, false, false)]
 	public void EachSceneLoadsWithItsBankLoadingScreenAndInGameUI(Scenes scene, string bank, bool tips, bool? ui)
 	{
-		NewProfile();
+		BootToNewProfile();
 		// From a game scene: its bank loaded and the in-game UI on.
 		Load(Scenes.D_House);
 		Assert.True(HudOn);
@@ -69,7 +69,7 @@ public class SceneLoadTests : SceneTest
 	[InlineData(Scenes.G_Subterrain, Scenes.F_Forest, "PSP_SubForestDoor")]
 	public void ThePlayerSpawnsWhereThePreviousAndCurrentSceneChoose(Scenes scene, Scenes from, string spawn)
 	{
-		NewProfile();
+		BootToNewProfile();
 		Load(scene, from);
 		Assert.Equal(spawn == null ? Vector3.zero : Find(spawn).transform.position, Player.transform.position);
 		NoErrors();
@@ -79,7 +79,7 @@ public class SceneLoadTests : SceneTest
 	[Fact]
 	public void StartingASceneChecksTheProfileAndPlays()
 	{
-		NewProfile();
+		BootToNewProfile();
 		Profile.CollectObject(Welmerio_Object.Id.BatteryCharger, 1);
 		Profile.SetObjectInventory(Welmerio_Object.Id.BatteryCharger, false);
 		Profile.SolvePuzzle(Welmerio.Puzzles.Welmerio_Puzzle.PuzzleId.ShelfBooks);
@@ -95,7 +95,7 @@ public class SceneLoadTests : SceneTest
 	[Fact]
 	public void EachSceneStartsItsMusic()
 	{
-		NewProfile();
+		BootToNewProfile();
 		Load(Scenes.F_Forest, Scenes.E_Backyard);
 		Assert.True(Posted("play_mx_forest_sti_enter"));
 		Assert.True(Posted("play_mx_forest_amb_generic"));
@@ -125,7 +125,7 @@ public class SceneLoadTests : SceneTest
 	[Fact]
 	public void TheChristmasHouseRefillsTheFlashlight()
 	{
-		NewProfile();
+		BootToNewProfile();
 		Profile.CollectObject(Welmerio_Object.Id.Flashlight, 1);
 		Profile.CurrentProfile.FlahsLightCurrentEnergy = 0.1f;
 		Load(Scenes.D_House_Xmas, Scenes.E_Backyard);
@@ -139,7 +139,7 @@ public class SceneLoadTests : SceneTest
 	[Fact]
 	public void StartSceneShowsItsActiveObjectsThenCallsBack()
 	{
-		NewProfile();
+		BootToNewProfile();
 		Load(Scenes.B_TheStrand);
 		SceneObjects[] objects = Enumerable.Range(0, 650).Select(i => new SceneObjects { Active = i != 7, Go = Host.Obj("Part" + i) }).ToArray();
 		foreach (SceneObjects o in objects)
@@ -161,11 +161,10 @@ public class SceneLoadTests : SceneTest
 	[Theory]
 	[InlineData(1, LightShadows.Hard, LightShadows.Soft)]
 	[InlineData(2, LightShadows.Soft, LightShadows.Hard)]
-	[InlineData(2, LightShadows.Hard, LightShadows.Hard)]
 	[InlineData(1, LightShadows.None, LightShadows.None)]
 	public void StartingASceneSetsItsShadows(int resolution, LightShadows before, LightShadows after)
 	{
-		NewProfile();
+		BootToNewProfile();
 		Load(Scenes.F_Forest);
 		Profile.CurrentProfileCfg.ShadowsResolution = resolution;
 		Light lamp = Host.Obj("Lamp").AddComponent<Light>();

@@ -32,7 +32,7 @@ public abstract class SceneTest : GameTest
 	}
 
 	// Boot to the main menu and start a new game's profile, as New Game does before it loads the strand.
-	protected static void NewProfile()
+	protected static void BootToNewProfile()
 	{
 		Boot();
 		Click("Brightness");
@@ -50,7 +50,7 @@ public abstract class SceneTest : GameTest
 	// A new game loaded at a game scene, in play.
 	protected static void Play(Scenes scene, Scenes from = Scenes.A_Menu)
 	{
-		NewProfile();
+		BootToNewProfile();
 		Profile.CurrentProfile.TotalSaves = 1;
 		Load(scene, from);
 		// The final battle plays once the Tellurian's arrival is over.
@@ -75,12 +75,6 @@ public abstract class SceneTest : GameTest
 	protected static bool PostedSince(int mark, string eventName)
 	{
 		return AkSoundEngine.Posted.Skip(mark).Any(p => p.EventName == eventName);
-	}
-
-	// Whether some UI text in the scene shows this text.
-	protected static bool Shown(string text)
-	{
-		return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text);
 	}
 
 	protected static void Enter(Component trigger, Collider other = null)

@@ -57,12 +57,6 @@ public class ShotTests : SceneTest
 		return ai;
 	}
 
-	static bool Achieved(string name)
-	{
-		bool achieved;
-		return SteamUserStats.GetAchievement(name, out achieved) && achieved;
-	}
-
 	// Loads the final battle and returns its opening shot, the Tellurian's arrival, as it plays.
 	static Welmerio_SceneShotTellurianStart FinalBattle()
 	{
@@ -78,7 +72,7 @@ public class ShotTests : SceneTest
 	[Fact]
 	public void TheTelluriansArrivalPlaysItsEventsThenThePlayerFights()
 	{
-		NewProfile();
+		BootToNewProfile();
 		Welmerio_SceneShotTellurianStart shot = FinalBattle();
 		Transform tellurian = shot.Tellurian;
 		Assert.Equal(GameState.Cutscene, States.CurrentState);
@@ -114,7 +108,7 @@ public class ShotTests : SceneTest
 	[Fact]
 	public void AShotSeenBeforeCanBeSkipped()
 	{
-		NewProfile();
+		BootToNewProfile();
 		FinalBattle();
 		Assert.False(Welmerio_YesOrNoPrompt.Instance.SkipBtn.activeSelf);
 		ReInput.Press("UI-CANCEL");
@@ -236,7 +230,7 @@ public class ShotTests : SceneTest
 	[Fact]
 	public void TheEndingPlaysThenCompletesTheGameAndRollsTheCredits()
 	{
-		NewProfile();
+		BootToNewProfile();
 		Welmerio_SceneShotFinal shot = Ending();
 		Assert.Equal(GameState.Cutscene, States.CurrentState);
 		Assert.Contains("soundbank_epilogue", AkBankManager.LoadedBanks);
@@ -278,7 +272,7 @@ public class ShotTests : SceneTest
 	[InlineData(0, true, true, false)]
 	public void TheEndingsAchievementsNeedNoDeathAndNoSkip(int deaths, bool skipped, bool neverLoseControl, bool noSkipping)
 	{
-		NewProfile();
+		BootToNewProfile();
 		Profile.CurrentProfile.TotalDeath = deaths;
 		Profile.CurrentProfile.SkippedCutscene = skipped;
 		Ending();
@@ -293,7 +287,7 @@ public class ShotTests : SceneTest
 	[Fact]
 	public void TheCarRunsBetweenItsLines()
 	{
-		NewProfile();
+		BootToNewProfile();
 		C_RHG_SUV car = Ending().Car;
 		Vector3 start = car.CarBody.position;
 		BoxCollider finish = Host.Obj("SUV_FINISH").AddComponent<BoxCollider>();

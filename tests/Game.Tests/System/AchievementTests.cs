@@ -10,13 +10,6 @@ using Progression = Welmerio.System.Welmerio_Achievements.Progression;
 // Achievements and stats on Steam: the stats asked for once Steam runs, an unlock set and stored, a progression's stat.
 public class AchievementTests : SystemTest
 {
-	static bool Achieved(Achievement a)
-	{
-		bool achieved;
-		Assert.True(SteamUserStats.GetAchievement(a.ToString(), out achieved));
-		return achieved;
-	}
-
 	static int Stores
 	{
 		get { return StandIn.Logs.Count(l => l == "Log: steam_storeStats"); }
@@ -32,10 +25,10 @@ public class AchievementTests : SystemTest
 		for (int page = 1; page < 40; page++)
 			Profiles.CollectPage(page);
 		StandIn.Step(5);
-		Assert.False(Achieved(Achievement.COLLECT_ALL_NOTES));
+		Assert.False(Achieved(Achievement.COLLECT_ALL_NOTES.ToString()));
 		Assert.Equal(0, Stores);
 		Profiles.CollectPage(40);
-		Assert.True(Achieved(Achievement.COLLECT_ALL_NOTES));
+		Assert.True(Achieved(Achievement.COLLECT_ALL_NOTES.ToString()));
 		Assert.True(Welmerio_Achievements.Instance.Achievements[(int)Achievement.COLLECT_ALL_NOTES].Achieved);
 		StandIn.Step(5);
 		Assert.Equal(1, Stores);
@@ -44,9 +37,9 @@ public class AchievementTests : SystemTest
 			Profiles.SolvePuzzle(stash);
 		for (int page = 41; page < 68; page++)
 			Profiles.CollectPage(page);
-		Assert.False(Achieved(Achievement.COLLECT_ALL_TEXT));
+		Assert.False(Achieved(Achievement.COLLECT_ALL_TEXT.ToString()));
 		Profiles.CollectPage(68);
-		Assert.True(Achieved(Achievement.COLLECT_ALL_TEXT));
+		Assert.True(Achieved(Achievement.COLLECT_ALL_TEXT.ToString()));
 		NoErrors();
 	}
 
@@ -74,7 +67,7 @@ public class AchievementTests : SystemTest
 		Welmerio_Achievements.Instance.UnlockAchievement(Achievement.PLAYER_DEATH);
 		StandIn.Step(3);
 		Assert.True(Welmerio_Achievements.Instance.Achievements[(int)Achievement.PLAYER_DEATH].Achieved);
-		Assert.False(Achieved(Achievement.PLAYER_DEATH));
+		Assert.False(Achieved(Achievement.PLAYER_DEATH.ToString()));
 		Assert.Equal(0, Stores);
 		NoErrors();
 	}

@@ -20,7 +20,7 @@ public class ProfileTests : SystemTest
 	[Fact]
 	public void ANewGamesProfile()
 	{
-		NewProfile();
+		NewProfileWithoutBoot();
 		Assert.Equal(Welmerio_SystemStates.Scenes.D_House, Current.LastScene);
 		Assert.Equal(Welmerio_SystemStates.Location.House_GrandmaRoom, Current.LastLocation);
 		Assert.Equal(200f, Current.CurrentHealth);
@@ -99,7 +99,7 @@ public class ProfileTests : SystemTest
 	[InlineData(Id.Book2, 2, 1, 0)]
 	public void ObjectsCollectedAndUsed(Id id, int collected, int count, int left)
 	{
-		NewProfile();
+		NewProfileWithoutBoot();
 		Profiles.CollectObject(id, collected);
 		Assert.Equal(count, Profiles.GetObjectCount(id));
 		Assert.True(Profiles.UseObject(id));
@@ -123,7 +123,7 @@ public class ProfileTests : SystemTest
 	[InlineData(null, 0, Welmerio_Puzzle.PuzzleId.JewelryBox)]
 	public void PuzzlesPresentTheirGlyphs(Glyphs? glyph, int dollState, Welmerio_Puzzle.PuzzleId solved)
 	{
-		NewProfile();
+		NewProfileWithoutBoot();
 		Profiles.LockGlyph(Glyphs.Blood);
 		Profiles.LockGlyph(Glyphs.Darkness);
 		Current.PointingDollState = dollState;

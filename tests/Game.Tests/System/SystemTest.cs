@@ -25,7 +25,7 @@ public abstract class SystemTest : GameTest
 	}
 
 	// A new game's profile alone, as the boot scene's progression tips and the system manager's profile manager hold it.
-	protected static void NewProfile()
+	protected static void NewProfileWithoutBoot()
 	{
 		StandIn.Build(() =>
 		{
