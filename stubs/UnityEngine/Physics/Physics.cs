@@ -56,17 +56,10 @@ namespace UnityEngine
 
 		static Physics()
 		{
-			StandIn.Resetting += () =>
-			{
-				gravity = s_DefaultGravity;
-				queriesHitTriggers = true;
-			};
+			StandIn.Resetting += () => gravity = s_DefaultGravity;
 		}
 
 		public static Vector3 gravity { get; set; } = s_DefaultGravity;
-
-		// Whether casts hit trigger colliders: Unity's project setting, on by default.
-		public static bool queriesHitTriggers { get; set; } = true;
 
 		// The physics step that follows FixedUpdate: for the engine's loop to call once each fixed step. It covers the game
 		// time that step advanced (the loop takes one fixed step a frame), so nothing moves while timeScale is 0.
@@ -106,9 +99,10 @@ namespace UnityEngine
 			return Cast(origin, direction, Vector3.one * radius, maxDistance, layerMask, false, out hitInfo);
 		}
 
-		// The nearest collider on the layers of layerMask (only a non-trigger one when solid) whose bounds, grown by extents
-		// (the half size of the box swept along the ray), the ray enters within maxDistance. As in Unity, a collider that
-		// already holds the origin (or overlaps the box at its start) is not hit.
+		// The nearest collider on the layers of layerMask whose bounds, grown by extents (the half size of the box swept
+		// along the ray), the ray enters within maxDistance. As in Unity, a collider that already holds the origin (or
+		// overlaps the box at its start) is not hit; triggers are hit too, as by Unity's default project setting, unless
+		// solid asks for non-trigger colliders only.
 		internal static bool Cast(Vector3 origin, Vector3 direction, Vector3 extents, float maxDistance, int layerMask, bool solid, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
@@ -119,7 +113,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in Collider.Live())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && (solid || !queriesHitTriggers)))
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && solid))
 					continue;
 				Bounds b = c.bounds;
 				b.extents += extents;
