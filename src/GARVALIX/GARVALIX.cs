@@ -391,7 +391,7 @@ namespace GARVALIX
                         {
                             // Each action is cloned; its Conditions becomes a new list holding the
                             // same condition objects as the scheme's action.
-                            OnEnter [i].Actions.Add((GARVALIX_Action)Instantiate(AIScheme.OnEnter [i].Actions [a]));
+                            OnEnter [i].Actions.Add(AIScheme.OnEnter [i].Actions [a] != null ? (GARVALIX_Action)Instantiate(AIScheme.OnEnter [i].Actions [a]) : null);
                             if (AIScheme.OnEnter [i].Actions [a] != null)
                             {
                                 if (AIScheme.OnEnter [i].Actions [a].Conditions != null)
@@ -415,7 +415,7 @@ namespace GARVALIX
                         OnLeave [i].Actions = new List<GARVALIX_Action>(_e);
                         for (int a = 0; a < _e; a++)
                         {
-                            OnLeave [i].Actions.Add((GARVALIX_Action)Instantiate(AIScheme.OnLeave [i].Actions [a]));
+                            OnLeave [i].Actions.Add(AIScheme.OnLeave [i].Actions [a] != null ? (GARVALIX_Action)Instantiate(AIScheme.OnLeave [i].Actions [a]) : null);
                             if (AIScheme.OnLeave [i].Actions [a] != null)
                             {
                                 if (AIScheme.OnLeave [i].Actions [a].Conditions != null)
