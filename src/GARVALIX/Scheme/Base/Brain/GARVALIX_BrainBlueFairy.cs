@@ -974,6 +974,8 @@ namespace GARVALIX.Scheme.Base.Brain
 				_baseAI.AIAnimator.SetBool("MissedAttack", false);
 
 				_attackTimer = NextAttackDelay + 0.8f;
+
+				ChangeState(AttackingStateId);
 			}
 			else
 			{
@@ -1219,10 +1221,11 @@ namespace GARVALIX.Scheme.Base.Brain
 			AkSoundEngine.PostEvent("stop_sx_npc_enemy_bluefairy_idle_combing", _baseAI.AIGameObject);
 			AkSoundEngine.PostEvent("stop_sx_npc_enemy_bluefairy_idle_scratching_arms", _baseAI.AIGameObject);
 
+			if(CurrentState == FinalStateId) yield break;
+
 			_baseAI.AIAnimator.SetTrigger("ExitCooldown");
 
-			// Runs even if the creature died meanwhile; ChangeState is then called from the Final
-			// state.
+			// Skipped if the creature died meanwhile, so the Final state is kept.
 			ChangeState(ChasingStateId);
 
 			m_isInStun = false;
