@@ -229,7 +229,7 @@ namespace GARVALIX.Scheme.Base.Brain
 				this.ChangeState(this.PatrollingStateId);
 				return;
 			}
-			if (!this._baseAI.Sensor.IsTargetInSight() && Welmerio_PlayerControl.Instance.PStates.IsUsingAmulet)
+			if (!this._baseAI.Sensor.IsTargetInSight() && !Welmerio_PlayerControl.Instance.PStates.IsUsingAmulet)
 			{
 				this.ChangeState(this.PatrollingStateId);
 				return;
