@@ -100,6 +100,8 @@ namespace GARVALIX.Scheme.Base.Sensor
 
         private RaycastHit _hit;
 
+        private float _targetDistance;
+
         private List<RaycastHit> _hits;
 
         #endregion PRIVATE_VARS
@@ -206,11 +208,15 @@ namespace GARVALIX.Scheme.Base.Sensor
                     {
                         if (_hit.collider.tag == EnemyTag)
                         {
+                            // The position stored by an earlier sweep becomes the "last" one before
+                            // it is overwritten. Later enemy hits in this sweep only overwrite the
+                            // current position, and the final hit wins.
+                            if (!hitted)
+                            {
+                                _lastEnemyPosition = _baseAI.GetVector3Variable(TargetPosVariableId);
+                            }
                             hitted = true;
-                            // The previous stored position becomes the "last" one before it is
-                            // overwritten. Several enemy hits in one sweep keep overwriting it,
-                            // and the final hit wins.
-                            _lastEnemyPosition = _baseAI.GetVector3Variable(TargetPosVariableId);
+                            _targetDistance = _hit.distance;
                             _baseAI.UpdateVariable(TargetPosVariableId, _hit.transform.position);
                         }
                     }
@@ -233,6 +239,10 @@ namespace GARVALIX.Scheme.Base.Sensor
 
             // The flag is written only on sweep frames, so it holds its value between interval
             // sweeps.
+            if (!hitted)
+            {
+                _targetDistance = _hit.distance;
+            }
             _baseAI.UpdateVariable(InSightVariableId, hitted);
 
             if (DebugActive)
@@ -304,9 +314,9 @@ namespace GARVALIX.Scheme.Base.Sensor
 
         public override float GetTargetDistance()
         {
-            // This returns the distance of the last ray in the sweep, not necessarily the ray that
-            // hit the target.
-            return _hit.distance;
+            // This returns the distance of the ray that hit the target, or the distance of the last
+            // ray in the sweep when the target was not seen.
+            return _targetDistance;
         }
 
         private Transform _findVisionObject(string name)
