@@ -79,7 +79,7 @@ public class LaserLineV3D : MonoBehaviour {
 				this.positionArrayLength++;
 			}
 			this.particleSpawnPositions = new Vector3[this.positionArrayLength];
-			this.endPoint = Vector3.MoveTowards(this._tOrigin.position, this._tOrigin.forward * maxDist, this.maxLength);
+			this.endPoint = Vector3.MoveTowards(this._tOrigin.position, this._tOrigin.position + this._tOrigin.forward * maxDist, this.maxLength);
 			this.positionForExplosion = this.endPoint;
 		}
 		this.LaserControl();
