@@ -240,13 +240,12 @@ namespace Welmerio.IGUI
 				}
 			}
 			// The whole helper is hidden while a message panel or the inventory is open and
-			// restored once both close. The else branch does not null-check the instances and
-			// throws if either is missing.
+			// restored once both close. Neither branch runs while either instance is missing.
 			if (Welmerio_Message.Instance != null && Welmerio_Inventory.Instance != null && (Welmerio_Message.Instance.IsVisible || Welmerio_Inventory.Instance.IsVisible) && mainCanvasGroup.alpha > 0f)
 			{
 				mainCanvasGroup.alpha = 0f;
 			}
-			else if (!Welmerio_Message.Instance.IsVisible && !Welmerio_Inventory.Instance.IsVisible && mainCanvasGroup.alpha == 0f)
+			else if (Welmerio_Message.Instance != null && Welmerio_Inventory.Instance != null && !Welmerio_Message.Instance.IsVisible && !Welmerio_Inventory.Instance.IsVisible && mainCanvasGroup.alpha == 0f)
 			{
 				mainCanvasGroup.alpha = 1f;
 			}
@@ -334,6 +333,7 @@ namespace Welmerio.IGUI
 		{
 			m_savedTipText = text;
 			m_savedTipDuration = duration;
+			CancelInvoke("displayDelayedTip");
 			Invoke("displayDelayedTip", 10f);
 		}
 
@@ -345,7 +345,9 @@ namespace Welmerio.IGUI
 		{
 			if (m_savedTipText != null)
 			{
-				ShowTipText(m_savedTipText, m_savedTipDuration);
+				string savedText = m_savedTipText;
+				m_savedTipText = null;
+				ShowTipText(savedText, m_savedTipDuration);
 			}
 		}
 
