@@ -152,6 +152,8 @@ namespace Welmerio.IGUI
             }
             else
             {
+                StopAllCoroutines();
+                inTransition = false;
                 if (!Welmerio_PlayerControl.Instance.PStates.IsDead)
                 {
                     Welmerio_PlayerControl.Instance.StopGlyphSelection();
@@ -174,6 +176,7 @@ namespace Welmerio.IGUI
         public void HoverGlyph(int index)
         {
             selectedGlyph = index;
+            lastGlyphIndex = index;
             // Glyphs that have not been collected show "..." instead of their name. The glyph's
             // enum value indexes the localized name table, and the length check only guards
             // against an empty table, not a short one.
