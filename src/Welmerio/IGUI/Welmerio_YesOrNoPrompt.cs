@@ -317,6 +317,7 @@ namespace Welmerio.IGUI {
             this.CallbackMethod = string.Empty;
 
             this.CanControll = false;
+            CancelInvoke("autoHideSkipButton");
 
             // DisableAfter hides the canvas, and canControll=false clears IsVisible once the fade
             // ends.
