@@ -109,6 +109,8 @@ namespace Welmerio.Interaction
 			if (DoorID == DoorId.HouseBasementSub && _profile.CurrentProfile.HouseBasementSubDoorIsOpen)
 			{
 				DoorPivot.localEulerAngles = new Vector3(DoorPivot.localEulerAngles.x, MaxOpenAngle, DoorPivot.localEulerAngles.z);
+				CurrentState = DoorStates.IsOpen;
+				stopInteraction = true;
 			}
 		}
 
