@@ -143,10 +143,14 @@ namespace Welmerio.Interaction
 		/// </summary>
 		private void moveElevator(Vector3 pos)
 		{
+			float before = pos.y - Elevator.position.y;
 			switch (ElevatorPos)
 			{
 				case ELPositions.FirstFloor:
-					Elevator.position -= Elevator.up * Speed * Time.deltaTime;
+					if (targetPos != ELPositions.FirstFloor)
+					{
+						Elevator.position -= Elevator.up * Speed * Time.deltaTime;
+					}
 					break;
 				case ELPositions.SecondFloor:
 					if (targetPos == ELPositions.FirstFloor)
@@ -159,14 +163,18 @@ namespace Welmerio.Interaction
 					}
 					break;
 				case ELPositions.ThirdFloor:
-					Elevator.position += Elevator.up * Speed * Time.deltaTime;
+					if (targetPos != ELPositions.ThirdFloor)
+					{
+						Elevator.position += Elevator.up * Speed * Time.deltaTime;
+					}
 					break;
 			}
 			
-			float v = Mathf.Abs(pos.y - Elevator.position.y);
-			// Arrival uses a 0.1-unit tolerance on y. The lift then snaps exactly to the target
-			// height, keeping its own x and z.
-			if (v <= 0.1f)
+			float after = pos.y - Elevator.position.y;
+			float v = Mathf.Abs(after);
+			// Arrival uses a 0.1-unit tolerance on y, or a step that passes the target. The lift
+			// then snaps exactly to the target height, keeping its own x and z.
+			if (v <= 0.1f || before * after < 0f)
 			{
 				if (isMoving)
 				{

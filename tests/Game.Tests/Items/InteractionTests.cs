@@ -164,6 +164,12 @@ public class InteractionTests : ItemsTest
 		Assert.False(elevator.FirstFloorBlocker.enabled);
 		Assert.True(elevator.SecondFloorBlocker.enabled && elevator.ThirdFloorBlocker.enabled);
 
+		// Called to the floor it stands at, it stays there, even at a speed whose frame step passes the arrival band.
+		elevator.Speed = 8f;
+		Enter(Place<Welmerio_ElevatorTriggers>("FirstFloorCall", 1f, t => t.Elevator = elevator));
+		StandIn.Wait(1f);
+		Assert.Equal(elevator.FirstFloorPosition.position.y, elevator.Elevator.position.y, 2);
+
 		// A floor's trigger calls the elevator there.
 		Welmerio_ElevatorTriggers call = Place<Welmerio_ElevatorTriggers>("SecondFloorCall", 1f, t =>
 		{
