@@ -1724,10 +1724,10 @@ namespace Welmerio.Menu
                 if (b.hideFlags == HideFlags.NotEditable || b.hideFlags == HideFlags.HideAndDontSave)
                     continue;
 
-                if (!b.gameObject.activeSelf)
+                if (!b.gameObject.activeSelf && b.transform.IsChildOf(transform))
                 {
-                    // Side effect: every inactive Text object found is switched on, including
-                    // those on hidden pages. That is why callers turn the pages off afterwards.
+                    // Side effect: every inactive Text object under this options screen is switched
+                    // on, including those on hidden pages. That is why callers turn the pages off afterwards.
                     b.gameObject.SetActive(true);
                 }
 
