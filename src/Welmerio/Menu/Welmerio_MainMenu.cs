@@ -468,6 +468,9 @@ namespace Welmerio.Menu
 		{
 			this.clearFocus();
 
+			// Reset CheckPoints
+			Welmerio_ProfileManager.Instance.ClearProfile();
+
 			PlayForwardSound();
 
 			// Fade sumindo MainMenu

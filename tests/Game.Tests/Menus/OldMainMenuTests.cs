@@ -65,7 +65,7 @@ public class OldMainMenuTests : MenuTest
 		menu.NewGameMenu();
 		StandIn.Wait(1f);
 		Press("UI-ACCEPT-SECONDARY", 6f);
-		Assert.Equal("F_Forest", Scene);
+		Assert.Equal("B_TheStrand", Scene);
 		NoErrors();
 	}
 
