@@ -79,6 +79,7 @@ namespace Welmerio.Mistic
 			// location.
 			if(GlyphId < 0)
 			{
+				running = false;
 				diePlant();
 				return;
 			}
