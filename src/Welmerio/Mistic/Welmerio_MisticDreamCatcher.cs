@@ -77,6 +77,7 @@ namespace Welmerio.Mistic
 
 			activated = false;
 			Effect1.SetActive(true);
+			SafeZone.enabled = true;
 
 			DreamCatcherColl.enabled = true;
 		}
