@@ -117,6 +117,7 @@ namespace Welmerio.Mistic
 			yield return frm;
 
 			// Door, portal and pickable open only after the smoke is fully gone.
+			checkStatuePuzle();
 			unlockElements();
 
 			Destroy(this.gameObject);

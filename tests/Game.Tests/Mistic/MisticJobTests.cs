@@ -160,6 +160,7 @@ public class MisticJobTests : MisticTest
 		Assert.False(door.IsLocked);
 		Assert.True(portal.CanLoadScene);
 		Assert.False(item.IsLocked);
+		Assert.True(statue.enabled);
 		NoErrors();
 	}
 
