@@ -677,7 +677,10 @@ namespace Welmerio.Player
                 {
                     _misticElement.StopReceivingPower();
 
-                    changeState(Glyphs[SelectedGlyphIndex], PowerStates.WaitingConsume);
+                    if (Glyphs[SelectedGlyphIndex].PowerState != PowerStates.Restoring && Glyphs[SelectedGlyphIndex].PowerState != PowerStates.Idle)
+                    {
+                        changeState(Glyphs[SelectedGlyphIndex], PowerStates.WaitingConsume);
+                    }
                 }
 
                 _sphereCastTGlyph = null;
@@ -1172,9 +1175,12 @@ namespace Welmerio.Player
                 }
             }
 
-            // Requires a selected glyph, even when the amulet is being hidden.
-            AmuletLight.color = selectedGlyph.LightColor;
-            AmuletLight.intensity = selectedGlyph.LightIntensity;
+            // Applied only when a glyph is selected, even when the amulet is being hidden.
+            if (selectedGlyph != null)
+            {
+                AmuletLight.color = selectedGlyph.LightColor;
+                AmuletLight.intensity = selectedGlyph.LightIntensity;
+            }
 
             if (sfx)
             {
