@@ -511,7 +511,7 @@ namespace Welmerio.Player
 			rvd.z = cameraObj.nearClipPlane;
 			// Here rvd.x is half the width of the near-plane box, and rvd.y is that divided by the
 			// aspect ratio to give half its height.
-			rvd.x = Mathf.Tan (cameraObj.fieldOfView / 0.56f) * rvd.z;
+			rvd.x = Mathf.Tan (cameraObj.fieldOfView * 0.5f * Mathf.Deg2Rad) * rvd.z * cameraObj.aspect;
 			rvd.y = rvd.x / cameraObj.aspect;
 
 			// The four corners of the near clip plane plus a point just behind the camera are cast
