@@ -784,6 +784,11 @@ namespace Welmerio.Player
         /// </summary>
         private void updateRandomEyes()
         {
+            if (!PEyes.Enabled)
+            {
+                return;
+            }
+
             PEyes.intTurn = (int)(PEyes.time / PEyes.CurTime);
 
             if (PEyes.intTurn == 1)
