@@ -14,8 +14,8 @@ namespace Welmerio.Player
     public class Welmerio_PlayerDamage : MonoBehaviour
     {
         /// <summary>
-        /// Compared with the tag of the next animator state, so any Damage-tagged state counts,
-        /// whatever its name.
+        /// Compared with the tag of the next and current animator states, so any Damage-tagged
+        /// state counts, whatever its name.
         /// </summary>
         private static int DamageHashTag = Animator.StringToHash("Damage");
 
@@ -239,14 +239,18 @@ namespace Welmerio.Player
             Player.PStates.IsSubtractingHealth = true;
 
             // Target health. The loop clamps to it, so the total taken is exactly the damage
-            // unless 0 is reached first.
+            // unless 0 is reached first. What another drain or a heal changes meanwhile moves the
+            // target with it.
             float nHealth = prf.CurrentHealth - damage;
+            float lastHealth = prf.CurrentHealth;
             float addDamage = 0;
 
             while(addDamage < damage)
             {
                 // Set again every frame because overlapping drains each clear it when they finish.
                 Player.PStates.IsSubtractingHealth = true;
+
+                nHealth -= lastHealth - prf.CurrentHealth;
 
                 addDamage += 0.2f;
 
@@ -264,6 +268,7 @@ namespace Welmerio.Player
                     break;
                 }
 
+                lastHealth = prf.CurrentHealth;
                 yield return new WaitForEndOfFrame();
             }
 
@@ -319,7 +324,7 @@ namespace Welmerio.Player
         }
 
         /// <summary>
-        /// While the animator is heading into a Damage-tagged state, keeps the damage flag set and
+        /// While the animator is heading into or playing a Damage-tagged state, keeps the damage flag set and
         /// closes menus. Once it leaves, clears the flag, then either kills the player at 0 health
         /// or restores the backpack. Does nothing outside Playing or after death.
         /// </summary>
@@ -331,7 +336,8 @@ namespace Welmerio.Player
             }
 
         
-            if (Player.PComponents.Animator.GetNextAnimatorStateInfo(0).tagHash == DamageHashTag)
+            if (Player.PComponents.Animator.GetNextAnimatorStateInfo(0).tagHash == DamageHashTag ||
+                Player.PComponents.Animator.GetCurrentAnimatorStateInfo(0).tagHash == DamageHashTag)
             {
                 Player.PStates.IsRecivingDamage = true;
                 int dmgID = Player.PComponents.Animator.GetInteger("DamageId");
