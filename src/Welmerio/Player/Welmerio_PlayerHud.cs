@@ -195,7 +195,7 @@ namespace Welmerio.Player
             {
                 enableDisableGlyphs(false);
             }
-            else
+            else if (playerC.PStates.IsUsingFlashLight || Welmerio_PlayerControl.Instance.PStates.IsChangingGlyph || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.H_FinalBattle)
             {
                 enableDisableGlyphs(true);
             }
