@@ -54,6 +54,11 @@ namespace Rewired
 			m_Delegates.Add(new KeyValuePair<Action<InputActionEventData>, UpdateLoopType>(callback, updateLoop));
 		}
 
+		public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop)
+		{
+			m_Delegates.RemoveAll(d => d.Key == callback && d.Value == updateLoop);
+		}
+
 		float Value(string actionName, int frame)
 		{
 			ActionState state;

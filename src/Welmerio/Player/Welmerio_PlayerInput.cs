@@ -37,6 +37,14 @@ namespace Welmerio.Player
 			// flagged as using input even when no handler below reacts to it.
 			rw_Player.AddInputEventDelegate(OnInputUpdate, Rewired.UpdateLoopType.Update);
 		}
+
+		void OnDestroy()
+		{
+			if (rw_Player != null)
+			{
+				rw_Player.RemoveInputEventDelegate(OnInputUpdate, Rewired.UpdateLoopType.Update);
+			}
+		}
 		
 		void Start() 
 		{
