@@ -155,7 +155,7 @@ namespace Welmerio.Puzzles
             {
                 for (int i = 0; i < Blocks.Length; i++)
                 {
-                    if (Mathf.Abs(Blocks[i].BlockGo.transform.localEulerAngles.y - Blocks[i].FinalLocalRotation.y) < 0.5f)
+                    if (Mathf.Abs(Mathf.DeltaAngle(Blocks[i].BlockGo.transform.localEulerAngles.y, Blocks[i].FinalLocalRotation.y)) < 0.5f)
                     {
                         correctBlocks++;
                     }
@@ -344,11 +344,11 @@ namespace Welmerio.Puzzles
 
             Transform puzzleTransform = Blocks[currBlockIndex].BlockGo.transform;
             // Turns at rotSpeed degrees per second until it lands close enough to snap.
-            puzzleTransform.localRotation = Quaternion.Euler(0, dir * rotSpeed * Time.deltaTime, 0) * puzzleTransform.localRotation;
+            puzzleTransform.localRotation = Quaternion.RotateTowards(puzzleTransform.localRotation, nextDesiredRotation, rotSpeed * Time.deltaTime);
 
-            float rot = puzzleTransform.localEulerAngles.y - nextDesiredRotation.eulerAngles.y;
+            float rot = Quaternion.Angle(puzzleTransform.localRotation, nextDesiredRotation);
 
-            // Snaps to the exact target within 1 degree of euler y.
+            // Snaps to the exact target within 1 degree.
             if (Mathf.Abs(rot) < 1)
             {
                 puzzleTransform.localRotation = nextDesiredRotation;

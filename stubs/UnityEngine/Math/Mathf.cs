@@ -49,6 +49,21 @@ namespace UnityEngine
 			return Math.Abs(f);
 		}
 
+		/// <summary>The signed turn in degrees, in (-180, 180], that takes the angle current to the angle target.</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = (target - current) % 360f;
+			if (delta <= -180f)
+			{
+				delta += 360f;
+			}
+			else if (delta > 180f)
+			{
+				delta -= 360f;
+			}
+			return delta;
+		}
+
 		public static float Min(float a, float b)
 		{
 			return a < b ? a : b;

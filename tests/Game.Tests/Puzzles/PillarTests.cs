@@ -51,17 +51,22 @@ public class PillarTests : PuzzleTest
 		NoErrors();
 	}
 
-	[Fact]
-	public void TheTelluriumPillarsBlocksTurnedToTheirMarksSlideItsLock()
+	// A mark may be set as a negative angle: the block turned to the same heading counts.
+	[Theory]
+	[InlineData(90f, 90f)]
+	[InlineData(270f, -90f)]
+	public void TheTelluriumPillarsBlocksTurnedToTheirMarksSlideItsLock(float mark, float setAs)
 	{
 		Welmerio_Puzzle_PillarTellurium pillar = Start(Tellurium, Crank, scene: Welmerio_SystemStates.Scenes.G_Subterrain);
+		foreach (PillarBlocksT b in pillar.Blocks)
+			b.FinalLocalRotation = new Vector3(0f, setAs, 0f);
 		Transform doorLock = pillar.MainDoorLock, open = pillar.OpenLockPosition;
 		Transform[] blocks = pillar.Blocks.Select(b => b.BlockGo.transform).ToArray();
 		Interact();
 		Give(Welmerio_Object.Id.Crank, 1.5f);
 		foreach (Transform block in blocks)
 		{
-			Turn(block, 90f, 45f, 1f, 1f);
+			Turn(block, mark, 45f, 1f, 1f);
 			if (block != blocks.Last())
 				Axis("Move Vertical", -1f, 0.3f);
 		}
