@@ -234,7 +234,7 @@ namespace Welmerio.Puzzles
             
             if (dirRotation == rotDir.None && !finished) {
                 for (int i = 0; i < Blocks.Length; i++) {
-                    if (Mathf.Abs(Blocks[i].BlocksTransform.localEulerAngles.y - Blocks[i].FinalLocalRotation.y) < 0.5f) {
+                    if (Mathf.Abs(Mathf.DeltaAngle(Blocks[i].BlocksTransform.localEulerAngles.y, Blocks[i].FinalLocalRotation.y)) < 0.5f) {
                         correctBlocks++;
                     }
                     else {
