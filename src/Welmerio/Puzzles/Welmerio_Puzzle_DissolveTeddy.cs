@@ -27,7 +27,7 @@ namespace Welmerio.Puzzles
 		public Welmerio_ObjectInformation ObjInfo;
 
 		/// <summary>
-		/// Resets both shared materials: teddy fully visible at 0, card fully dissolved at 1;
+		/// Resets both shared materials: teddy fully visible at 0, card fully dissolved at 1 unless solved;
 		/// changes to the material assets also persist in the editor.
 		/// </summary>
 		protected override void setupPuzzle()
@@ -42,6 +42,7 @@ namespace Welmerio.Puzzles
 
 			if (Solved)
 			{
+				CardMaterial.SetFloat("_DissolveAmount", 0);
 				XmasCard.SetActive(true);
 				ObjInfo.gameObject.SetActive(true);
 			}
