@@ -40,6 +40,7 @@ namespace Welmerio.Puzzles{
     Quaternion initRotation;
 
     rotDir dirRotation;
+    bool isFinishing;
 
     #region Gameloop
     /// <summary>
@@ -231,7 +232,10 @@ namespace Welmerio.Puzzles{
       // open position.
       if(Mathf.Abs(MainDoorLock.position.x - OpenLockPosition.position.x) < .1) {
         MainDoorLock.position = OpenLockPosition.position;
-        StartCoroutine(WaitToFinish());
+        if(!isFinishing) {
+          isFinishing = true;
+          StartCoroutine(WaitToFinish());
+        }
       }
       else {
         // dir -1 moves the lock along local -X at LockSpeed units per second, and the door gear
@@ -273,8 +277,8 @@ namespace Welmerio.Puzzles{
       Transform tr = Blocks[currBlockIndex].BlockGo.transform;
       // Turns at rotSpeed degrees per second; at 60 degrees per second one 20-degree step takes
       // about a third of a second.
-      tr.rotation = Quaternion.Euler(0f, dir * rotSpeed * Time.deltaTime, 0f) * tr.rotation;
-      var angleDiff = tr.eulerAngles.y - nextDesiredRotation.eulerAngles.y;
+      tr.rotation = Quaternion.RotateTowards(tr.rotation, nextDesiredRotation, rotSpeed * Time.deltaTime);
+      var angleDiff = Quaternion.Angle(tr.rotation, nextDesiredRotation);
       // Within 1 degree the block is snapped to its exact target, so steps never build up drift
       // and the 0.5-degree check can pass.
       if(Mathf.Abs(angleDiff) < 1f){
