@@ -469,6 +469,7 @@ namespace Welmerio.Puzzles
             yield return new WaitForSeconds(0.2f);
             AkSoundEngine.PostEvent("play_sx_int_telephonepuzzle_pickup_internal", this.currentGO);
             clearFocus();
+            m_canSkip = false;
             this.PhoneSt = PhoneStatus.OnCall;
             this.Invoke(method, 0f);
         }

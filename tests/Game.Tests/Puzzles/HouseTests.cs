@@ -125,6 +125,13 @@ public class HouseTests : PuzzleTest
 		Assert.True(Profile.IsEventExcuted(Welmerio_SceneEvent.EventId.ThePhoneCallEnd));
 		Assert.False(Welmerio_WiseBankLoader.Instance.IsBankLoaded(Welmerio_WiseBankLoader.Banks.vx_ingame_03));
 		Assert.Equal(Welmerio_Puzzle_Phone.PhoneStatus.Idle, phone.PhoneSt);
+
+		// The ring call could be skipped; the 1217 call after it cannot, so cancel keeps its reward.
+		int strings = Profile.GetObjectCount(Welmerio_Object.Id.HealthString);
+		Dial("1217");
+		StandIn.Wait(1.5f);
+		Press("UI-CANCEL", 5f);
+		Assert.Equal(strings + 1, Profile.GetObjectCount(Welmerio_Object.Id.HealthString));
 		NoErrors();
 	}
 
