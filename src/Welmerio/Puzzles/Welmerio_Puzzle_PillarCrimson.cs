@@ -47,6 +47,7 @@ namespace Welmerio.Puzzles
         private Quaternion nextDesiredRotation;
         private Quaternion initRotation;
         private rotDir dirRotation = rotDir.None;
+        private bool finishStarted = false;
         #endregion
         #endregion
 
@@ -194,7 +195,7 @@ namespace Welmerio.Puzzles
             {
                 for (int i = 0; i < Blocks.Length; i++)
                 {
-                    if (Mathf.Abs(Blocks[i].BlockGo.transform.eulerAngles.y - Blocks[i].FinalRotation.y) < .5f)
+                    if (Mathf.Abs(Mathf.DeltaAngle(Blocks[i].BlockGo.transform.eulerAngles.y, Blocks[i].FinalRotation.y)) < .5f)
                         count++;
                     else
                         break;
@@ -211,16 +212,23 @@ namespace Welmerio.Puzzles
         {
             Welmerio_PlayerCamera.Instance.GoToPosition(MainDoorCamera);
             // The lock counts as open once it is within 0.1 units on world X. It snaps there and
-            // finishes after 3s. This branch can run on several frames, starting WaitToFinish more
-            // than once.
+            // finishes after 3s. This branch can run on several frames, but WaitToFinish starts
+            // only once.
             if(Mathf.Abs(MainDoorLock.position.x - OpenLockPosition.position.x) < .1)
             {
                 MainDoorLock.position = OpenLockPosition.position;
-                StartCoroutine(WaitToFinish());
+                if (!finishStarted)
+                {
+                    finishStarted = true;
+                    StartCoroutine(WaitToFinish());
+                }
             }
             else
             {
+                float before = OpenLockPosition.position.x - MainDoorLock.position.x;
                 MainDoorLock.localPosition += dir * Vector3.right * LockSpeed * Time.deltaTime;
+                if (Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
+                    MainDoorLock.position = OpenLockPosition.position;
                 MainDoorGear.rotation = Quaternion.Euler(0,0,-dir * rotSpeed * Time.deltaTime) * MainDoorGear.rotation;
             }
 
@@ -248,11 +256,11 @@ namespace Welmerio.Puzzles
             Transform next = Blocks[currBlockIndex].BlockGo.transform;
             next.rotation = Quaternion.Euler(0, dir * rotSpeed * Time.deltaTime, 0) * next.rotation;
 
-            // Euler Y wraps at 360, so near 0 degrees the difference can read about 359. The loop
-            // keeps turning until it lands within 1 degree, and the block then snaps exactly onto
-            // the target.
-            float y = next.eulerAngles.y - nextDesiredRotation.eulerAngles.y;
-            if (Mathf.Abs(y) < 1f)
+            // Euler Y wraps at 360, so the remaining angle is measured the short way round in the
+            // turning direction. The loop keeps turning until it is within 1 degree or past the
+            // target, and the block then snaps exactly onto the target.
+            float y = Mathf.DeltaAngle(next.eulerAngles.y, nextDesiredRotation.eulerAngles.y) * dir;
+            if (y < 1f)
             {
                 next.rotation = nextDesiredRotation;
                 this.dirRotation = rotDir.None;

@@ -49,6 +49,12 @@ namespace UnityEngine
 			return Math.Abs(f);
 		}
 
+		/// <summary>1 for zero or more, -1 below zero.</summary>
+		public static float Sign(float f)
+		{
+			return f >= 0f ? 1f : -1f;
+		}
+
 		/// <summary>The signed turn in degrees, in (-180, 180], that takes the angle current to the angle target.</summary>
 		public static float DeltaAngle(float current, float target)
 		{
