@@ -40,6 +40,7 @@ namespace Welmerio.Puzzles{
     Quaternion initRotation;
 
     rotDir dirRotation;
+    bool isFinishing;
 
     #region Gameloop
     /// <summary>
@@ -198,7 +199,7 @@ namespace Welmerio.Puzzles{
       var blocksRight = 0;
       if(dirRotation == rotDir.None) {
         for (int i = 0; i < Blocks.Length; i++) {
-          if(Mathf.Abs(Blocks[i].BlockGo.transform.eulerAngles.y - Blocks[i].FinalRotation.y) < .5f) {
+          if(Mathf.Abs(Mathf.DeltaAngle(Blocks[i].BlockGo.transform.eulerAngles.y, Blocks[i].FinalRotation.y)) < .5f) {
             blocksRight++;
           }
           else
@@ -221,7 +222,10 @@ namespace Welmerio.Puzzles{
       // Only X distance matters; within 0.1 units the lock snaps to the open position.
       if(Mathf.Abs(MainDoorLock.position.x - OpenLockPosition.position.x) < .1) {
         MainDoorLock.position = OpenLockPosition.position;
-        StartCoroutine(WaitToFinish());
+        if(!isFinishing) {
+          isFinishing = true;
+          StartCoroutine(WaitToFinish());
+        }
       }
       else {
         MainDoorLock.localPosition += (float)dir * Vector3.right * LockSpeed * Time.deltaTime;
