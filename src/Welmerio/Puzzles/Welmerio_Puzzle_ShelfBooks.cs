@@ -89,7 +89,16 @@ namespace Welmerio.Puzzles
             {
                 for (int i = 0; i < numBooks; i++)
                 {
-                    Books[i].Index = booksPos[i];
+                    for (int j = i; j < numBooks; j++)
+                    {
+                        if (Books[j].OIndex == booksPos[i])
+                        {
+                            if (j != i)
+                                swapBook(i, j);
+                            break;
+                        }
+                    }
+                    Books[i].Index = i;
                 }
             }
             reorderBooks();
@@ -488,7 +497,7 @@ namespace Welmerio.Puzzles
         private void saveToProfile()
         {
             // The array has room for exactly 12 slots. It stores the OIndex of the book in each
-            // slot, though setupPuzzle reads these back as each slot's target Index.
+            // slot, and setupPuzzle moves the book with that OIndex back into that slot.
             int[] pos = new int [12];
             for (int i = 0; i < numBooks; i++)
             {

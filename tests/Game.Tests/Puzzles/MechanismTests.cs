@@ -43,6 +43,21 @@ public class MechanismTests : PuzzleTest
 		NoErrors();
 	}
 
+	// A saved game stands each book back in the slot it was saved in, a three-book turn included.
+	[Fact]
+	public void TheShelfStandsItsBooksAsTheyWereSaved()
+	{
+		int[] saved = { 0, 1, 3, 4, 2, 5, 6, 7, 8, 9, 10, 11 };
+		Welmerio_Puzzle_ShelfBooks shelf = Start(go =>
+		{
+			Profile.SetShelfBooksPosition(saved);
+			return Shelf(go);
+		});
+		Assert.Equal(saved, shelf.Books.Select(b => b.OIndex));
+		Assert.Equal(Enumerable.Range(0, 12).Select(i => i * 0.1f), shelf.Books.Select(b => b.BookGO.transform.localPosition.x));
+		NoErrors();
+	}
+
 	[Fact]
 	public void TheThreeDisksTurnedToTheirMarksPresentTheLightGlyph()
 	{
