@@ -51,8 +51,11 @@ namespace Welmerio
 				}
 				// The shader gets the light's position and direction each visible frame;
 				// renderer.material gives this object its own material copy.
-				this.rend.material.SetVector("_LightPos", this.lightTransform.position);
-				this.rend.material.SetVector("_LightDir", this.lightTransform.forward);
+				if (this.lightTransform != null)
+				{
+					this.rend.material.SetVector("_LightPos", this.lightTransform.position);
+					this.rend.material.SetVector("_LightDir", this.lightTransform.forward);
+				}
 				return;
 			}
 			if (this.rend.enabled)
