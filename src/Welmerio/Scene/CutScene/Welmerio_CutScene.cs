@@ -68,6 +68,8 @@ namespace Welmerio.Scene.CutScene
         private float swaySpeed_Original;
         private float swayAmount_Original;
 
+        private Quaternion handHeldSwayRotation = Quaternion.identity;
+
         private bool finished = false;
         private bool started = false;
 
@@ -186,7 +188,7 @@ namespace Welmerio.Scene.CutScene
 
                     // Lerp by deltaTime times MoveSpeed slows the camera as it nears PointB. With
                     // MoveSpeed 2 at 60 fps, each frame closes about 3.3% of the gap.
-                    if (targetCameraRotation_b != cameraTransform.rotation && cameraTransform.position != targetCameraPosition_b)
+                    if (targetCameraRotation_b != cameraTransform.rotation || cameraTransform.position != targetCameraPosition_b)
                     {
                         //Controlar SlerpTime e Target
                         cameraTransform.rotation = Quaternion.Lerp(cameraTransform.rotation, targetCameraRotation_b, Time.deltaTime * CameraPositions[currentCameraIndex].MoveSpeed);
@@ -227,7 +229,10 @@ namespace Welmerio.Scene.CutScene
                 horizontalTrackingNoise = (HandHeldCamera_TrackingSwayAmount * 0) * horizontalTrackingNoise;
             }
 
-            cameraTransform.Rotate(tempPerlin + verticalTrackingNoise, tempPerlin2 + horizontalTrackingNoise, 0);
+            if (CameraPositions[currentCameraIndex].LookAt == null)
+                cameraTransform.rotation = cameraTransform.rotation * Quaternion.Inverse(handHeldSwayRotation);
+            handHeldSwayRotation = Quaternion.Euler(tempPerlin + verticalTrackingNoise, tempPerlin2 + horizontalTrackingNoise, 0);
+            cameraTransform.rotation = cameraTransform.rotation * handHeldSwayRotation;
         }
 
 
@@ -290,6 +295,7 @@ namespace Welmerio.Scene.CutScene
                 {
                     cameraTransform.rotation = CameraPositions[nextIndex].CameraPosition.rotation;
                     cameraTransform.position = CameraPositions[nextIndex].CameraPosition.position;
+                    handHeldSwayRotation = Quaternion.identity;
                 }
             }
 
