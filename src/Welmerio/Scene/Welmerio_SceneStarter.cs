@@ -102,9 +102,8 @@ namespace Welmerio.Scene
         [ExecuteInEditMode]
         public void ShowScene()
         {
-            // This calls hideObjects, the same as HideScene, so it deactivates objects rather than
-            // showing them.
-            StartCoroutine(hideObjects(this.SceneObjects));
+            // This calls showObjects, which activates the objects flagged Active.
+            StartCoroutine(showObjects(this.SceneObjects));
         }
 
         [ExecuteInEditMode]
