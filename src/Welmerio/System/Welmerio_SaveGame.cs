@@ -42,6 +42,8 @@ namespace Welmerio.System {
             _originalLightIntensity = SaveLight.intensity;
             _svTransform = this.transform;
             rw_Player = Rewired.ReInput.players.GetPlayer(0);
+            if (Materials.Length > 0)
+                _emissionColor = Materials[0].material.GetColor("_EmissionColor");
             turnLightsOn();
         }
 
@@ -146,8 +148,8 @@ namespace Welmerio.System {
 
             if (Materials.Length > 0) {
                 foreach (Renderer r in Materials) {
-                    // Before any turnLightsOff, _emissionColor is still its default (all zeros),
-                    // so the call from Start writes that value.
+                    // Start reads _emissionColor from the first renderer before its call,
+                    // so the call from Start writes that colour.
                     r.material.SetColor("_EmissionColor", _emissionColor);
                 }
             }
