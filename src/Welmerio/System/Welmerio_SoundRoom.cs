@@ -8,9 +8,12 @@ namespace Welmerio.System {
 
         private bool _isActive;
 
+        private bool _destroying;
+
         AkGameObj[] childObjectSound;
 
         void OnDestroy() {
+            _destroying = true;
             Deactivate();
         }
 
@@ -34,9 +37,9 @@ namespace Welmerio.System {
         public void Deactivate()
         {
             if (_isActive == false) { return; }
-            // Outside the Playing state nothing stops and the room stays marked active, so a later
-            // Deactivate can retry.
-            if (Welmerio_SystemStates.Instance.CurrentState == Welmerio_SystemStates.GameState.Playing)
+            // Outside the Playing state nothing stops (unless the room is being destroyed) and the
+            // room stays marked active, so a later Deactivate can retry.
+            if (_destroying || Welmerio_SystemStates.Instance.CurrentState == Welmerio_SystemStates.GameState.Playing)
             {
                 _isActive = false;
                 for (int i = 0; i < childObjectSound.Length; i++)
