@@ -160,18 +160,12 @@ namespace GARVALIX.Scheme.Base.Sensor
                 
                 if (Found)
                 {
-                    if (Physics.Linecast(_chest.position, _baseAI.Player.PComponents.Spine.position, ObstacleLayers))
-                    {
-                        Found = true;
-                    }
+                    Found = Physics.Linecast(_chest.position, _baseAI.Player.PComponents.Spine.position, ObstacleLayers);
                 }
                 
                 if (Found)
                 {
-                    if (Physics.Linecast(_pelvis.position, _baseAI.Player.PComponents.Pelvis.position, ObstacleLayers))
-                    {
-                        Found = true;
-                    }
+                    Found = Physics.Linecast(_pelvis.position, _baseAI.Player.PComponents.Pelvis.position, ObstacleLayers);
                 }
 
                 if (!Found)
