@@ -228,7 +228,10 @@ namespace Welmerio.Puzzles{
         }
       }
       else {
+        float before = OpenLockPosition.position.x - MainDoorLock.position.x;
         MainDoorLock.localPosition += (float)dir * Vector3.right * LockSpeed * Time.deltaTime;
+        if(Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
+          MainDoorLock.position = OpenLockPosition.position;
         // The door gear turns opposite to dir here.
         MainDoorGear.rotation = Quaternion.Euler(0, 0, -dir * rotSpeed * Time.deltaTime) * MainDoorGear.rotation;
       }

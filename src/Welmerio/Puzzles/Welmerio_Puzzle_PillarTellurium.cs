@@ -309,7 +309,10 @@ namespace Welmerio.Puzzles
                 else
                 {
 
+                    float before = OpenLockPosition.position.x - MainDoorLock.position.x;
                     MainDoorLock.localPosition += mainDoorLockDirection * Vector3.right * LockSpeed * Time.deltaTime;
+                    if (Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
+                        MainDoorLock.position = OpenLockPosition.position;
                     MainDoorGear.rotation = Quaternion.Euler(0, 0, mainDoorGearDirection * (rotSpeed * 2) * Time.deltaTime) * MainDoorGear.rotation;
                 }
             }

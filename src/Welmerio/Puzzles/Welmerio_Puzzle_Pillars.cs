@@ -442,7 +442,10 @@ namespace Welmerio.Puzzles
                         AkSoundEngine.PostEvent("play_sx_env_puzzle_sliding_lock_open", PuzzleUI);
                     }
 
+					float before = OpenLockPosition.position.x - MainDoorLock.position.x;
 					MainDoorLock.localPosition += mainDoorLockDirection * Vector3.right * LockSpeed * Time.deltaTime;
+					if (Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
+						MainDoorLock.position = OpenLockPosition.position;
 					// The door gear turns at twice rotSpeed, in degrees per second.
 					MainDoorGear.rotation = Quaternion.Euler(0, 0, mainDoorGearDirection * (rotSpeed * 2f) * Time.deltaTime) * MainDoorGear.rotation;
 					
