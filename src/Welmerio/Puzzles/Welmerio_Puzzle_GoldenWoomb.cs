@@ -207,7 +207,7 @@ namespace Welmerio.Puzzles{
       var blocksRight = 0;
       if(dirRotation == rotDir.None) {
         for (int i = 0; i < Blocks.Length; i++) {
-          if(Mathf.Abs(Blocks[i].BlockGo.transform.eulerAngles.y - Blocks[i].FinalRotation.y) < .5f) {
+          if(Mathf.Abs(Mathf.DeltaAngle(Blocks[i].BlockGo.transform.eulerAngles.y, Blocks[i].FinalRotation.y)) < .5f) {
             blocksRight++;
           }
           else

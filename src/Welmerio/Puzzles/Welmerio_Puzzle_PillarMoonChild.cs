@@ -266,8 +266,8 @@ namespace Welmerio.Puzzles{
       }
 
       Transform tr = Blocks[currBlockIndex].BlockGo.transform;
-      tr.rotation = Quaternion.Euler(0f, dir * rotSpeed * Time.deltaTime, 0f) * tr.rotation;
-      var angleDiff = tr.eulerAngles.y - nextDesiredRotation.eulerAngles.y;
+      tr.rotation = Quaternion.RotateTowards(tr.rotation, nextDesiredRotation, rotSpeed * Time.deltaTime);
+      var angleDiff = Quaternion.Angle(tr.rotation, nextDesiredRotation);
       // Snapping within 1 degree keeps every rest position on the exact 20-degree grid.
       if(Mathf.Abs(angleDiff) < 1f){
         tr.rotation = nextDesiredRotation;
