@@ -40,6 +40,7 @@ namespace Welmerio.Puzzles{
     Quaternion initRotation;
 
     rotDir dirRotation;
+    bool isFinishing;
 
     #region Gameloop
     /// <summary>
@@ -198,7 +199,7 @@ namespace Welmerio.Puzzles{
       var blocksRight = 0;
       if(dirRotation == rotDir.None) {
         for (int i = 0; i < Blocks.Length; i++) {
-          if(Mathf.Abs(Blocks[i].BlockGo.transform.eulerAngles.y - Blocks[i].FinalRotation.y) < .5f) {
+          if(Mathf.Abs(Mathf.DeltaAngle(Blocks[i].BlockGo.transform.eulerAngles.y, Blocks[i].FinalRotation.y)) < .5f) {
             blocksRight++;
           }
           else
@@ -221,10 +222,16 @@ namespace Welmerio.Puzzles{
       // Only X distance matters; within 0.1 units the lock snaps to the open position.
       if(Mathf.Abs(MainDoorLock.position.x - OpenLockPosition.position.x) < .1) {
         MainDoorLock.position = OpenLockPosition.position;
-        StartCoroutine(WaitToFinish());
+        if(!isFinishing) {
+          isFinishing = true;
+          StartCoroutine(WaitToFinish());
+        }
       }
       else {
+        float before = OpenLockPosition.position.x - MainDoorLock.position.x;
         MainDoorLock.localPosition += (float)dir * Vector3.right * LockSpeed * Time.deltaTime;
+        if(Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
+          MainDoorLock.position = OpenLockPosition.position;
         // The door gear turns opposite to dir here.
         MainDoorGear.rotation = Quaternion.Euler(0, 0, -dir * rotSpeed * Time.deltaTime) * MainDoorGear.rotation;
       }
@@ -259,8 +266,8 @@ namespace Welmerio.Puzzles{
       }
 
       Transform tr = Blocks[currBlockIndex].BlockGo.transform;
-      tr.rotation = Quaternion.Euler(0f, dir * rotSpeed * Time.deltaTime, 0f) * tr.rotation;
-      var angleDiff = tr.eulerAngles.y - nextDesiredRotation.eulerAngles.y;
+      tr.rotation = Quaternion.RotateTowards(tr.rotation, nextDesiredRotation, rotSpeed * Time.deltaTime);
+      var angleDiff = Quaternion.Angle(tr.rotation, nextDesiredRotation);
       // Snapping within 1 degree keeps every rest position on the exact 20-degree grid.
       if(Mathf.Abs(angleDiff) < 1f){
         tr.rotation = nextDesiredRotation;
