@@ -42,10 +42,10 @@ public class LaserLineV3D : MonoBehaviour {
 	private Transform _tOrigin;
 
 	private void LaserControl() {
-		float value = this.shaderProgressCurve.Evaluate(this.globalProgress);
-		this.psr.material.SetFloat("_Progress", value);
-		float value2 = this.shaderImpactCurve.Evaluate(this.globalimpactProgress);
-		this.psr.material.SetFloat("_ImpactProgress", value2);
+		float progress = this.shaderProgressCurve.Evaluate(this.globalProgress);
+		this.psr.material.SetFloat("_Progress", progress);
+		float impactProgress = this.shaderImpactCurve.Evaluate(this.globalimpactProgress);
+		this.psr.material.SetFloat("_ImpactProgress", impactProgress);
 		this.psr.material.SetVector("_StartPosition", this._tOrigin.position);
 		this.psr.material.SetVector("_EndPosition", this.endPoint);
 		this.psr.material.SetFloat("_Distance", this.HitLength);
