@@ -66,7 +66,7 @@ public class LaserLineV3D : MonoBehaviour {
 			this.positionForExplosion = Vector3.MoveTowards(point, this._tOrigin.position, this.moveHitToSource);
 			// Particle count is length over spacing: distance 10, particleMeshLength 1, finalSize
 			// 0.1 gives 100.
-			this.positionArrayLength = Mathf.RoundToInt(distance / (float)(this.particleMeshLength * this.finalSize));
+			this.positionArrayLength = Mathf.RoundToInt(distance / (this.particleMeshLength * this.finalSize));
 			if (this.positionArrayLength < distance) {
 				this.positionArrayLength++;
 			}
@@ -74,8 +74,8 @@ public class LaserLineV3D : MonoBehaviour {
 			this.endPoint = point;
 		} else {
 			this.HitLength = this.maxLength;
-			this.positionArrayLength = Mathf.RoundToInt(this.maxLength / (float)(this.particleMeshLength * this.finalSize));
-			if ((float)this.positionArrayLength < this.maxLength) {
+			this.positionArrayLength = Mathf.RoundToInt(this.maxLength / (this.particleMeshLength * this.finalSize));
+			if (this.positionArrayLength < this.maxLength) {
 				this.positionArrayLength++;
 			}
 			this.particleSpawnPositions = new Vector3[this.positionArrayLength];
@@ -118,7 +118,7 @@ public class LaserLineV3D : MonoBehaviour {
 		for (int i = 0; i < this.positionArrayLength; i++) {
 			// Particles sit along z at spacing particleMeshLength * finalSize: spacing 0.1 puts
 			// particle 5 at z 0.5.
-			this.particleSpawnPositions[i] = new Vector3(0f, 0f, 0f) + new Vector3(0f, 0f, (float)i * (float)this.particleMeshLength * this.finalSize);
+			this.particleSpawnPositions[i] = new Vector3(0f, 0f, 0f) + new Vector3(0f, 0f, (float)i * this.particleMeshLength * this.finalSize);
 			this.particles[i].position = this.particleSpawnPositions[i];
 			this.particles[i].startSize = this.finalSize;
 			this.particles[i].startColor = new Color(1f, 1f, 1f);
