@@ -188,8 +188,8 @@ namespace GARVALIX.Scheme.Base.Sensor
             if (_lastFov != FovAngle || Quality != _lastQuality)
             {
                 _lastQuality = Quality;
-                _totalRays = (int)((float)FovAngle * _visionQuality);
-                _firstFovAngle = (float)FovAngle / 2f * -1f;
+                _totalRays = (int)(FovAngle * _visionQuality);
+                _firstFovAngle = FovAngle / 2f * -1f;
                 _lastFov = FovAngle;
             }
 
