@@ -309,7 +309,7 @@ namespace GARVALIX
 				
                 // Instantiate gives each enemy its own brain, so runtime data in it is not shared
                 // through the scheme asset.
-                Brain = Instantiate(AIScheme.Brain) as GARVALIX_Brain;
+                Brain = Instantiate(AIScheme.Brain);
 				
                 Brain.Init(this);
                 Brain.Start();
@@ -320,7 +320,7 @@ namespace GARVALIX
         {
             if (AIScheme.Sensor != null)
             {
-                Sensor = Instantiate(AIScheme.Sensor) as GARVALIX_Sensor;
+                Sensor = Instantiate(AIScheme.Sensor);
  
                 Sensor.Init(this);
                 Sensor.Start();
@@ -331,7 +331,7 @@ namespace GARVALIX
         {
             if (AIScheme.Movement != null)
             {
-                Movement = Instantiate(AIScheme.Movement) as GARVALIX_Move;
+                Movement = Instantiate(AIScheme.Movement);
                 Movement.Init(this);
                 Movement.Start();
             }
@@ -391,7 +391,7 @@ namespace GARVALIX
                         {
                             // Each action is cloned; its Conditions becomes a new list holding the
                             // same condition objects as the scheme's action.
-                            OnEnter [i].Actions.Add(AIScheme.OnEnter [i].Actions [a] != null ? (GARVALIX_Action)Instantiate(AIScheme.OnEnter [i].Actions [a]) : null);
+                            OnEnter [i].Actions.Add(AIScheme.OnEnter [i].Actions [a] != null ? Instantiate(AIScheme.OnEnter [i].Actions [a]) : null);
                             if (AIScheme.OnEnter [i].Actions [a] != null)
                             {
                                 if (AIScheme.OnEnter [i].Actions [a].Conditions != null)
@@ -415,7 +415,7 @@ namespace GARVALIX
                         OnLeave [i].Actions = new List<GARVALIX_Action>(_e);
                         for (int a = 0; a < _e; a++)
                         {
-                            OnLeave [i].Actions.Add(AIScheme.OnLeave [i].Actions [a] != null ? (GARVALIX_Action)Instantiate(AIScheme.OnLeave [i].Actions [a]) : null);
+                            OnLeave [i].Actions.Add(AIScheme.OnLeave [i].Actions [a] != null ? Instantiate(AIScheme.OnLeave [i].Actions [a]) : null);
                             if (AIScheme.OnLeave [i].Actions [a] != null)
                             {
                                 if (AIScheme.OnLeave [i].Actions [a].Conditions != null)
