@@ -37,7 +37,7 @@ public class ProjectileTest : MonoBehaviour
 
 	void shootProjectile()
 	{
-		GameObject _projectile = Instantiate(Projectile) as GameObject;
+		GameObject _projectile = Instantiate(Projectile);
 		Transform _transform = _projectile.transform; 
 		_transform.position = LauchPosition.position;
 		_transform.rotation = LauchPosition.rotation;

@@ -16,7 +16,7 @@ public class ForceShieldShootBall : MonoBehaviour {
 			var viewPortPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, distance);
 			viewPortPosition = Camera.main.ScreenToWorldPoint(viewPortPosition);
  
-			Rigidbody bulletToRemember = (Rigidbody)Instantiate (bullet, transform.position, Quaternion.identity);
+			Rigidbody bulletToRemember = Instantiate (bullet, transform.position, Quaternion.identity);
 			bulletToRemember.transform.LookAt (viewPortPosition);
  
 			bulletToRemember.AddForce (bulletToRemember.transform.forward * speed);
