@@ -21,15 +21,15 @@ namespace GARVALIX.Scheme.Base.Brain
 			this.attackVfxGO = null;
 			// Looks up the attack effect by the name in AttackSFXName. If no child matches,
 			// attackVfxGO and attackVfxTR stay unset, and attacking would then throw on them.
-			Transform[] array = this._baseAI.FindChildTransforms(new string[]
+			Transform[] attackVfx = this._baseAI.FindChildTransforms(new string[]
 			{
 				this.AttackSFXName
 			});
-			if (array != null && array.Length > 0)
+			if (attackVfx != null && attackVfx.Length > 0)
 			{
-				this.attackVfxGO = array[0].gameObject;
+				this.attackVfxGO = attackVfx[0].gameObject;
 				this.attackVfxTR = this.attackVfxGO.GetComponent<Transform>();
-				array = null;
+				attackVfx = null;
 			}
 		}
 
@@ -177,14 +177,13 @@ namespace GARVALIX.Scheme.Base.Brain
 			{
 				return;
 			}
-			Vector3 position = this._baseAI.Player.PComponents.PTransform.position;
-			Vector3 position2 = this._baseAI.AiTransform.position;
-			position.y = position2.y;
-			Vector3 vector = position - position2;
-			float num = Vector3.Magnitude(vector);
+			Vector3 playerPosition = this._baseAI.Player.PComponents.PTransform.position;
+			Vector3 aiPosition = this._baseAI.AiTransform.position;
+			playerPosition.y = aiPosition.y;
+			float flatDistance = Vector3.Magnitude(playerPosition - aiPosition);
 			// The "close" music starts when the flat distance is 22 units or more and stops below
 			// that. Height is ignored because y is equalised above.
-			if (num >= 22f)
+			if (flatDistance >= 22f)
 			{
 				if (!this.m_playedCloseMusic)
 				{
