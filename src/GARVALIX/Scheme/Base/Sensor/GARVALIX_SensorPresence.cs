@@ -110,26 +110,26 @@ namespace GARVALIX.Scheme.Base.Sensor
 
             if (frequencyTimer <= 0)
             {
-                bool Found = false;
+                bool blocked = false;
 
                 // Each following line check runs only if the previous one hit an obstacle. The
                 // target counts as in sight as soon as one of the three lines is clear.
                 if (Physics.Linecast(_head.position, _baseAI.Player.PComponents.Head.position, ObstacleLayers))
                 {
-                    Found = true;
+                    blocked = true;
                 }
 
-                if (Found)
+                if (blocked)
                 {
-                    Found = Physics.Linecast(_chest.position, _baseAI.Player.PComponents.Spine.position, ObstacleLayers);
+                    blocked = Physics.Linecast(_chest.position, _baseAI.Player.PComponents.Spine.position, ObstacleLayers);
                 }
 
-                if (Found)
+                if (blocked)
                 {
-                    Found = Physics.Linecast(_pelvis.position, _baseAI.Player.PComponents.Pelvis.position, ObstacleLayers);
+                    blocked = Physics.Linecast(_pelvis.position, _baseAI.Player.PComponents.Pelvis.position, ObstacleLayers);
                 }
                 
-                if (!Found)
+                if (!blocked)
                 {
                     isTargetInSight = true;
                 }
