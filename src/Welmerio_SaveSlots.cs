@@ -298,14 +298,14 @@ public class Welmerio_SaveSlots : MonoBehaviour
             // them on the next opening.
             if (ContinuePanel.activeSelf || ((ContinueSlots[0].GetButton() != null) && ContinueSlots[0].GetButton().interactable))
             {
-                int num = 0;
-                while (num < ContinueSlots.Length)
+                int i = 0;
+                while (i < ContinueSlots.Length)
                 {
-                    if ((ContinueSlots[num].GetButton() != null))
+                    if ((ContinueSlots[i].GetButton() != null))
                     {
-                        ContinueSlots[num].GetButton().interactable = false;
+                        ContinueSlots[i].GetButton().interactable = false;
                     }
-                    num++;
+                    i++;
                 }
                 ContinuePanel.SetActive(false);
                 QuestionPanel.SetActive(false);
@@ -373,14 +373,14 @@ public class Welmerio_SaveSlots : MonoBehaviour
         State = SaveSlotState.Main;
         m_canCancel = true;
         ContinuePanel.SetActive(true);
-        int num = 0;
-        while (num < ContinueSlots.Length)
+        int i = 0;
+        while (i < ContinueSlots.Length)
         {
-            if ((ContinueSlots[num].GetButton() != null))
+            if ((ContinueSlots[i].GetButton() != null))
             {
-                ContinueSlots[num].GetButton().interactable = true;
+                ContinueSlots[i].GetButton().interactable = true;
             }
-            num++;
+            i++;
         }
     }
 
