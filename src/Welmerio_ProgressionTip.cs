@@ -124,7 +124,7 @@ public class Welmerio_ProgressionTip : MonoBehaviour
         int diff = (int)System.DateTime.Now.Subtract(m_pfmg.CurrentProfile.LastTimeSaved).TotalMinutes;
         // A reminder waits while another tip is visible, when the canvas alpha is above zero. It
         // is retried on a later pass.
-        if(diff >= m_saveInterval && !Welmerio_ProfileManager.Instance.CheckLockedDoor(3) &&
+        if(diff >= m_saveInterval && !Welmerio_ProfileManager.Instance.CheckLockedDoor((int)DoorId.HouseArtRoom) &&
             Welmerio_HelperMessage.Instance.TipHelperCanvas.alpha <= 0.0f) {
             string msg = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Tips.SaveGame;
             Welmerio_HelperMessage.Instance.ShowTipText(msg, 10f);
