@@ -329,7 +329,7 @@ namespace GARVALIX.Scheme.Base.Brain
 			damage.Origin = _baseAI.AiTransform;
 			// The arm hit deals twice the configured damage of the current attack.
 			damage.Damage = Attacks[_selectedAttack].Damage * 2;
-			damage.DamageId = 0;
+			damage.DamageId = Welmerio.Common.Welmerio_Damage.DamageType.Melee;
 
 			Welmerio.Player.Welmerio_PlayerControl.Instance.PDamage.TE_Arms_Damage(damage);
 		}

@@ -323,7 +323,7 @@ namespace GARVALIX.Scheme.Base.Brain
 			damage.Origin = _baseAI.AiTransform;
 			// The configured Damage is doubled here and in the area damage calculation.
 			damage.Damage = Attacks[_selectedAttack].Damage * 2;
-			damage.DamageId = 0;
+			damage.DamageId = Welmerio.Common.Welmerio_Damage.DamageType.Melee;
 			Welmerio.Player.Welmerio_PlayerControl.Instance.PDamage.TB_PunchDamage(damage);
 		}
 
@@ -332,7 +332,7 @@ namespace GARVALIX.Scheme.Base.Brain
 			Welmerio.Common.Welmerio_Damage damage = new Welmerio.Common.Welmerio_Damage();
 			damage.Origin = _baseAI.AiTransform;
 			damage.Damage = Attacks[_selectedAttack].Damage * 2;
-			damage.DamageId = 0;
+			damage.DamageId = Welmerio.Common.Welmerio_Damage.DamageType.Melee;
 			Welmerio.Player.Welmerio_PlayerControl.Instance.PDamage.TB_BashDamage(damage);
 		}
 
