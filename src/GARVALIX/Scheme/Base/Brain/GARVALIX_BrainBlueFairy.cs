@@ -88,7 +88,7 @@ namespace GARVALIX.Scheme.Base.Brain
 		WaitForEndOfFrame wframe = new WaitForEndOfFrame();
 
 		WaitForSeconds sevenSeconds = new WaitForSeconds(7.0f);
-		WaitForSeconds twoSeconds = new WaitForSeconds(3.5f);
+		WaitForSeconds threeAndHalfSeconds = new WaitForSeconds(3.5f);
 				
 		Collider _aiCollider;
 
@@ -1213,9 +1213,9 @@ namespace GARVALIX.Scheme.Base.Brain
 					break;
 			}
 
-			// This field waits 3.5 seconds despite its name; the idle sound then stops and the
-			// creature is sent back to chasing.
-			yield return twoSeconds;
+			// Waits 3.5 seconds; the idle sound then stops and the creature is sent back to
+			// chasing.
+			yield return threeAndHalfSeconds;
 
 			AkSoundEngine.PostEvent("stop_vx_bluefairy_wild_weeping", _baseAI.AIGameObject);
 			AkSoundEngine.PostEvent("stop_sx_npc_enemy_bluefairy_idle_combing", _baseAI.AIGameObject);
@@ -1367,7 +1367,7 @@ namespace GARVALIX.Scheme.Base.Brain
 	            }
             }
 			
-			yield return twoSeconds;
+			yield return threeAndHalfSeconds;
 
 			if(dissolver != null && dissolver.Length > 0)
 			{
