@@ -1073,7 +1073,7 @@ namespace GARVALIX.Scheme.Base.Brain
 
 			// Health only drops for glyph 2; any other glyph still runs the stun and animation
 			// logic below but leaves health unchanged.
-			if(damageObj.GlyphId == 2) // Death Glyph Damage ID 2. Only this, other dmgs are ignored by Blue Fairy
+			if(damageObj.GlyphId == (int)GlyphsIds.Death) // Death Glyph Damage ID 2. Only this, other dmgs are ignored by Blue Fairy
 			{
 				// While a Blood effect is active the hit is scaled: 20 damage removes 30 health.
 				if(selectedDamage != null && selectedDamage.Id == GlyphsIds.Blood)
