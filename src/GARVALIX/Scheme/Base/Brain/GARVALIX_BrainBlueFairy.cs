@@ -670,7 +670,7 @@ namespace GARVALIX.Scheme.Base.Brain
 
 				selectedAttack = false;
 				
-				if(lastAttackSelected == 0)
+				if(lastAttackSelected == (int)Attacks.LongSlap)
 				{
 					AkSoundEngine.PostEvent("play_sx_npc_enemy_bluefairy_attack_slap_short", _baseAI.AIGameObject);
 				}
@@ -1421,7 +1421,7 @@ namespace GARVALIX.Scheme.Base.Brain
 
 			// Only attack ids 0 and 1 deal slap damage on contact; the hug and ambush ids deal
 			// damage through animation events instead.
-			if(lastAttackSelected == 0)
+			if(lastAttackSelected == (int)Attacks.LongSlap)
 			{
 				damage = 67.0f;
 
@@ -1432,7 +1432,7 @@ namespace GARVALIX.Scheme.Base.Brain
 				slapArmAttack(lastAttackSelected, damage);
 			}
 
-			if(lastAttackSelected == 1)
+			if(lastAttackSelected == (int)Attacks.LongAndShortSlap)
 			{
 				damage = 32.0f;
 
