@@ -1116,7 +1116,7 @@ namespace GARVALIX.Scheme.Base.Brain
 			{
 				runStun = false;
 
-				selectedDamage = getDamage((int)damageObj.GlyphId);
+				selectedDamage = getDamage(damageObj.GlyphId);
 
 				// getDamage returns null when no Damages entry matches the glyph, so every glyph
 				// that can reach this branch needs an entry in Damage.
