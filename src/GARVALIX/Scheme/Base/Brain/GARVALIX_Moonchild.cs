@@ -93,7 +93,7 @@ namespace GARVALIX.Scheme.Base.Brain
                                 sequenceWaitStart = new WaitForSeconds(1.5f);
 
 
-        private WaitForEndOfFrame waitIsOver2 = new WaitForEndOfFrame();
+        private WaitForEndOfFrame wframe = new WaitForEndOfFrame();
 
         private Renderer[] dissolver;
         private GameObject _projectileGO;
@@ -176,7 +176,7 @@ namespace GARVALIX.Scheme.Base.Brain
                     }
                     // Value is clamped to 0 before it is written, so the final frame always sets
                     // exactly 0 and then the loop ends.
-                    yield return waitIsOver2;
+                    yield return wframe;
                     if (dissolve <= 0f)
                     {
                         cotloop = false;
@@ -760,7 +760,7 @@ namespace GARVALIX.Scheme.Base.Brain
             // profile flag skips it.
             if (Welmerio_ProfileManager.Instance.CurrentProfile.MoonchildAlive)
                 yield return sequenceWaitStart;
-            yield return waitIsOver2;
+            yield return wframe;
             if (dissolver != null && dissolver.Length > 0)
             {
                 bool cotloop = true;
@@ -784,7 +784,7 @@ namespace GARVALIX.Scheme.Base.Brain
 
                         dissolver[ii].material.SetFloat("_DissolveAmount", dissolve);
                     }
-                    yield return waitIsOver2;
+                    yield return wframe;
                     if (dissolve >= 1f)
                     {
                         cotloop = false;
@@ -792,7 +792,7 @@ namespace GARVALIX.Scheme.Base.Brain
                 }
             }
             dissolver = null;
-            yield return waitIsOver2;
+            yield return wframe;
             if (give)
             {
                 // Random.Range with ints excludes the max, so this gives 0–100; 0–35 is 36 of 101
@@ -802,7 +802,7 @@ namespace GARVALIX.Scheme.Base.Brain
                 {
                     _baseAI.Player.PActions.ReceiveReward(Reward_UI3D, Reward_ID);
                 }
-                yield return waitIsOver2;
+                yield return wframe;
             }
 
             // Destroys the whole AI object, so nothing on it runs after this.
