@@ -70,16 +70,16 @@ namespace Welmerio.Interaction
 			}
 			if (IsVisible && _material.color.a < 1f)
 			{
-				Color color2 = _material.color;
-				color2.a += Time.deltaTime * 2.2f;
-				if (color2.a > 1f)
+				Color color = _material.color;
+				color.a += Time.deltaTime * 2.2f;
+				if (color.a > 1f)
 				{
-					color2.a = 1f;
+					color.a = 1f;
 				}
-				_material.color = color2;
+				_material.color = color;
 				// The first full reveal is recorded in the profile by instance ID and plays the
 				// reveal sound once; images already recorded at Start stay silent.
-				if (color2.a == 1f && !alreadyVisualized)
+				if (color.a == 1f && !alreadyVisualized)
 				{
 					alreadyVisualized = true;
 					Welmerio_ProfileManager.Instance.VisualizeHiddenImage(_id);

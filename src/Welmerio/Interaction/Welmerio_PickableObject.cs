@@ -265,8 +265,8 @@ namespace Welmerio.Interaction
 				return false;
 			}
 			Vector3 from = pickableTransform.position - Welmerio_PlayerControl.Instance.PComponents.PTransform.position;
-			float num = Vector3.Angle(from, Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
-			if (num < 85f)
+			float angle = Vector3.Angle(from, Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
+			if (angle < 85f)
 			{
 				return true;
 			}

@@ -104,11 +104,11 @@ namespace Welmerio.Interaction
 					{
 						IdOnTheWall = paintingFrame.Id;
 						IsOnTheWall = true;
-						GameObject gameObject = UnityEngine.Object.Instantiate(paintingFrame.FramePrefab, FramePosition.position, FramePosition.rotation) as GameObject;
-						gameObject.transform.parent = FramePosition;
-						if (gameObject != null)
+						GameObject frameObject = UnityEngine.Object.Instantiate(paintingFrame.FramePrefab, FramePosition.position, FramePosition.rotation) as GameObject;
+						frameObject.transform.parent = FramePosition;
+						if (frameObject != null)
 						{
-							currentFrame = gameObject;
+							currentFrame = frameObject;
 						}
 					}
 				}
@@ -268,8 +268,8 @@ namespace Welmerio.Interaction
 		private bool isPlayerFacingPickableObject()
 		{
 			Vector3 from = FramePosition.position - Welmerio_PlayerControl.Instance.PComponents.PTransform.position;
-			float num = Vector3.Angle(from, Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
-			if (num < 95f)
+			float angle = Vector3.Angle(from, Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
+			if (angle < 95f)
 			{
 				return true;
 			}
