@@ -97,14 +97,13 @@ namespace Welmerio.Interaction
 		{
 			if (Frames != null && Frames.Length >= 1)
 			{
-				PaintingFrame[] frames = Frames;
-				foreach (PaintingFrame paintingFrame in frames)
+				foreach (PaintingFrame paintingFrame in Frames)
 				{
 					if (IdOnTheWall == paintingFrame.Id)
 					{
 						IdOnTheWall = paintingFrame.Id;
 						IsOnTheWall = true;
-						GameObject frameObject = UnityEngine.Object.Instantiate(paintingFrame.FramePrefab, FramePosition.position, FramePosition.rotation) as GameObject;
+						GameObject frameObject = UnityEngine.Object.Instantiate(paintingFrame.FramePrefab, FramePosition.position, FramePosition.rotation);
 						frameObject.transform.parent = FramePosition;
 						if (frameObject != null)
 						{

@@ -41,7 +41,7 @@ namespace Welmerio.Player
             {
                 // The ragdoll is spawned from the local position and rotation, which only match
                 // the world pose when there is no parent.
-                ragdoll = Instantiate(RagdollPrefab, this.transform.localPosition, this.transform.localRotation) as GameObject;
+                ragdoll = Instantiate(RagdollPrefab, this.transform.localPosition, this.transform.localRotation);
             }
             
             // Both hierarchies must hold a child named "Alex", and the bones underneath must share
