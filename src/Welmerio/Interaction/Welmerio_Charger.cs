@@ -131,9 +131,8 @@ namespace Welmerio.Interaction {
                 Welmerio_UI3DItem.Instance.RenderCollectedObject(this.UI3dCharger, true);
 
 
-                // Uses the title at index 3 of the object names list; this depends on the order of
-                // the language data.
-                string t = Welmerio_SystemManager.Instance.LanguageDefinition.Object_Names.Objects[3].Title;
+                // The object names list is indexed by object id, so this is the charger's title.
+                string t = Welmerio_SystemManager.Instance.LanguageDefinition.Object_Names.Objects[(int)Welmerio_Object.Id.BatteryCharger].Title;
                 Welmerio_Message.Instance.ShowMessage(t, null, false, Welmerio_Object.Id.OldGodsAmulet);
             }  
         }

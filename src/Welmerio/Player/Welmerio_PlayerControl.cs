@@ -1691,9 +1691,9 @@ namespace Welmerio.Player
             if (stage == 3)
             {
                 PComponents.PInput.StopVibration();
-                int objIndex = 0;
+                int objIndex = (int)Welmerio_Object.Id.OldGodsAmulet;
 
-                // Entry 0 of the object name list is used as the title of this item.
+                // The amulet's entry of the object name list is used as the title of this item.
                 string val = Welmerio_SystemManager.Instance.LanguageDefinition.Object_Names.Objects[objIndex].Title;
 
                 Welmerio_UI3DItem.Instance.RenderCollectedObject(_cutscenePickObject.UI3dPrefab, true);

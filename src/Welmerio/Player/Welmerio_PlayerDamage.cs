@@ -156,7 +156,7 @@ namespace Welmerio.Player
             // through.
             if (dot > 0)//FRONT
             {
-                if (damageObj.DamageId == 0)//FRONT
+                if (damageObj.DamageId == Welmerio_Damage.DamageType.Melee)//FRONT
                 {
                     Player.PComponents.Animator.SetInteger("DamageId", 2);
                 }
@@ -626,7 +626,7 @@ namespace Welmerio.Player
 
             if (dot > 0)//FRONT
             {
-                if (damageObj.DamageId == 0)//FRONT
+                if (damageObj.DamageId == Welmerio_Damage.DamageType.Melee)//FRONT
                 {
                     Player.PComponents.Animator.SetInteger("DamageId", 2);
                 }
