@@ -1694,10 +1694,10 @@ namespace Welmerio.Player
                 int objIndex = (int)Welmerio_Object.Id.OldGodsAmulet;
 
                 // The amulet's entry of the object name list is used as the title of this item.
-                string val = Welmerio_SystemManager.Instance.LanguageDefinition.Object_Names.Objects[objIndex].Title;
+                string title = Welmerio_SystemManager.Instance.LanguageDefinition.Object_Names.Objects[objIndex].Title;
 
                 Welmerio_UI3DItem.Instance.RenderCollectedObject(_cutscenePickObject.UI3dPrefab, true);
-                Welmerio_Message.Instance.ShowMessage(val, null, true, _cutscenePickObject.Id);
+                Welmerio_Message.Instance.ShowMessage(title, null, true, _cutscenePickObject.Id);
                 AkSoundEngine.PostEvent("stop_mx_house_sti_amulet_get", this.gameObject);
 
                 // The pickup is finished and the cutscene closed before the pickup object is

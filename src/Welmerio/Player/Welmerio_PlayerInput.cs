@@ -24,11 +24,11 @@ namespace Welmerio.Player
 		private bool amuletActivatedFL = false;
 
 		/// <summary>
-		/// Despite the names, these waits are 0.1 s and 0.15 s; they are cached so the coroutines
-		/// allocate nothing each time they run.
+		/// The amulet's 0.1 s engage delay and the 0.15 s glyph change lock; they are cached so the
+		/// coroutines allocate nothing each time they run.
 		/// </summary>
-		private WaitForSeconds twoHalfSeconds = new WaitForSeconds(0.1f);
-		private WaitForSeconds halfSecond = new WaitForSeconds(0.15f);
+		private WaitForSeconds amuletDelay = new WaitForSeconds(0.1f);
+		private WaitForSeconds glyphChangeDelay = new WaitForSeconds(0.15f);
 
 		void Awake()
 		{
@@ -479,7 +479,7 @@ namespace Welmerio.Player
 		
 		IEnumerator waitChangeGlyph()
 		{
-			yield return halfSecond;
+			yield return glyphChangeDelay;
 			this.Player.PStates.IsChangingGlyph = false;
 		}
 
@@ -487,7 +487,7 @@ namespace Welmerio.Player
 		{
 			amuletActivatedFL = true;
 			
-			yield return twoHalfSeconds;
+			yield return amuletDelay;
 			
 			// The amulet engages only if the light is still on after the delay.
 			if (this.Player.PStates.IsUsingFlashLight)
