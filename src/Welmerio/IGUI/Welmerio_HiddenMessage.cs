@@ -113,19 +113,19 @@ namespace Welmerio.IGUI
 			{
 				// Shown when no entry matches the ID; when the language data itself is missing,
 				// the text is left as it was.
-				string text = "MSG_NOT_FOUND";
+				string message = "MSG_NOT_FOUND";
 				Welmerio_Text[] messages = Welmerio_SystemManager.Instance.LanguageDefinition.Game_HiddenMessages.Messages;
 				int count = messages.Length;
 				for (int i = 0; i < count; i++)
 				{
 					if (messages[i].Id == mId)
 					{
-						text = messages[i].Text;
+						message = messages[i].Text;
 						break;
 					}
 				}
-				this.text.text = text;
-				normalMessage = text;
+				this.text.text = message;
+				normalMessage = message;
 			}
 		}
 

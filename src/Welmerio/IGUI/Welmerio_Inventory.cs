@@ -357,7 +357,7 @@ namespace Welmerio.IGUI
 
         void CheckInventoryItems()
         {
-            bool findGame = false;
+            bool foundFirst = false;
 
             if (_objectItems != null && _objectItems.Length > 0)
             {
@@ -365,9 +365,9 @@ namespace Welmerio.IGUI
                 {
                     _objectItems[i].gameObject.SetActive(true);
 
-                    bool kl = _objectItems[i].CheckIfHasItem();
+                    bool hasItem = _objectItems[i].CheckIfHasItem();
 
-                    if (!kl)
+                    if (!hasItem)
                     {
                         _objectItems[i].gameObject.SetActive(false);
                     }
@@ -377,59 +377,59 @@ namespace Welmerio.IGUI
                         // and that order is the order of the components in the panel's hierarchy.
                         // The field is not reset when nothing is held, so an earlier value can
                         // remain.
-                        if (!findGame)
+                        if (!foundFirst)
                         {
                             _firstVisibleOBJECT = _objectItems[i].gameObject;
-                            findGame = true;
+                            foundFirst = true;
                         }
                     }
                 }
             }
 
             // Resets the flag so each panel picks its own first visible item.
-            findGame = false;
+            foundFirst = false;
             if (_pageItems != null && _pageItems.Length > 0)
             {
                 for (int i = 0; i < _pageItems.Length; i++)
                 {
                     _pageItems[i].gameObject.SetActive(true);
 
-                    bool kl = _pageItems[i].CheckIfHasItem();
+                    bool hasItem = _pageItems[i].CheckIfHasItem();
 
-                    if (!kl)
+                    if (!hasItem)
                     {
                         _pageItems[i].gameObject.SetActive(false);
                     }
                     else
                     {
-                        if (!findGame)
+                        if (!foundFirst)
                         {
                             _firstVisiblePAGE = _pageItems[i].gameObject;
-                            findGame = true;
+                            foundFirst = true;
                         }
                     }
                 }
             }
 
-            findGame = false;
+            foundFirst = false;
             if (_extraItems != null && _extraItems.Length > 0)
             {
                 for (int i = 0; i < _extraItems.Length; i++)
                 {
                     _extraItems[i].gameObject.SetActive(true);
 
-                    bool kl = _extraItems[i].CheckIfHasItem();
+                    bool hasItem = _extraItems[i].CheckIfHasItem();
 
-                    if (!kl)
+                    if (!hasItem)
                     {
                         _extraItems[i].gameObject.SetActive(false);
                     }
                     else
                     {
-                        if (!findGame)
+                        if (!foundFirst)
                         {
                             _firstVisibleEXTRA = _extraItems[i].gameObject;
-                            findGame = true;
+                            foundFirst = true;
                         }
                     }
                 }
@@ -447,9 +447,9 @@ namespace Welmerio.IGUI
         /// 
         Welmerio_InventoryItem m_lastSelectedItem = null;
 
-        public void SetLastSelected(Welmerio_InventoryItem go)
+        public void SetLastSelected(Welmerio_InventoryItem item)
         {
-            m_lastSelectedItem = go;
+            m_lastSelectedItem = item;
         }
 
         public void MouseGotoObjects()

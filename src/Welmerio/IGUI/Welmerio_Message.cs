@@ -190,7 +190,7 @@ namespace Welmerio.IGUI
 			// "[P]" splits the text into pages; text without it leaves textPageSplit empty, so
 			// paging is a no-op and the counter shows "1 / 1".
 			if(textPage.Contains("[P]")){
-				textPageSplit = SplitByLenght( textPage );
+				textPageSplit = SplitIntoPages( textPage );
 				PageMessage.text = textPageSplit[0];
 			} else {
 				PageMessage.text = textPage;
@@ -208,7 +208,7 @@ namespace Welmerio.IGUI
 			Welmerio_SystemStates.Instance.SetState( Welmerio_SystemStates.GameState.ShowItem );
 		}
 		
-		private string[] SplitByLenght(string s)
+		private string[] SplitIntoPages(string s)
 		{
 			string[] stringSeparators = new string[] {"[P]"};
 			// StringSplitOptions.None keeps empty entries, so "a[P][P]b" yields three pages with a

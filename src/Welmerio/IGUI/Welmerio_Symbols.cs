@@ -360,13 +360,13 @@ namespace Welmerio.IGUI
                 obj.interactable = true;
                 obj.blocksRaycasts = true;
             }
-            float i2;
+            float progress;
             // The step is deltaTime/length, so a 0.3 s fade takes about 0.3 s whatever the frame
             // rate. The alpha is set exactly to end afterwards because the loop can stop short of
             // 1.
-            for (i2 = 0f; i2 <= 1.0; i2 += Time.deltaTime * (1f / length))
+            for (progress = 0f; progress <= 1.0; progress += Time.deltaTime * (1f / length))
             {
-                obj.alpha = Mathf.Lerp(start, end, i2);
+                obj.alpha = Mathf.Lerp(start, end, progress);
                 yield return new WaitForEndOfFrame();
             }
             obj.alpha = end;
