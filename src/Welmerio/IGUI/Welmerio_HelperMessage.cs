@@ -284,8 +284,7 @@ namespace Welmerio.IGUI
 			Transform child = tr.GetChild(index);
 			if (child != null)
 			{
-				Text result = child.GetComponent<Text>();
-				return result;
+				return child.GetComponent<Text>();
 			}
 			return null;
 		}

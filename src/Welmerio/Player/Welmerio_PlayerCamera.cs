@@ -472,7 +472,7 @@ namespace Welmerio.Player
 			RaycastHit hit;
 			// The cast starts at targetPostion rather than origin, so the origin argument has no
 			// effect here.
-			if (Physics.Linecast (targetPostion, dest, out hit, (int)Settings.Layers)) {
+			if (Physics.Linecast (targetPostion, dest, out hit, Settings.Layers)) {
 				// The first hit seeds nearhit; later hits only replace it when closer, so after
 				// all five casts it holds the nearest blocking distance.
 				if (almostEqual (nearhit, 0)) {
