@@ -283,7 +283,7 @@ namespace Welmerio.IGUI
                 // For example x=-1, y=-1 gives Atan2 = -135°, and adding 360 gives 225°, which is
                 // slot 4.
                 _angle = Mathf.Atan2(_y, _x);
-                _angle *= 57.29578f;
+                _angle *= Mathf.Rad2Deg;
                 if (_angle > 0f && _y < 0f)
                 {
                     _angle += 180f;
