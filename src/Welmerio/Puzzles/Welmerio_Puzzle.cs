@@ -109,7 +109,7 @@ namespace Welmerio.Puzzles
 		{
 			if (Rewired.ReInput.players != null)
 			{
-				rw_Player = Rewired.ReInput.players.GetPlayer((int) 0);
+				rw_Player = Rewired.ReInput.players.GetPlayer(0);
 			}
 
 			profileManager = Welmerio_ProfileManager.Instance;
