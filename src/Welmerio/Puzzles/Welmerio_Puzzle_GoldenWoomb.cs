@@ -241,7 +241,7 @@ namespace Welmerio.Puzzles{
         // dir -1 moves the lock along local -X at LockSpeed units per second, and the door gear
         // turns at rotSpeed degrees per second.
         float before = OpenLockPosition.position.x - MainDoorLock.position.x;
-        MainDoorLock.localPosition += (float)dir * Vector3.right * LockSpeed * Time.deltaTime;
+        MainDoorLock.localPosition += dir * Vector3.right * LockSpeed * Time.deltaTime;
         if(Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
           MainDoorLock.position = OpenLockPosition.position;
         MainDoorGear.rotation = Quaternion.Euler(0, 0, dir * rotSpeed * Time.deltaTime) * MainDoorGear.rotation;

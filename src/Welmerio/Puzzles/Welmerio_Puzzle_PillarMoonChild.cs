@@ -229,7 +229,7 @@ namespace Welmerio.Puzzles{
       }
       else {
         float before = OpenLockPosition.position.x - MainDoorLock.position.x;
-        MainDoorLock.localPosition += (float)dir * Vector3.right * LockSpeed * Time.deltaTime;
+        MainDoorLock.localPosition += dir * Vector3.right * LockSpeed * Time.deltaTime;
         if(Mathf.Sign(OpenLockPosition.position.x - MainDoorLock.position.x) != Mathf.Sign(before))
           MainDoorLock.position = OpenLockPosition.position;
         // The door gear turns opposite to dir here.
