@@ -126,8 +126,7 @@ namespace Welmerio.Puzzles
 
 			if (Puzzle != null && dataManager != null)
 			{
-				// Id 0 is PuzzleId.None.
-				if (Puzzle.Id != 0 && dataManager.IsPuzzleSolved(Puzzle.GetPuzzleId()))
+				if (Puzzle.Id != Welmerio_Puzzle.PuzzleId.None && dataManager.IsPuzzleSolved(Puzzle.GetPuzzleId()))
 					Destroy(this.gameObject, 0.1f);
 			}
 		}
