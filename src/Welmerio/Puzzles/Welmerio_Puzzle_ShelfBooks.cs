@@ -535,7 +535,7 @@ namespace Welmerio.Puzzles
 
         private bool isInOrder()
         {
-            int b = 0;
+            int runFound = 0;
 
             for (int i = 0; i < numBooks; i++){
 
@@ -549,10 +549,10 @@ namespace Welmerio.Puzzles
                         && Books[i + 1].Id == Welmerio_Object.Id.Book3
                         && Books[i + 2].Id == Welmerio_Object.Id.Book4
                         && Books[i + 3].Id == Welmerio_Object.Id.Book1)
-                        b = 1;
+                        runFound = 1;
                 }
             }
-            if (b == 1)
+            if (runFound == 1)
                 return true;
 
             return false;
