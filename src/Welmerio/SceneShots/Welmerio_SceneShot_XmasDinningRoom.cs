@@ -37,8 +37,8 @@ namespace Welmerio.SceneShots
             Welmerio_ProfileManager.Instance.LockDoor((int)GuestDoor.DoorID);
             Welmerio_ProfileManager.Instance.LockDoor((int)GrammaDoor.DoorID);
             Welmerio_ProfileManager.Instance.LockDoor((int)Living.DoorID);
-            // Door 5 is unlocked by raw ID, not through a Welmerio_Door reference like the others.
-            Welmerio_ProfileManager.Instance.UnlockDoor(5);
+            // The dining room is unlocked by its DoorId, not through a Welmerio_Door like the others.
+            Welmerio_ProfileManager.Instance.UnlockDoor((int)DoorId.HouseDinningRoom);
             voiceOverData = voiceOverManager.GetVoiceOverData().CUTSCENE_2a_Xmas_the_kitchen;
 
             Dinning.UnlockDoor();
