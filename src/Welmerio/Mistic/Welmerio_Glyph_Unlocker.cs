@@ -130,9 +130,9 @@ namespace Welmerio.Mistic
 
 		private void Update()
 		{
-			// PlayerLocatedAt of 0 means no location condition. Otherwise the effects restart each
+			// PlayerLocatedAt of None means no location condition. Otherwise the effects restart each
 			// time the current location changes to the one this glyph needs.
-			if(UGStatus == UGlyphStatus.Visible && PlayerLocatedAt != 0 && lastLocation != Welmerio_SystemStates.Instance.CurrentLocation)
+			if(UGStatus == UGlyphStatus.Visible && PlayerLocatedAt != Welmerio_SystemStates.Location.None && lastLocation != Welmerio_SystemStates.Instance.CurrentLocation)
 			{
 				lastLocation = Welmerio_SystemStates.Instance.CurrentLocation;
 				LocationChanged();
