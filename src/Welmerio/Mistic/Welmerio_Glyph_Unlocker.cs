@@ -358,7 +358,7 @@ namespace Welmerio.Mistic
 			yield return new WaitForSeconds(1f);
 			
 			//Display Name
-			int p = (int)GlyphID;
+			int glyphIndex = (int)GlyphID;
 			
 			string name = string.Empty;
 			string desc = string.Empty;
@@ -369,8 +369,8 @@ namespace Welmerio.Mistic
 				Welmerio_SystemManager.Instance.LanguageDefinition.Glyph_Names.Glyphs != null &&
 				Welmerio_SystemManager.Instance.LanguageDefinition.Glyph_Names.Glyphs.Length > 0)
 			{
-				name = Welmerio_SystemManager.Instance.LanguageDefinition.Glyph_Names.Glyphs[p].Title;
-				desc = Welmerio_SystemManager.Instance.LanguageDefinition.Glyph_Names.Glyphs[p].Text;
+				name = Welmerio_SystemManager.Instance.LanguageDefinition.Glyph_Names.Glyphs[glyphIndex].Title;
+				desc = Welmerio_SystemManager.Instance.LanguageDefinition.Glyph_Names.Glyphs[glyphIndex].Text;
 			}
 			
 			Sprite s = Welmerio_PlayerControl.Instance.PAmulet.GetGlyphSprite(GlyphID);
