@@ -403,13 +403,11 @@ namespace Welmerio.System
 			this.TextBox.text += Environment.NewLine;
 			this.TextBox.text = this.TextBox.text + "<color=" + this.SystemC + "># VALID COMMANDS </color>";
 			this.TextBox.text += Environment.NewLine;
-			int num = 0;
+			int index = 0;
 			// The numbers shown match the indexes accepted by checkCommand, starting at 0.
 			foreach (CSCommmand item in this._validCommands)
 			{
-				Text textBox = this.TextBox;
-				int num2 = num++;
-				textBox.text = textBox.text + "<color=" + this.SystemC + "># > [" + num2 + "] </color>" + " <color=" + this.SuccessC + ">" + item.Command + "</color>" + Environment.NewLine;
+				this.TextBox.text += "<color=" + this.SystemC + "># > [" + index++ + "] </color>" + " <color=" + this.SuccessC + ">" + item.Command + "</color>" + Environment.NewLine;
 			}
 			this.TextBox.text += Environment.NewLine;
 		}
