@@ -590,22 +590,20 @@ namespace Welmerio.System
 				this.TextBox.text = this.TextBox.text + "<color=" + this.SystemC + ">" + this.spaceSTR + "] No profile loaded</color>";
 				return;
 			}
-			int num = 25;
-			int num2 = 32;
 			using (List<Welmerio_ProfileObject>.Enumerator enumerator = Welmerio_ProfileManager.Instance.CurrentProfile.Objects.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					Welmerio_ProfileObject current = enumerator.Current;
-					// Objects whose Id equals num are skipped, as are those already collected.
-					// Existing counts are therefore never overwritten.
-					if (current.Id != num && !Welmerio_ProfileManager.Instance.CollectedObject(current.Id))
+					// The entrance key is skipped, as are objects already collected. Existing
+					// counts are therefore never overwritten.
+					if (current.Id != (int)Welmerio.Interaction.Welmerio_Object.Id.Entrancekey && !Welmerio_ProfileManager.Instance.CollectedObject(current.Id))
 					{
 						current.Collected = true;
 						current.AtInventory = true;
-						// The object with Id num2 is given a count of 3, and every other object a
-						// count of 1.
-						if (current.Id == num2)
+						// The gas gallon is given a count of 3, and every other object a count
+						// of 1.
+						if (current.Id == (int)Welmerio.Interaction.Welmerio_Object.Id.GasGallon)
 						{
 							// Indexing Objects by Id assumes each object's Id equals its list
 							// position.
@@ -648,14 +646,13 @@ namespace Welmerio.System
 				this.TextBox.text = this.TextBox.text + "<color=" + this.SystemC + ">" + this.spaceSTR + "] No profile loaded</color>";
 				return;
 			}
-			int num = 8;
 			using (List<Welmerio_ProfileGlyphs>.Enumerator enumerator = Welmerio_ProfileManager.Instance.CurrentProfile.Glyphs.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					Welmerio_ProfileGlyphs current = enumerator.Current;
-					// Every glyph is unlocked except the one whose Id equals num.
-					if (current.Id != num)
+					// Every glyph is unlocked except Rebirth.
+					if (current.Id != (int)Glyphs.Rebirth)
 					{
 						current.Unlocked = true;
 					}
@@ -670,11 +667,10 @@ namespace Welmerio.System
 				this.TextBox.text = this.TextBox.text + "<color=" + this.SystemC + ">" + this.spaceSTR + "] No profile loaded</color>";
 				return;
 			}
-			int num = 0;
-			// Unlocks only the first glyph with Id 0. GlyphOfBlood does the same for Id 4.
+			// Unlocks only the first glyph with the Light id. GlyphOfBlood does the same for Blood.
 			foreach (Welmerio_ProfileGlyphs glyph in Welmerio_ProfileManager.Instance.CurrentProfile.Glyphs)
 			{
-				if (glyph.Id == num)
+				if (glyph.Id == (int)Glyphs.Light)
 				{
 					glyph.Unlocked = true;
 					break;
@@ -689,10 +685,9 @@ namespace Welmerio.System
 				this.TextBox.text = this.TextBox.text + "<color=" + this.SystemC + ">" + this.spaceSTR + "] No profile loaded</color>";
 				return;
 			}
-			int num = 4;
 			foreach (Welmerio_ProfileGlyphs glyph in Welmerio_ProfileManager.Instance.CurrentProfile.Glyphs)
 			{
-				if (glyph.Id == num)
+				if (glyph.Id == (int)Glyphs.Blood)
 				{
 					glyph.Unlocked = true;
 					break;
