@@ -571,7 +571,7 @@ namespace Welmerio.System
 		{
 			yield return new WaitForSeconds(0.5f);
 
-			if ((int)QualitySettings.GetQualityLevel() != Welmerio_ProfileManager.Instance.CurrentProfileCfg.TextureQuality)
+			if (QualitySettings.GetQualityLevel() != Welmerio_ProfileManager.Instance.CurrentProfileCfg.TextureQuality)
 			{
 				QualitySettings.SetQualityLevel(Welmerio_ProfileManager.Instance.CurrentProfileCfg.TextureQuality, false);
 			}
