@@ -124,7 +124,7 @@ namespace Welmerio.Scene
             // get it.
             StartCoroutine(SetLightSettings());
             //Se a cena for uma das editorials, não fazer verificações + spawns
-            if ((int)Welmerio_SystemStates.Instance.CurrentScene == 0 || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.A_Menu || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.B_TheStrand ||Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.C_RainHammersGlass || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.O_Credits)
+            if (Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.None || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.A_Menu || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.B_TheStrand ||Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.C_RainHammersGlass || Welmerio_SystemStates.Instance.CurrentScene == Welmerio_SystemStates.Scenes.O_Credits)
             {
                 return;
             }
