@@ -89,8 +89,8 @@ namespace Welmerio.System {
             Vector3 dif = _svTransform.position - Player.Welmerio_PlayerControl.Instance.PComponents.PTransform.position;
             // Angle between the player's forward and the direction to the save point; under 85
             // degrees counts as facing, so a player standing side-on (90) cannot save.
-            float dotV = Vector3.Angle(dif, Player.Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
-            if (dotV < 85) {
+            float angle = Vector3.Angle(dif, Player.Welmerio_PlayerControl.Instance.PComponents.PTransform.forward);
+            if (angle < 85) {
                 return true;
             } return false;       
         }
@@ -183,8 +183,8 @@ namespace Welmerio.System {
                 Menu.Welmerio_Loading.Instance.HideLoadingIcon();
             }
             AkSoundEngine.PostEvent("play_sx_ui_savegame", this.gameObject);
-            string saveQuestion = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.GameSaved;
-            IGUI.Welmerio_HelperMessage.Instance.ShowTipText(saveQuestion, 3f);
+            string savedMessage = Welmerio_SystemManager.Instance.LanguageDefinition.Game_Options.GameSaved;
+            IGUI.Welmerio_HelperMessage.Instance.ShowTipText(savedMessage, 3f);
         }
     }
 }
