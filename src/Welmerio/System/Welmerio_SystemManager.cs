@@ -996,7 +996,7 @@ namespace Welmerio.System
 		{
 			global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = null;
 			global::System.IO.FileStream 										fileStream		= null;
-			ProfileData 														profileCfg		= null;
+			ProfileData 														profile			= null;
 			
 			if (global::System.IO.File.Exists(fileName))
 			{
@@ -1004,16 +1004,16 @@ namespace Welmerio.System
 				{
 					binaryFormatter 											= new global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 					fileStream 													= global::System.IO.File.Open(fileName, global::System.IO.FileMode.Open);
-					profileCfg 													= (ProfileData)binaryFormatter.Deserialize(fileStream);
+					profile 													= (ProfileData)binaryFormatter.Deserialize(fileStream);
 					fileStream.Close();
 				}
 				catch (Exception)
 				{
-					profileCfg 		= null;
+					profile 		= null;
 				}			
 			}
 			
-			return profileCfg;
+			return profile;
 		}
 
 		public bool CreateProfile()
