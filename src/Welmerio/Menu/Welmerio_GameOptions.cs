@@ -1638,9 +1638,9 @@ namespace Welmerio.Menu
         /// <param name="end">end value</param>
         /// <param name="length">time</param>
         /// <param name="obj">canvas to be faded</param>
-        /// <param name="DistroyAfter">should it be destroyed afterwards?</param>
+        /// <param name="DisableAfter">should it be disabled afterwards?</param>
         /// <returns></returns>
-        IEnumerator FadeObject(float start, float end, float length, CanvasGroup obj, bool DistroyAfter = false)
+        IEnumerator FadeObject(float start, float end, float length, CanvasGroup obj, bool DisableAfter = false)
         {
             // Interaction is off for the whole fade, so the buttons cannot be clicked until alpha
             // reaches end.
@@ -1663,7 +1663,7 @@ namespace Welmerio.Menu
             obj.blocksRaycasts = true;
             // When closing, interaction is turned back off and the canvas is disabled, rather than
             // the object being destroyed.
-            if (DistroyAfter)
+            if (DisableAfter)
             {
                 obj.interactable = false;
                 obj.blocksRaycasts = false;

@@ -89,7 +89,7 @@ namespace Welmerio.Menu {
 
             LoadingImage.sprite = LoadingImages[Random.Range(0, LoadingImages.Length)];
 
-            // 0.1s fade-in; no DestroyAfter, so the group stays active until HideLoading.
+            // 0.1s fade-in; no DisableAfter, so the group stays active until HideLoading.
             StartCoroutine(FadeObject(0f, 1.0f, 0.1f, Group));
             AkSoundEngine.PostEvent("play_sx_amb_loading_screen", this.gameObject);
         }
@@ -203,10 +203,10 @@ namespace Welmerio.Menu {
 
         #region Fade Object
         /// <summary>
-        /// Makes obj active and interactable for the fade; DestroyAfter only deactivates the
-        /// object, it does not destroy it.
+        /// Makes obj active and interactable for the fade; DisableAfter turns it off again once the
+        /// fade ends.
         /// </summary>
-        IEnumerator FadeObject(float start, float end, float length, CanvasGroup obj, bool DestroyAfter = false)
+        IEnumerator FadeObject(float start, float end, float length, CanvasGroup obj, bool DisableAfter = false)
         {
             if (!obj.gameObject.activeSelf || !obj.interactable)
             {
@@ -223,7 +223,7 @@ namespace Welmerio.Menu {
 
             obj.alpha = end;
 
-            if (DestroyAfter)
+            if (DisableAfter)
             {
                 obj.interactable = false;
                 obj.blocksRaycasts = false;
