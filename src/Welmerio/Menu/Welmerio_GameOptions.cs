@@ -146,9 +146,9 @@ namespace Welmerio.Menu
 
                 for (int i = 0; i < resolutions.Length; i++)
                 {
-                    GameObject gree = Instantiate(ResolutionBtn, ResolutionAuxRoot);
+                    GameObject resButtonGO = Instantiate(ResolutionBtn, ResolutionAuxRoot);
 
-                    Welmerio_GameOptionsResButton aux = gree.GetComponent<Welmerio_GameOptionsResButton>();
+                    Welmerio_GameOptionsResButton aux = resButtonGO.GetComponent<Welmerio_GameOptionsResButton>();
                     aux.Resolution = resolutions[i].width + "x" + resolutions[i].height + " " + resolutions[i].refreshRate + "hz";
                     // ResIndex is the button's position in this resolutions array, so
                     // ChangeResolution depends on the array still being in the same order when it
@@ -1419,13 +1419,13 @@ namespace Welmerio.Menu
                 {
                     BrightnessRef.enabled = true;
                 }
-                Color gg1 = BrightnessRef.color;
-                float al = gg1.a;
+                Color refColor = BrightnessRef.color;
+                float al = refColor.a;
                 // The brightness divided by 6 sets the alpha. For example, 3 gives 0.5, and 6 or
                 // more is fully opaque.
                 al = Welmerio_ProfileManager.Instance.CurrentProfileCfg.Brightness / 6;
-                gg1.a = al;
-                BrightnessRef.color = gg1;
+                refColor.a = al;
+                BrightnessRef.color = refColor;
 
             }
             else
