@@ -558,8 +558,8 @@ namespace Welmerio.Menu
 			var canvas = MenuCanvas.gameObject.GetComponent<Canvas>();
 			canvas.enabled = false;
 
-			var cacanvas = MenuCanvas.gameObject.GetComponent<CanvasScaler>();
-			cacanvas.enabled = false;
+			var canvasScaler = MenuCanvas.gameObject.GetComponent<CanvasScaler>();
+			canvasScaler.enabled = false;
 
 			var rayCaster = MenuCanvas.gameObject.GetComponent<GraphicRaycaster>();
 			rayCaster.enabled = false;
@@ -636,8 +636,8 @@ namespace Welmerio.Menu
 			var canvas = MenuCanvas.gameObject.GetComponent<Canvas>();
 			canvas.enabled = true;
 
-			var cacanvas = MenuCanvas.gameObject.GetComponent<CanvasScaler>();
-			cacanvas.enabled = true;
+			var canvasScaler = MenuCanvas.gameObject.GetComponent<CanvasScaler>();
+			canvasScaler.enabled = true;
 
 			var rayCaster = MenuCanvas.gameObject.GetComponent<GraphicRaycaster>();
 			rayCaster.enabled = true;
