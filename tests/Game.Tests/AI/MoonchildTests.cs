@@ -120,7 +120,7 @@ public class MoonchildTests : AiTest
 		NoErrors();
 	}
 
-	// Issue 5's Welmerio_MoonchildAudio: the chase music plays while a moonchild of the floor has the player in sight.
+	// Welmerio_MoonchildAudio: the chase music plays while a moonchild of the floor has the player in sight.
 	[Fact]
 	public void TheChaseMusicPlaysWhileAMoonchildSeesThePlayer()
 	{

@@ -143,7 +143,7 @@ public class InventoryTests : ItemsTest
 		NoErrors();
 	}
 
-	// Issue 5: the gas gallon, carried, is used on the generator the player stands at; the generator asks to start.
+	// The gas gallon, carried, is used on the generator the player stands at; the generator asks to start.
 	[Fact]
 	public void AnItemUsedOnAPuzzleFromTheInventory()
 	{
