@@ -103,14 +103,14 @@ public class PickupTests : ItemsTest
 	public void AnObjectIsOfferedOnlyFacedAndUnlocked(float ahead, bool locked)
 	{
 		Play();
-		Welmerio_PickableObject cup = Pickable(Welmerio_Object.Id.ToyClaw, ahead);
-		cup.IsLocked = locked;
+		Welmerio_PickableObject claw = Pickable(Welmerio_Object.Id.ToyClaw, ahead);
+		claw.IsLocked = locked;
 		StandIn.Wait(0.5f);
-		Enter(cup);
+		Enter(claw);
 		Assert.False(Alex.PStates.CanPickup);
 		Press("Interact");
 		Assert.False(Alex.PStates.IsPickingObject);
-		Assert.True(cup != null);
+		Assert.True(claw != null);
 		NoErrors();
 	}
 
