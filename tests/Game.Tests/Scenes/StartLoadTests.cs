@@ -30,7 +30,7 @@ public class StartLoadTests : SceneTest
 	// Continue loads the saved slot's scene and puts the player at the save spot he saved at.
 	[Theory]
 	[InlineData(Scenes.F_Forest, 0, "PSP_ForestSave")]
-	[InlineData(Scenes.G_Subterrain, 1, "PSP_SubSaveMainTemple")]
+	[InlineData(Scenes.G_Subterrain, Welmerio.Scene.Welmerio_SchemeManager.SavePonts.SaveMainTemple, "PSP_SubSaveMainTemple")]
 	public void ContinueReachesTheSaveSpotOfTheSavedScene(Scenes scene, int savePoint, string spawn)
 	{
 		Boot();
