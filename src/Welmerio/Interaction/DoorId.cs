@@ -3,7 +3,6 @@ namespace Welmerio.Interaction
 	/// <summary>
 	/// Doors whose lock and open state the profile keeps; GameDoors holds one entry per value,
 	/// indexed by it, so values run from 0 without gaps and new doors go at the end.
-	/// Welmerio_SceneShot_XmasDinningRoom unlocks HouseDinningRoom by its number, 5.
 	/// </summary>
 	public enum DoorId
 	{
