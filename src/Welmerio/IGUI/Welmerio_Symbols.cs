@@ -324,7 +324,6 @@ namespace Welmerio.IGUI
                     if ((selectedGlyph != lastGlyphIndex))
                     {
                         HoverGlyph(i);
-                        lastGlyphIndex = i;
                     }
                 }
                 i++;
