@@ -68,7 +68,7 @@ public class RuntimeTests : AiTest
 	[InlineData(Of.Bool, 1f, Op.GreaterThan, 0f, false, false)]
 	public void AConditionLetsItsActionRunOnlyWhenTheVariableComparesTrue(Of type, float value, Op op, float than, bool withVariable, bool runs)
 	{
-		GARVALIX_Condition condition = new GARVALIX_Condition(null, op, 0) { VariableId = 0 };
+		GARVALIX_Condition condition = new GARVALIX_Condition(new GARVALIX_Variable(type), op, 0);
 		if (withVariable)
 		{
 			condition.ValueMode = GARVALIX_Operator.Value.Variable;
@@ -85,6 +85,19 @@ public class RuntimeTests : AiTest
 		Actions(scheme, true, 0, Action<Probe>(a => a.Conditions = new System.Collections.Generic.List<GARVALIX_Condition> { condition }));
 		AI ai = Machine(scheme);
 		Assert.Equal(runs ? 1 : 0, ((Probe)ai.OnEnter[0].Actions[0]).Runs);
+		NoErrors();
+	}
+
+	// A condition built in code compares the variable it is given, not the scheme's first one.
+	[Fact]
+	public void AConditionBuiltInCodeComparesTheVariableItIsGiven()
+	{
+		var scheme = Scheme(Idle(), null, null, new[] { "Start" }, Value(Of.Int, 0f), Value(Of.Int, 5f));
+		scheme.Variables[1].Id = 1;
+		GARVALIX_Condition condition = new GARVALIX_Condition(scheme.Variables[1], Op.Equal, 5);
+		Actions(scheme, true, 0, Action<Probe>(a => a.Conditions = new System.Collections.Generic.List<GARVALIX_Condition> { condition }));
+		AI ai = Machine(scheme);
+		Assert.Equal(1, ((Probe)ai.OnEnter[0].Actions[0]).Runs);
 		NoErrors();
 	}
 

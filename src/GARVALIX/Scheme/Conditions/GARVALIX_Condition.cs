@@ -37,14 +37,20 @@ namespace GARVALIX.Scheme.Conditions {
 
         public GARVALIX_Condition(GARVALIX_Variable vr, GARVALIX_Operator.Type op, int v = 0) {
             SetOperator(op);
+            Variable = vr;
+            VariableId = vr.Id;
             ValueInteger = v;
         }
         public GARVALIX_Condition(GARVALIX_Variable vr, GARVALIX_Operator.Type op, float v = 0) {
             SetOperator(op);
+            Variable = vr;
+            VariableId = vr.Id;
             ValueFloat = v;
         }
         public GARVALIX_Condition(GARVALIX_Variable vr, GARVALIX_Operator.Type op, bool v = false) {
             SetOperator(op);
+            Variable = vr;
+            VariableId = vr.Id;
             ValueBool = v;
         }
 
