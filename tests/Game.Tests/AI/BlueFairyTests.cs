@@ -188,4 +188,37 @@ public class BlueFairyTests : AiTest
 		Assert.True(Posted("play_mx_house_amb_bluefairy_escaped"));
 		NoErrors();
 	}
+
+	// The mortal hug takes away the doll's body while she holds the player; two seconds after it ends she has it back.
+	[Fact]
+	public void AfterTheHugTheDollHasHerBodyBack()
+	{
+		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
+		{
+			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
+		});
+		Welmerio_BlueFairyInstantiator spawner = Spawner();
+		StandIn.Wait(30.1f);
+		AI doll = spawner.BlueFairyAI;
+		StandIn.Step(1);
+		OnFloor(doll);
+		StandIn.Wait(3f);
+		Sees(doll);
+		StandIn.Wait(0.2f);
+		MovePlayer(new Vector3(0f, 0f, 11.5f));
+		Assert.Equal(Attacking, doll.Brain.CurrentState);
+		Event(doll, "HugStart");
+		StandIn.Step(1);
+		Assert.False(doll.GetComponent<Collider>().enabled);
+		Assert.True(doll.AiRigidBody.isKinematic);
+		Event(doll, "HugFirstHit");
+		Event(doll, "HugtHit");
+		Event(doll, "HugEnd");
+		StandIn.Wait(2.5f);
+		Assert.Equal(15f, Profile.CurrentHealth, 0);
+		Assert.True(doll.GetComponent<Collider>().enabled);
+		Assert.False(doll.AiRigidBody.isKinematic);
+		NoErrors();
+	}
 }

@@ -372,6 +372,11 @@ namespace GARVALIX.Scheme.Base.Brain
 				hugDamage(1);
 			}
 			
+			if(eventId == "HugEnd")
+			{
+				hugDamage(2);
+			}
+			
 			if(eventId == "swayback")
 			{	
 				AkSoundEngine.PostEvent("play_sx_npc_enemy_bluefairy_headbang_swayback", _baseAI.AIGameObject);
