@@ -82,8 +82,8 @@ namespace Welmerio.IGUI
 				}
 				// These names must match the properties in the text shader; a wrong name is
 				// ignored without an error, leaving the lighting unchanged.
-				rend.material.SetFloat("Spot Angle", PlayerSpotLight.spotAngle);
-				rend.material.SetFloat("Range", PlayerSpotLight.range);
+				rend.material.SetFloat("_SpotAngle", PlayerSpotLight.spotAngle);
+				rend.material.SetFloat("_Range", PlayerSpotLight.range);
 				rend.material.SetVector("_LightPos", lightTransform.position);
 				rend.material.SetVector("_LightDir", lightTransform.forward);
 			}

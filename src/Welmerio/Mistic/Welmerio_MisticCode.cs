@@ -130,8 +130,8 @@ namespace Welmerio.Mistic
 
 				// The shader is fed the flashlight cone each frame so only the lit part of the
 				// text is revealed.
-				rend.material.SetFloat("Spot Angle", PlayerSpotLight.spotAngle);
-				rend.material.SetFloat("Range", PlayerSpotLight.range);
+				rend.material.SetFloat("_SpotAngle", PlayerSpotLight.spotAngle);
+				rend.material.SetFloat("_Range", PlayerSpotLight.range);
 				rend.material.SetVector("_LightPos", lightTransform.position);
 				rend.material.SetVector("_LightDir", lightTransform.forward);
             }
