@@ -882,6 +882,7 @@ namespace Welmerio.System
 				catch (Exception)
 				{
 					profileCfg 				= null;
+					if (fileStream != null) fileStream.Close();
 				}		
 			}
 			
@@ -1010,6 +1011,7 @@ namespace Welmerio.System
 				catch (Exception)
 				{
 					profile 		= null;
+					if (fileStream != null) fileStream.Close();
 				}			
 			}
 			
