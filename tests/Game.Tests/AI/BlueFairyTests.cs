@@ -66,6 +66,23 @@ public class BlueFairyTests : AiTest
 		});
 	}
 
+	// With the amulet collected and the disks solved, the doll the instantiator spawns after its first "minute", on the
+	// floor.
+	static AI Spawned(GARVALIX_BrainBlueFairy.Respawns mode)
+	{
+		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
+		{
+			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
+			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
+		});
+		Welmerio_BlueFairyInstantiator spawner = Spawner(mode);
+		StandIn.Wait(30.1f);
+		AI doll = spawner.BlueFairyAI;
+		StandIn.Step(1);
+		OnFloor(doll);
+		return doll;
+	}
+
 	[Fact]
 	public void TheInstantiatorSpawnsTheBlueFairyWhoChasesSlapsAndDiesToTheDeathGlyph()
 	{
@@ -160,16 +177,7 @@ public class BlueFairyTests : AiTest
 	[Fact]
 	public void TheNursingDollsTaleIsBrokenOffWhenSheSeesThePlayerAndAfterTheSearchSheIsOnPatrol()
 	{
-		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
-		{
-			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
-			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
-		});
-		Welmerio_BlueFairyInstantiator spawner = Spawner(GARVALIX_BrainBlueFairy.Respawns.NursingBaby);
-		StandIn.Wait(30.1f);
-		AI doll = spawner.BlueFairyAI;
-		StandIn.Step(1);
-		OnFloor(doll);
+		AI doll = Spawned(GARVALIX_BrainBlueFairy.Respawns.NursingBaby);
 		StandIn.Wait(4f);
 		Assert.Contains("soundbank_vx_ingame_05", AkBankManager.LoadedBanks);
 
@@ -193,16 +201,7 @@ public class BlueFairyTests : AiTest
 	[Fact]
 	public void AfterTheHugTheDollHasHerBodyBack()
 	{
-		Enter(Welmerio_SystemStates.Scenes.D_House, new Vector3(0f, 0f, 30f), () =>
-		{
-			Welmerio_ProfileManager.Instance.CollectObject(Welmerio_Object.Id.OldGodsAmulet);
-			Welmerio_ProfileManager.Instance.SolvePuzzle(Welmerio_Puzzle.PuzzleId.ProjectorDisks);
-		});
-		Welmerio_BlueFairyInstantiator spawner = Spawner();
-		StandIn.Wait(30.1f);
-		AI doll = spawner.BlueFairyAI;
-		StandIn.Step(1);
-		OnFloor(doll);
+		AI doll = Spawned(GARVALIX_BrainBlueFairy.Respawns.Normal);
 		StandIn.Wait(3f);
 		Sees(doll);
 		StandIn.Wait(0.2f);
